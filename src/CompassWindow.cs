@@ -162,7 +162,7 @@ public class CompassWindow : Window
 	public void ShowToolTip()
 	{
 		_toolTip.SetText(Language.Get("MATCH3_TOWN" + _selectedTown));
-		Vector3 buttonPos = _sprites["town" + _selectedTown]._gameObject.transform.position;
+		Vector3 buttonPos = _sprites["town" + _selectedTown].GetGameObject().transform.position;
 		buttonPos.z = _toolTip.transform.position.z;
 		_toolTip.SetPosition(buttonPos);
 		_toolTip.SetVisible(true);
@@ -235,7 +235,7 @@ public class CompassWindow : Window
 	{
 		InputManager.GetInstance().PushLayer( eInputLayers.COMPASS_LAYER, this, LayerControl.PROCESS_THIS_LAYER_IF_HIT );
 		RefreshButtonHitboxes();
-		_state = Window.WindowState.NORMAL;
+		_state = WindowState.NORMAL;
 		_gotoMatch3 = false;
 		// Shows the tooltip for the last selected town, which starts at town 3.
 		ShowToolTip();
@@ -245,7 +245,7 @@ public class CompassWindow : Window
 	public void Hidden()
 	{
 		InputManager.GetInstance().PopLayer( eInputLayers.COMPASS_LAYER );
-		_state = Window.WindowState.HIDDEN;
+		_state = WindowState.HIDDEN;
 		if ( _gotoMatch3 == false )
 		{
 			UIManager.GetInstance().HideBlackFade();

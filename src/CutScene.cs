@@ -27,7 +27,7 @@ public class CutScene : MonoBehaviour
 	}
 	
 	void Update () {
-
+		CutSceneManager.GetInstance().Update();
 	}
 		
 	void OnDisable()

@@ -93,9 +93,9 @@ internal class InputManager
                 if(_pushedHandlers.ContainsKey(_inputPriorities[i]))
                 {
 					bool hit = _pushedHandlers[_inputPriorities[i]].MouseDown( Input.mousePosition.x, Input.mousePosition.y);
-					// STOP_WHEN_HIT stops the walk after this layer whether or not it was hit.
+					// PROCESS_THIS_LAYER_ONLY stops the walk after this layer whether or not it was hit.
 					// PROCESS_THIS_LAYER_IF_HIT stops only when its handler reports a hit.
-					if(_inputDictionary[_inputPriorities[i]] == LayerControl.STOP_WHEN_HIT ||
+					if(_inputDictionary[_inputPriorities[i]] == LayerControl.PROCESS_THIS_LAYER_ONLY ||
 						((_inputDictionary[_inputPriorities[i]] == LayerControl.PROCESS_THIS_LAYER_IF_HIT) && hit == true))
 					{
 						break;
@@ -114,9 +114,9 @@ internal class InputManager
 				if (_pushedHandlers.ContainsKey(_inputPriorities[i]))
                 {
                     _pushedHandlers[_inputPriorities[i]].MouseUp(Input.mousePosition.x, Input.mousePosition.y);
-					// Mouse up and move have no hit result, so only STOP_WHEN_HIT blocks the lower
+					// Mouse up and move have no hit result, so only PROCESS_THIS_LAYER_ONLY blocks the lower
 					// layers for these events.
-					if (_inputDictionary[_inputPriorities[i]] == LayerControl.STOP_WHEN_HIT)
+					if (_inputDictionary[_inputPriorities[i]] == LayerControl.PROCESS_THIS_LAYER_ONLY)
 					{
 						break;
 					}
@@ -132,7 +132,7 @@ internal class InputManager
             if(_pushedHandlers.ContainsKey(_inputPriorities[i]))
             {
                 _pushedHandlers[_inputPriorities[i]].MouseMove( Input.mousePosition.x, Input.mousePosition.y);
-				if(_inputDictionary[_inputPriorities[i]] == LayerControl.STOP_WHEN_HIT)
+				if(_inputDictionary[_inputPriorities[i]] == LayerControl.PROCESS_THIS_LAYER_ONLY)
 				{
 					break;
 				}

@@ -59,7 +59,7 @@ public abstract class MicrogamesWindow : Window
 	{
 		_tween = _gameObject.GetComponent<GMTween>();
 		_tween.Hide();
-		_state = Window.WindowState.HIDDEN;
+		_state = WindowState.HIDDEN;
 		
 		_hasTutorial = false;
 		

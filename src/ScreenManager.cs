@@ -146,7 +146,7 @@ public class ScreenManager : MonoBehaviour
         }
         if (_screenCondition == ScreenResolutionCondition.EXACT_LAYOUT)
         {
-            if (LevelManager.GetInstance()._currentScene == SceneType.MAIN_MENU)
+            if (LevelManager.GetInstance()._currentScene == SceneType.MAINMENU)
             {
                 AppManager.GetInstance().FullScreen = fullscreen;
                 UpdateScreenResolution(fullscreen);

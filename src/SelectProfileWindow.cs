@@ -32,8 +32,8 @@ public class SelectProfileWindow : Window
 		_gmTween._windowShowEvent = new GMTween.WindowShowEvent( Shown );
 		_gmTween._windowHideEvent = new GMTween.WindowHideEvent( Hidden );
 		
-		_state = Window.WindowState.HIDDEN;
-		_uiType = Window.UI_Type.SELECT_PROFILE;
+		_state = WindowState.HIDDEN;
+		_uiType = UI_Type.SELECT_PROFILE;
 		
 		AssignButtonFunctions();
 		
@@ -86,7 +86,7 @@ public class SelectProfileWindow : Window
 	public override void Show ()
 	{
 		_gameObject.GetComponent<GMTween>().Show();
-		_state = Window.WindowState.ENTERING;
+		_state = WindowState.ENTERING;
 		SyncNames();
 	}
 	

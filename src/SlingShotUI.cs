@@ -14,8 +14,8 @@ public class SlingShotUI : Window
 		GMTween _gmTween = _gameObject.GetComponent<GMTween>();
 		_gmTween.SetupFromBelow( 0.3f );
 		_gmTween._time = 0.3f;
-		_state = Window.WindowState.HIDDEN;
-		_uiType = Window.UI_Type.SLINGSHOT;
+		_state = WindowState.HIDDEN;
+		_uiType = UI_Type.SLINGSHOT;
 		
 		AssignButtonFunctions();
 		

@@ -34,8 +34,8 @@ public class StoneHud : Window
 		_gmTween.SetupFromBelow( 0.3f );
 		_gmTween._time = 0.3f;
 		_gmTween._windowShowEvent = new GMTween.WindowShowEvent( Shown );
-		_state = Window.WindowState.HIDDEN;
-		_uiType = Window.UI_Type.HUD;
+		_state = WindowState.HIDDEN;
+		_uiType = UI_Type.HUD;
 		
 		AssignButtonFunctions();
 		AssignElements();

@@ -13,8 +13,8 @@ public class TownName : Window
 		SetupWindow( "TownName" );
 		GMTween _gmTween = _gameObject.GetComponent<GMTween>();
 		_gmTween.SetupFromAbove( 0.3f );
-		_state = Window.WindowState.HIDDEN;
-		_uiType = Window.UI_Type.TOWN_NAME;
+		_state = WindowState.HIDDEN;
+		_uiType = UI_Type.TOWN_NAME;
 		
 		_townID = -1; // set invalid
 	}
@@ -34,7 +34,7 @@ public class TownName : Window
 			return;
 		
 		_gameObject.GetComponent<GMTween>().Show();
-		_state = Window.WindowState.ENTERING;
+		_state = WindowState.ENTERING;
 		
 	}
 	

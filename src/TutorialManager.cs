@@ -50,7 +50,7 @@ public class TutorialManager : InputHandler
 		
 		// This writes to the project's asset folder by relative path, so it only lands in the
 		// right file when run from the project root.
-		string path = "Assets/Game/Resources/Data/tutorialData.xml";
+		string path = "Resources/Data/tutorialData.xml";
 		XmlWriter writer = XmlWriter.Create(path, settings);
 		
 		try 
@@ -199,12 +199,20 @@ public class TutorialManager : InputHandler
 		}
 		
 		// Windows are destroyed rather than closed here; closing them resets references elsewhere.
+		// They are also unregistered, so the next CreateTutorialWindow makes a new one instead of
+		// taking the destroyed one back from UIManager.
 		if(_tutorialWindow!=null) //do NOT close windows! It reset references and wrecks havoc with war messages. To close a tut-window User closeWindowHide()
+		{
 			GameObject.Destroy(_tutorialWindow._gameObject);
+			UIManager.GetInstance().RemoveWindow(_tutorialWindow);
+		}
 		_tutorialWindow =null;
 		
 		if(_graveTutorialWindow!=null)
+		{
 			GameObject.Destroy(_graveTutorialWindow._gameObject);
+			UIManager.GetInstance().RemoveWindow(_graveTutorialWindow);
+		}
 		_graveTutorialWindow =null;
 		
 		_endTutorialEvent =null;

@@ -23,8 +23,8 @@ public class UpgradeConfirmWindow : Window
 		_gmTween._windowShowEvent = new GMTween.WindowShowEvent( Shown );
 		_gmTween._windowHideEvent = new GMTween.WindowHideEvent( Hidden );
 		
-		_state = Window.WindowState.HIDDEN;
-		_uiType = Window.UI_Type.UPGRADE_CONFIRMATION;
+		_state = WindowState.HIDDEN;
+		_uiType = UI_Type.UPGRADE_CONFIRMATION;
 		
 		AssignButtonFunctions();
 		
@@ -61,7 +61,7 @@ public class UpgradeConfirmWindow : Window
 	public override void Show()
 	{
 		_gameObject.GetComponent<GMTween>().Show();
-		_state = Window.WindowState.ENTERING;
+		_state = WindowState.ENTERING;
 		InputManager.GetInstance().PushLayer( eInputLayers.CONFIRMATION_LAYER, 
 			this, LayerControl.PROCESS_THIS_LAYER_ONLY );
 		if( _hideSecondSprite)

@@ -1458,6 +1458,11 @@ public class ZombieManager
         
         if(_heldZombie._station != null)
         {  
+            // Holding freed the grave, so it is taken back before the zombie is put in it again.
+            if(_heldZombie._station._zombie == null)
+            {
+                _heldZombie._station._zombie = _heldZombie;
+            }
             _heldZombie._station.PositionZombieOnGrave();
         }
         else

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+using UnityEngine;
+
+/// <summary>
+/// One bone fixing level: the round length and, per bone part, its tilt and the clicks it takes to
+/// centre it. Parts and tilts are written as FixBonesInfo reads them ("Left arm", "right").
+/// </summary>
+public class BoneFixData
+{
+	public float gameTime;
+	public List<FixBonesInfo> boneInfo;
+
+	/// <summary>
+	/// Reads the Level element with the given id from the bone fix data file.
+	/// </summary>
+	public void Load(int levelID)
+	{
+		boneInfo = new List<FixBonesInfo>();
+
+		XmlNodeList nodes = XMLReaderUtils.GetMainNodes("Data/MicrogameData/boneFixData", "Level");
+		foreach (XmlNode node in nodes)
+		{
+			if (int.Parse(node.Attributes["id"].Value) != levelID)
+			{
+				continue;
+			}
+
+			gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
+			foreach (XmlNode child in node.ChildNodes)
+			{
+				FixBonesInfo info = new FixBonesInfo();
+				info.SetBonePart(child.Attributes["part"].Value);
+				info.SetBoneTilt(child.Attributes["tilt"].Value);
+				info.ClicksToFix = int.Parse(child.Attributes["clicks"].Value);
+				boneInfo.Add(info);
+			}
+			return;
+		}
+		Debug.LogError("No bone fix data for level " + levelID);
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Pipe shapes.
+/// </summary>
+public enum ChemicalPipeType
+{
+	CROSS,
+	ELBOW,
+	STRAIGHT
+}

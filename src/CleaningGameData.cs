@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+using UnityEngine;
+
+/// <summary>
+/// One cleansing level: the round length and the dirt items to clear from the corpse.
+/// </summary>
+public class CleaningGameData
+{
+	public float gameTime;
+	public List<CleansingItemType> filthItems;
+
+	/// <summary>
+	/// Reads the Level element with the given id from the cleaning data file.
+	/// </summary>
+	public void Load(int levelID)
+	{
+		filthItems = new List<CleansingItemType>();
+
+		XmlNodeList nodes = XMLReaderUtils.GetMainNodes("Data/MicrogameData/cleaningData", "Level");
+		foreach (XmlNode node in nodes)
+		{
+			if (int.Parse(node.Attributes["id"].Value) != levelID)
+			{
+				continue;
+			}
+
+			gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
+			foreach (string item in node.Attributes["filth"].Value.Split(','))
+			{
+				filthItems.Add((CleansingItemType)System.Enum.Parse(typeof(CleansingItemType), item.Trim()));
+			}
+			return;
+		}
+		Debug.LogError("No cleaning data for level " + levelID);
+	}
+}

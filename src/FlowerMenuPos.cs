@@ -1,0 +1,10 @@
+/// <summary>
+/// Slots on the flower menu.
+/// </summary>
+public enum FlowerMenuPos
+{
+	FIRST,
+	SECOND,
+	THIRD,
+	FOURTH
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Dish slots on the feeding menu.
+/// </summary>
+public enum FoodMenuItemPos
+{
+	FIRST,
+	SECOND,
+	THIRD,
+	FOURTH
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// State of a grave helper arrow; DONE stays until Setup.
+/// </summary>
+public enum GraveWhackDirectionState
+{
+	IDLE,
+	DOWN,
+	DONE
+}

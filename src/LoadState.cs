@@ -1,0 +1,83 @@
+/// <summary>
+/// Loading of a funeral-home level: one step a frame under the loading screen (level data and
+/// stations when no upgrade stage loaded them, the main character, the customers, the windows, the
+/// microgames and power-ups, the side quest and tutorials), then the finished event.
+/// </summary>
+public class LoadState : GameState
+{
+	public Loading _loadScreen;
+	private int _step;
+	
+	public override void Start()
+	{
+		_step = 0;
+		if(_loadScreen != null)
+		{
+			_loadScreen.SetVisible(true);
+		}
+	}
+	
+	public override void Update(float dt)
+	{
+		_step++;
+		if(_loadScreen != null)
+		{
+			_loadScreen.SetFrame(_step);
+		}
+		
+		switch(_step)
+		{
+		case 1:
+			// Without the upgrade stage (the first level) nothing is loaded yet; after it, its art goes.
+			if(!LevelManager.GetInstance()._allowUpgradeScene)
+			{
+				LevelManager.GetInstance().LoadCurrentLevelData();
+				StationManager.GetInstance().LoadStations();
+			}
+			else
+			{
+				AssistantManager.GetInstance().DestroyUpgradeAssets();
+				StationManager.GetInstance().DestroyUpgradeIndicators();
+			}
+			break;
+		case 2:
+			Singleton.GetInstance()._mainCharacter = new MainCharacter();
+			AssistantManager.GetInstance().LoadAssistants();
+			break;
+		case 3:
+			ZombieManager.GetInstance().LoadSeveralZombies();
+			ZombieManager.GetInstance().SetupParticles();
+			ZombieManager.GetInstance().CreatePowerUps();
+			ZombieManager.GetInstance().CreatePowerupTimer();
+			break;
+		case 4:
+			UIManager.GetInstance().AddWindow(new MainHud());
+			UIManager.GetInstance().AddWindow(new FunerariaSummary());
+			UIManager.GetInstance().AddWindow(new NewZombieWindow());
+			UIManager.GetInstance().AddWindow(new PauseWindow());
+			UIManager.GetInstance().AddWindow(new OptionsWindow());
+			UIManager.GetInstance().AddWindow(new ConfirmationWindow());
+			break;
+		case 5:
+			MicrogameManager.GetInstance().LoadMicrogames();
+			break;
+		case 6:
+			PowerUpManager.GetInstance().LoadPowerUps();
+			break;
+		case 7:
+			SideQuestManager.GetInstance().Initialize();
+			SideQuestManager.GetInstance().Prepare();
+			NotificationManager.GetInstance().Initialize();
+			break;
+		case 8:
+			TutorialManager.GetInstance().PrepareTutorial();
+			break;
+		case 9:
+			AppManager.GetInstance().PlayBGM("funeraria", true);
+			break;
+		default:
+			FinishState();
+			break;
+		}
+	}
+}

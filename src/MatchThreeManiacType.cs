@@ -1,0 +1,7 @@
+/// <summary>
+/// How the match-three maniac travels, naming its prefab.
+/// </summary>
+public enum MatchThreeManiacType {
+	WALKING,
+	FLYING
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Vehicle the heroes ride in a match-three level.
+/// </summary>
+public enum MatchThreeWagonType {
+	WAGON,
+	TRAIN,
+	PLANE,
+	BOAT
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+/*
+    One named animation of a Spriter character: the frames it shows, in order.
+*/
+public class SpriterAnimationData
+{
+    public string _animName;
+    public List<SpriterFrameAnim> _frames; //From SpriterFrameAnim.cs
+
+    public SpriterAnimationData()
+    {
+        _animName = string.Empty;
+        _frames = new List<SpriterFrameAnim>();
+    }
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Price and effects of one station upgrade level. Effect slots: 0 patience rate, 1 add patience,
+/// 2 task rate; a value of 1 or more means the level brings that effect.
+/// </summary>
+public class StationUpgradeData
+{
+	public int _stationID;
+	public int _level;
+	public int _cost;
+	public float[] _upgradeEffects = new float[3];
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Shape of a brushing arrow.
+/// </summary>
+public enum ToothbrushDirectionType
+{
+	ARC,
+	CIRCLE,
+	ZIGZAG
+}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+using UnityEngine;
+
+/// <summary>
+/// One toothbrush level: the round length and the brushing strokes in order, each an arrow type
+/// and whether the arrow is mirrored on x and on y.
+/// </summary>
+public class ToothbrushGameData
+{
+	public float gameTime;
+	public List<ToothbrushDirectionType> strokes;
+	public List<bool> xFlips;
+	public List<bool> yFlips;
+
+	/// <summary>
+	/// Reads the Level element with the given id from the toothbrush data file.
+	/// </summary>
+	public void Load(int levelID)
+	{
+		strokes = new List<ToothbrushDirectionType>();
+		xFlips = new List<bool>();
+		yFlips = new List<bool>();
+
+		XmlNodeList nodes = XMLReaderUtils.GetMainNodes("Data/MicrogameData/toothbrushData", "Level");
+		foreach (XmlNode node in nodes)
+		{
+			if (int.Parse(node.Attributes["id"].Value) != levelID)
+			{
+				continue;
+			}
+
+			gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
+			foreach (XmlNode child in node.ChildNodes)
+			{
+				strokes.Add((ToothbrushDirectionType)System.Enum.Parse(typeof(ToothbrushDirectionType), child.Attributes["type"].Value));
+				xFlips.Add(bool.Parse(child.Attributes["xFlip"].Value));
+				yFlips.Add(bool.Parse(child.Attributes["yFlip"].Value));
+			}
+			return;
+		}
+		Debug.LogError("No toothbrush data for level " + levelID);
+	}
+}

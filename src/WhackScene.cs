@@ -1,0 +1,151 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Scene controller for the whack zombie level: zombies of the queue climb out of the graves at
+/// their arrival times, the player drags them back into open graves, which close and pay, and the
+/// night clock or three escapes end the level with the grave summary.
+/// </summary>
+public class WhackScene : MonoBehaviour, InputHandler {
+
+	private const int _WHACK_TUTORIAL = 14;
+
+	private GameStateType _gameStateType;
+	private InputManager _inputManager;
+	private InteriorBackground _background;
+	private Loading _loadScreen;
+	private WhackHud _hud;
+	private float _time;
+	private int _nextZombie;
+	private bool _entered;
+
+	private void Awake(){
+		_loadScreen = new Loading( 2 );
+		_loadScreen.SetFrame( 1 );
+		_loadScreen.SetText( "LOADING_GRAVEYARD1" );
+
+		_inputManager = InputManager.GetInstance();
+		_inputManager.PushLayer( eInputLayers.MAINGAME, this, LayerControl.PROCESS_THIS_LAYER_IF_HIT );
+		_gameStateType = GameStateType.LOADING;
+
+		LevelManager.GetInstance().LoadCurrentLevelData();
+		TutorialManager.GetInstance().PrepareTutorial();
+		StationManager.GetInstance().LoadStations();
+		ZombieManager.GetInstance().LoadZombies();
+
+		_hud = new WhackHud();
+		UIManager.GetInstance().AddWindow( _hud );
+		UIManager.GetInstance().AddWindow( new GraveSummary() );
+		UIManager.GetInstance().AddWindow( new PauseWindow() );
+		UIManager.GetInstance().AddWindow( new OptionsWindow() );
+		UIManager.GetInstance().AddWindow( new ConfirmationWindow() );
+
+		_background = InteriorBackground.GetInstance();
+		_background.Load( "town" + LevelManager.GetInstance()._townData._ID, false );
+	}
+
+	private void Update(){
+		_inputManager.UpdateControls();
+
+		if( _gameStateType == GameStateType.LOADING ){
+			// The loading screen stays up for the frame the level was built in.
+			_loadScreen.Destroy();
+			_loadScreen = null;
+			_hud.Show();
+			_gameStateType = GameStateType.ENTRY;
+		}else if( _gameStateType == GameStateType.ENTRY ){
+			if( !_entered && _hud._gameObject.GetComponent<GMTween>().IsShown() ){
+				_entered = true;
+				FinishedEntrance();
+			}
+		}else if( _gameStateType == GameStateType.PLAY && !Singleton.GetInstance().CheckPause() ){
+			_hud.Update();
+			ReleaseZombies( Time.deltaTime );
+			ZombieManager.GetInstance().UpdateWhackGame();
+		}
+	}
+
+	private void FinishedEntrance(){
+		if( TutorialManager.GetInstance().TriggerGraveyardTutorial( _WHACK_TUTORIAL ) ){
+			TutorialManager.GetInstance()._endTutorialEvent = TutorialEnded;
+		}
+		if( TutorialManager.GetInstance()._currentTutorial == null ){
+			TutorialEnded();
+		}
+	}
+
+	public void TutorialEnded(){
+		_hud._endTimeEvent = EndLevel;
+		ZombieManager.GetInstance()._finishedEvent = EndLevel;
+		_gameStateType = GameStateType.PLAY;
+		AppManager.GetInstance().PlaySFX( "gamestart", false );
+	}
+
+	/// <summary>
+	/// Zombies climb out in queue order, each at its arrival time, from a grave still under soil.
+	/// One waits while no such grave is left.
+	/// </summary>
+	private void ReleaseZombies( float dt ){
+		_time += dt;
+		List<Zombie> zombies = ZombieManager.GetInstance()._zombieList;
+		while( _nextZombie < zombies.Count && zombies[ _nextZombie ]._queueData._arrivalTime <= _time ){
+			List<Station> graves = StationManager.GetInstance()._stationList.FindAll( st => st._graveState == GraveState.WITHSOIL && st._zombie == null );
+			if( graves.Count == 0 ){
+				return;
+			}
+			Station grave = graves[ Random.Range( 0, graves.Count ) ];
+			Zombie zombie = zombies[ _nextZombie ];
+			zombie.PlaceZombieOnStation( grave );
+			grave.PositionZombieOnGrave();
+			grave.SetGraveState( GraveState.OPEN );
+			zombie.SetState( ZombieStateType.INGAME_IDLE );
+			zombie._currentCursorState = CursorType.DRAG;
+			zombie.SetVisible( true );
+			zombie.UpdateHitbox();
+			_nextZombie++;
+		}
+	}
+
+	public void EndLevel(){
+		if( _gameStateType == GameStateType.END ){
+			return;
+		}
+		_gameStateType = GameStateType.END;
+		ZombieManager.GetInstance().WhackEnded();
+		UIManager.GetInstance().ShowLevelSummary();
+	}
+
+	public bool MouseDown( float x, float y ){
+		return _gameStateType == GameStateType.PLAY && ZombieManager.GetInstance().MouseDownWhack( x, y );
+	}
+
+	public bool MouseUp( float x, float y ){
+		if( _gameStateType != GameStateType.PLAY ){
+			return false;
+		}
+		Zombie held = ZombieManager.GetInstance()._heldZombie;
+		Station grave = StationManager.GetInstance().GetHitStation( x, y );
+		bool wasOpen = grave != null && grave._graveState != GraveState.CLOSED;
+		bool hit = ZombieManager.GetInstance().MouseUpWhack( x, y );
+		// A zombie let go over an open grave is put back in it; the grave closes and the zombie pays.
+		if( held != null && wasOpen && held._station == grave && grave._graveState == GraveState.CLOSED ){
+			LevelManager.GetInstance().AddScore( held._data._pay, true );
+		}
+		return hit;
+	}
+
+	public void MouseMove( float x, float y ){
+		if( _gameStateType == GameStateType.PLAY ){
+			ZombieManager.GetInstance().MouseMoveWhack( x, y );
+		}
+	}
+
+	private void OnDisable(){
+		AppManager.GetInstance().StopAllSounds();
+		_inputManager = null;
+		_background.Destroy();
+		_background = null;
+		Singleton.GetInstance().SinglesReset();
+		UIManager.GetInstance().Clear();
+	}
+}

@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// The graveyard games (whack zombie, whack pattern, stone defense, rail defense, matching puzzle), each
+/// started from its level on the map and played through the host as a user would.
+/// </summary>
+public class GraveyardTests
+{
+	const string Profile = "Velrivex Games/Grave Mania 2";
+	static readonly string[] TownIcons = { "128 154", "282 192", "435 230", "589 269", "742 307" };
+
+	/// <summary>A save folder with profile "Tester": every level before level 6 of the town passed, and the
+	/// tutorials given done.</summary>
+	static string SaveBefore(int town, string tutorials)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		string folder = Path.Combine(dir, Profile);
+		Directory.CreateDirectory(folder);
+		File.WriteAllText(Path.Combine(folder, "players.xml"), "<Players active=\"Tester\"><Player name=\"Tester\" /></Players>");
+		string lines = "";
+		for (int t = 1; t <= town; t++)
+			for (int l = 0; l < (t < town ? 6 : 5); l++) lines += "<Score key=\"" + t + "_" + l + "\" value=\"1000\" />";
+		foreach (string id in ("1,2,3," + tutorials).Split(',', StringSplitOptions.RemoveEmptyEntries))
+			lines += "<Tutorial id=\"" + id + "\" value=\"1\" />";
+		File.WriteAllText(Path.Combine(folder, "profile_Tester.xml"), "<Profile name=\"Tester\" mode=\"NORMAL\" town=\"1\" level=\"0\" money=\"0\" "
+			+ "lastAssistant=\"-1\" lastPart=\"-1\" newPart=\"False\">" + lines + "</Profile>");
+		return dir;
+	}
+
+	/// <summary>From the main menu to the map, the town focused, and its graveyard level (the sixth) started.</summary>
+	static void PlayGraveyardLevel(PlayerSession s, int town, string scene)
+	{
+		Assert.True(s.WaitForScene("MainMenuScene", 60));
+		s.Run("wait 1\nclick 128 576");
+		Assert.True(s.WaitForScene("MapScene", 10));
+		// Bonnie walks to a town other than the first; the town opens when she is there.
+		s.Run("wait 1\nclick " + TownIcons[town - 1]);
+		for (int i = 0; i < 15 && Line(s, "level_6") == null; i++) s.Run("wait 1");
+		s.Run("click 800 384\nwait 0.5\nclick 800 384");
+		Assert.True(s.WaitForScene(scene, 5));
+		s.Run("wait 1");
+	}
+
+	static string Line(PlayerSession s, string name) => s.Show().FirstOrDefault(l => l.StartsWith(name + " "));
+
+	static string Text(PlayerSession s, string name)
+	{
+		string line = Line(s, name);
+		return line == null ? null : line.Substring(line.IndexOf("text=\"") + 6).Split('"')[0];
+	}
+
+	/// <summary>Screen points of the zombies shown (their animated sprite objects).</summary>
+	static List<(float x, float y, string sprite)> Zombies(PlayerSession s)
+	{
+		List<(float, float, string)> found = new List<(float, float, string)>();
+		foreach (string l in s.Show().Where(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^zombie\d+_\d+ ")))
+		{
+			string[] xy = l.Substring(l.IndexOf('(') + 1).Split(')')[0].Split(',');
+			found.Add((float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), l.Substring(l.IndexOf("sprite=") + 7).Split(' ')[0]));
+		}
+		return found;
+	}
+
+	static void Drag(PlayerSession s, float fromX, float fromY, float toX, float toY)
+	{
+		s.Run(FormattableString.Invariant($"down {fromX} {fromY - 6}\nmove {(fromX + toX) / 2} {(fromY + toY) / 2}\nmove {toX} {toY}\nup {toX} {toY}"));
+	}
+
+	static readonly (float x, float y)[] Graves = { (200, 420), (420, 420), (640, 420), (860, 420), (310, 220), (530, 220), (750, 220) };
+
+	/// <summary>A grave other than the one under the zombie at x.</summary>
+	static (float x, float y) OtherGrave(float x) => Graves.First(g => Math.Abs(g.x - x) > 50);
+
+	static void WaitForSummary(PlayerSession s, int maxSeconds)
+	{
+		for (int i = 0; i < maxSeconds && Text(s, "text_totalvalue") == null; i++) s.Run("wait 1");
+		s.Run("wait 2");
+	}
+
+	[Fact]
+	public void WhackZombieFromMap_ZombieDraggedIntoAnOpenGraveScores_ClockEndsWithSavedSummary()
+	{
+		using PlayerSession s = new PlayerSession(SaveBefore(1, ""));
+		PlayGraveyardLevel(s, 1, "WhackScene");
+		// A new player pages through the graveyard tutorial first.
+		Assert.Equal("Zombies rise from the \\ngraves. ", Text(s, "text_instructions"));
+		s.Run("click 781 442\nclick 781 442\nclick 512 211\nwait 1");
+
+		var zombie = Assert.Single(Zombies(s));
+		// Let go over nothing: it goes back to its grave and nothing is paid.
+		Drag(s, zombie.x, zombie.y, 512, 600);
+		Assert.Equal("$0", Text(s, "text_scorevalue"));
+		Assert.Equal(zombie.x, Zombies(s).Single().x);
+
+		var grave = OtherGrave(zombie.x);
+		Drag(s, zombie.x, zombie.y, grave.x, grave.y + 10);
+		Assert.Equal("$100", Text(s, "text_scorevalue"));
+		Assert.Contains(Zombies(s), z => z.x == grave.x && z.sprite == "casket");
+		Assert.Equal(GraveState.CLOSED, StationManager.GetInstance()._stationList.Single(st => st.GetScreenPosition().x == grave.x)._graveState);
+
+		// The night clock ends the level; the summary adds the consolation cash and the success is saved.
+		WaitForSummary(s, 70);
+		Assert.Equal("$200", Text(s, "text_totalvalue"));
+		s.Run("click 666 154");
+		Assert.True(s.WaitForScene("MapScene", 5));
+		Assert.Equal(200, PlayerDataManager.GetInstance().GetActiveProfile().GetScore(1, 5));
+		Assert.Empty(s.Errors);
+	}
+
+	[Fact]
+	public void WhackPatternFromMap_OnlyTheNextZombieOfThePatternCounts()
+	{
+		using PlayerSession s = new PlayerSession(SaveBefore(2, "16"));
+		PlayGraveyardLevel(s, 2, "WhackPatternScene");
+		s.Run("wait 5");
+		int[] pattern = WhackPatternManager.GetInstance().whackZombiePattern;
+		Assert.Equal(3, pattern.Length);
+		Assert.StartsWith("z" + pattern[0], Line(s, "zombie1").Split("sprite=")[1]);
+
+		// The two zombies out now are of kinds 1 and 2 (the queue's first two); the one the pattern does
+		// not want next is put back first and is not ticked.
+		List<Zombie> outside = ZombieManager.GetInstance()._zombieList.Take(2).ToList();
+		Zombie wrong = outside.First(z => z.GetId() != pattern[0]);
+		Zombie right = outside.First(z => z.GetId() == pattern[0]);
+		float wx = wrong._station.GetScreenPosition().x, rx = right._station.GetScreenPosition().x;
+		var wrongPoint = Zombies(s).Single(z => z.x == wx);
+		var rightPoint = Zombies(s).Single(z => z.x == rx);
+		var graves = Graves.Where(g => g.x != wx && g.x != rx).ToArray();
+
+		Drag(s, wrongPoint.x, wrongPoint.y, graves[0].x, graves[0].y + 10);
+		Assert.Null(Line(s, "correct1"));
+		Drag(s, rightPoint.x, rightPoint.y, graves[1].x, graves[1].y + 10);
+		Assert.NotNull(Line(s, "correct1"));
+		Assert.Null(Line(s, "correct2"));
+		Assert.Empty(s.Errors);
+	}
+
+	[Fact]
+	public void StoneDefenseFromMap_AClickFiresAStoneThatBringsAZombieDown_HouseLosingAllLifeEndsTheLevel()
+	{
+		using PlayerSession s = new PlayerSession(SaveBefore(3, "15"));
+		PlayGraveyardLevel(s, 3, "StoneDefenseScene");
+		Assert.Equal("x30", Text(s, "text_shots"));
+		var zombie = Assert.Single(Zombies(s));
+		s.Run(FormattableString.Invariant($"click {zombie.x} {zombie.y - 30}\nwait 1"));
+		Assert.Equal("x29", Text(s, "text_shots"));
+		Assert.Equal("$100", Text(s, "text_scorevalue"));
+		Assert.Equal(ZombieStateType.FINISHED, ZombieManager.GetInstance()._zombieList[0]._state);
+
+		// The other five land on the house, one life each: at none left the level ends with the cash gone.
+		WaitForSummary(s, 40);
+		Assert.Equal(5, ZombieManager.GetInstance().CountEscapedZombies());
+		Assert.Equal("$100", Text(s, "text_totalvalue"));
+		s.Run("click 666 154");
+		Assert.True(s.WaitForScene("MapScene", 5));
+		Assert.Equal(1000, PlayerDataManager.GetInstance().GetActiveProfile().GetScore(3, 4));
+		Assert.Equal(0, PlayerDataManager.GetInstance().GetActiveProfile().GetScore(3, 5));
+		Assert.Empty(s.Errors);
+	}
+
+	[Fact]
+	public void RailDefenseFromMap_AClickStopsAZombie_TheLevelEndsWhenAllAreStoppedOrThrough()
+	{
+		using PlayerSession s = new PlayerSession(SaveBefore(4, "37"));
+		PlayGraveyardLevel(s, 4, "RailDefenseScene");
+		Assert.NotNull(Line(s, "cart"));
+		var zombie = Assert.Single(Zombies(s));
+		s.Run(FormattableString.Invariant($"click {zombie.x + 2} {zombie.y - 6}"));
+		Assert.Equal("$100", Text(s, "text_scorevalue"));
+		Assert.Empty(Zombies(s));
+
+		// The other two walk to the cart and get through; then no zombie is left and the level ends.
+		WaitForSummary(s, 30);
+		Assert.Equal(2, ZombieManager.GetInstance().CountEscapedZombies());
+		Assert.Equal("$200", Text(s, "text_totalvalue"));
+		Assert.Empty(s.Errors);
+	}
+
+	[Fact]
+	public void PuzzleFromMap_AWrongPairTurnsBack_FindingEveryPairEndsTheLevelEarly()
+	{
+		using PlayerSession s = new PlayerSession(SaveBefore(5, "36"));
+		PlayGraveyardLevel(s, 5, "PuzzleScene");
+		string Piece(int i) => Line(s, "piece" + i).Split("sprite=")[1].Split(' ')[0];
+		string At(int i) => Line(s, "piece" + i).Split('(')[1].Split(')')[0].Replace(",", "");
+
+		// Turn the pieces over two at a time to learn them; a pair that does not match turns back.
+		Dictionary<int, string> seen = new Dictionary<int, string>();
+		for (int i = 1; i <= 12; i += 2)
+		{
+			s.Run("click " + At(i) + "\nclick " + At(i + 1));
+			seen[i] = Piece(i);
+			seen[i + 1] = Piece(i + 1);
+			if (seen[i] != seen[i + 1])
+			{
+				s.Run("wait 1.2");
+				Assert.Equal("piece_back", Piece(i));
+			}
+		}
+		Assert.Equal(6, seen.Values.Distinct().Count());
+		foreach (var pair in seen.Where(p => Piece(p.Key) == "piece_back").GroupBy(p => p.Value))
+			s.Run("click " + At(pair.First().Key) + "\nclick " + At(pair.Last().Key));
+
+		WaitForSummary(s, 5);
+		Assert.Equal("$700", Text(s, "text_totalvalue"));
+		Assert.Empty(s.Errors);
+	}
+}
+public class GraveDev
+{
+	readonly Xunit.Abstractions.ITestOutputHelper _out;
+	public GraveDev(Xunit.Abstractions.ITestOutputHelper o) { _out = o; }
+	[Fact]
+	public void Dev()
+	{
+		int town = int.Parse(Environment.GetEnvironmentVariable("GTOWN") ?? "3");
+		var m = typeof(GraveyardTests).GetMethod("SaveBefore", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+		using PlayerSession s = new PlayerSession((string)m.Invoke(null, new object[] { town, "" }));
+		Assert.True(s.WaitForScene("MainMenuScene", 60));
+		s.Run("wait 1\nclick 128 576");
+		Assert.True(s.WaitForScene("MapScene", 10));
+		_out.WriteLine(s.Run("wait 1\nshow\n" + (Environment.GetEnvironmentVariable("GCMD") ?? "").Replace(";", "\n")));
+		foreach (Exception e in s.Errors) _out.WriteLine(e.ToString());
+	}
+}

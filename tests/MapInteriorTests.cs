@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// The world map (towns, focused town, compass, starting a level) and the funeral-home level (loading,
+/// play, clock, summary, saved score), played through the host as a user would.
+/// </summary>
+public class MapInteriorTests
+{
+	const string Profile = "Velrivex Games/Grave Mania 2";
+	/// <summary>
+	/// The game quits when another process has its name (one copy at a time); the test host runs as "dotnet" beside
+	/// the test runner, so it takes a name of its own, as the player program does.
+	/// </summary>
+	public MapInteriorTests()
+	{
+		if (File.Exists("/proc/self/comm")) File.WriteAllText("/proc/" + Environment.ProcessId + "/comm", "MapInteriorTest");
+	}
+
+	/// <summary>A save folder holding one NORMAL-mode profile "Tester" with the given scores ("town_levelIndex").</summary>
+	static string SaveWith(params (string key, int value)[] scores)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		string folder = Path.Combine(dir, Profile);
+		Directory.CreateDirectory(folder);
+		File.WriteAllText(Path.Combine(folder, "players.xml"), "<Players active=\"Tester\"><Player name=\"Tester\" /></Players>");
+		string lines = string.Concat(scores.Select(s => "<Score key=\"" + s.key + "\" value=\"" + s.value + "\" />"));
+		// Tutorials 1-3 done, as after the first level, so the later levels open without them.
+		File.WriteAllText(Path.Combine(folder, "profile_Tester.xml"), "<Profile name=\"Tester\" mode=\"NORMAL\" town=\"1\" level=\"0\" money=\"0\" "
+			+ "lastAssistant=\"-1\" lastPart=\"-1\" newPart=\"False\">" + lines
+			+ "<Tutorial id=\"1\" value=\"1\" /><Tutorial id=\"2\" value=\"1\" /><Tutorial id=\"3\" value=\"1\" /></Profile>");
+		return dir;
+	}
+
+	static string Line(PlayerSession s, string name) => s.Show().FirstOrDefault(l => l.StartsWith(name + " "));
+
+	static string Sprite(PlayerSession s, string name)
+	{
+		string line = Line(s, name);
+		return line == null ? null : line.Substring(line.IndexOf("sprite=") + 7).Split(' ')[0];
+	}
+
+	static void ToMap(PlayerSession s)
+	{
+		Assert.True(s.WaitForScene("MainMenuScene", 60));
+		s.Run("wait 1\nclick 128 576");
+		Assert.True(s.WaitForScene("MapScene", 10));
+		s.Run("wait 1");
+	}
+
+	/// <summary>From the map of a profile with level 1 passed: plays level 2 of town 1 up to the play stage.</summary>
+	static void StartSecondLevel(PlayerSession s)
+	{
+		ToMap(s);
+		s.Run("click 128 154\nwait 1\nclick 339 384\nwait 0.5\nclick 339 384");
+		Assert.True(s.WaitForScene("InteriorScene", 10));
+		// Upgrade stage: the tutorial card is skipped, then Play on the upgrade bar.
+		s.Run("wait 4\nclick 723 476\nwait 1\nclick 915 46\nwait 5");
+		Assert.Equal(GameStateType.PLAY, s.Find<InteriorScene>()._gameStateType);
+	}
+
+	static void WaitForSummary(PlayerSession s)
+	{
+		for (int i = 0; i < 90 && Line(s, "text_title") == null; i++) s.Run("wait 5");
+		Assert.Contains("End of the day", Line(s, "text_title"));
+		s.Run("wait 2");
+	}
+
+	[Fact]
+	public void NewUserMapShowsFirstTownOpenAndItsFirstLevelLoadsAfterItsCutscene()
+	{
+		using PlayerSession s = new PlayerSession();
+		Assert.True(s.WaitForScene("MainMenuScene", 60));
+		s.Run("wait 1\ntype Tester\nclick 512 288\nwait 2\nclick 128 576\nwait 2\nclick 512 384\nwait 0.5\nclick 416 144");
+		Assert.True(s.WaitForScene("MapScene", 10));
+		s.Run("wait 1");
+
+		List<string> icons = s.Show().Where(l => l.StartsWith("icon ")).ToList();
+		Assert.Equal(GlobalVariables.LAST_TOWN, icons.Count);
+		Assert.Contains("sprite=town1_unlocked ", icons[0]);
+		Assert.All(icons.Skip(1), l => Assert.Contains("_locked ", l));
+
+		// A click on a locked town does nothing; on town 1 it focuses the town.
+		s.Run("click 282 192\nwait 3");
+		Assert.Null(Line(s, "level_1"));
+		s.Run("click 128 154\nwait 1");
+		Assert.Equal("normal_unlocked", Sprite(s, "level_1"));
+		Assert.Equal("normal_locked", Sprite(s, "level_2"));
+		Assert.Equal("minigame_locked", Sprite(s, "level_6"));
+
+		// A locked level is refused, the open one starts: its start cutscene first.
+		s.Run("click 339 384\nwait 0.5");
+		Assert.Equal("MapScene", s.Scene);
+		s.Run("click 224 384");
+		Assert.True(s.WaitForScene("CutScene", 3));
+		for (int i = 0; i < 600 && s.Scene != "InteriorScene"; i++) s.Run("wait 0.05");
+		// The loading screen shows a piece more each step and goes once the level is in.
+		Assert.Equal("part1", Sprite(s, "part1"));
+		Assert.Null(Line(s, "part10"));
+		s.Run("wait 3");
+		Assert.Null(Line(s, "text_load"));
+		Assert.Contains("text=\"$150\"", Line(s, "text_goalvalue"));
+		Assert.Empty(s.Errors);
+	}
+
+	[Fact]
+	public void PassingScoreOnTheSaveShowsItsMedalAndOpensTheNextLevel()
+	{
+		using PlayerSession s = new PlayerSession(SaveWith(("1_0", 200)));
+		ToMap(s);
+		// Goal 150, expert 300: bronze, on the map marker as on the focused town.
+		Assert.Equal("tiny_nbronze", Sprite(s, "1"));
+		s.Run("click 128 154\nwait 1");
+		Assert.Equal("normal_bronze", Sprite(s, "level_1"));
+		Assert.Equal("normal_unlocked", Sprite(s, "level_2"));
+		Assert.Equal("normal_locked", Sprite(s, "level_3"));
+
+		// The scored level replays its summary from the map; its Play button starts it.
+		s.Run("click 224 384\nwait 2");
+		Assert.Contains("$200", Line(s, "text_totalvalue"));
+		s.Run("click 666 58");
+		Assert.True(s.WaitForScene("InteriorScene", 10));
+	}
+
+	[Fact]
+	public void CompassListsMatchThreeTownsUpToTheHighestUnlocked()
+	{
+		(string, int)[] scores = Enumerable.Range(0, 6).SelectMany(i => new[] { ("1_" + i, 900), ("2_" + i, 900) }).ToArray();
+		using PlayerSession s = new PlayerSession(SaveWith(scores));
+		ToMap(s);
+		Assert.Contains("sprite=town3_unlocked ", s.Show().Where(l => l.StartsWith("icon ")).ElementAt(2));
+		s.Run("click 954 710\nwait 2");
+		Assert.NotNull(Line(s, "button_town3"));
+		Assert.Null(Line(s, "button_town4"));
+		Assert.Contains("Town 3", Line(s, "text_tooltip"));
+		// Where town 4 would be nothing answers; the close button puts the compass away.
+		s.Run("click 662 534\nwait 1");
+		Assert.Contains("Town 3", Line(s, "text_tooltip"));
+		Assert.Equal("MapScene", s.Scene);
+		s.Run("click 819 653\nwait 2");
+		Assert.Null(Line(s, "button_town3"));
+		Assert.Equal("MapScene", s.Scene);
+	}
+
+	[Fact]
+	public void ClockRunsOutUnderTheGoalShowsTheFailedSummaryAndSavesNothing()
+	{
+		using PlayerSession s = new PlayerSession(SaveWith(("1_0", 200)));
+		StartSecondLevel(s);
+		s.Run("wait 95");
+		Assert.NotNull(Line(s, "closed"));
+		WaitForSummary(s);
+		Assert.Equal("icon_failed", Sprite(s, "result"));
+		Assert.Null(Line(s, "button_continue"));
+
+		// Map: back to the map, the level still open and unscored.
+		s.Run("click 358 58");
+		Assert.True(s.WaitForScene("MapScene", 10));
+		Assert.Equal(0, PlayerDataManager.GetInstance().GetActiveProfile().GetScore(1, 1));
+		// The town played from is focused again, the level still open; it can be started again.
+		s.Run("wait 1");
+		Assert.Equal("normal_unlocked", Sprite(s, "level_2"));
+		Assert.Equal("normal_locked", Sprite(s, "level_3"));
+		s.Run("click 339 384\nwait 0.5\nclick 339 384");
+		Assert.True(s.WaitForScene("InteriorScene", 10));
+		Assert.Empty(s.Errors);
+	}
+
+	[Fact]
+	public void ScoreAtTheGoalIsSavedAndTheMapOpensTheNextLevel()
+	{
+		using PlayerSession s = new PlayerSession(SaveWith(("1_0", 200)));
+		StartSecondLevel(s);
+		// The cash the customers pay; level 2's goal is 200.
+		LevelManager.GetInstance().AddScore(200, true);
+		WaitForSummary(s);
+		Assert.Equal("icon_goal", Sprite(s, "result"));
+		s.Run("click 512 58");
+		Assert.True(s.WaitForScene("MapScene", 10));
+		Assert.Equal(200, PlayerDataManager.GetInstance().GetActiveProfile().GetScore(1, 1));
+		Assert.Contains("<Score key=\"1_1\" value=\"200\"", File.ReadAllText(Path.Combine(s.SaveDir, Profile, "profile_Tester.xml")));
+		// Back on the map the town played from is focused again.
+		s.Run("wait 1");
+		Assert.Equal("normal_bronze", Sprite(s, "level_2"));
+		Assert.Equal("normal_unlocked", Sprite(s, "level_3"));
+	}
+
+	[Fact]
+	public void EveryTownHoldsFiveInteriorLevelsAndAGraveyardGameOfEachKind()
+	{
+		using PlayerSession s = new PlayerSession();
+		HashSet<GraveyardType> kinds = new HashSet<GraveyardType>();
+		for (int town = 1; town <= GlobalVariables.LAST_TOWN; town++)
+		{
+			TownData data = LevelDataManager.GetInstance().GetTownData(town);
+			Assert.Equal(6, data._levelList.Length);
+			for (int i = 0; i < 6; i++)
+			{
+				LevelData level = LevelDataManager.GetInstance().GetLevelData(data._levelList[i]);
+				Assert.Equal(i < 5, level._interior);
+				// A level is judged by its queue: the scores on the map are the queue's.
+				LevelQueueData queue = LevelQueueManager.GetInstance().GetLevelQueue(level._queueDataID);
+				Assert.Equal(queue._goalScore, level._goalScore);
+				Assert.True(queue._goalScore < queue._expertScore && queue._expertScore < queue._perfectScore);
+				Assert.NotEmpty(queue._zombieQueue);
+				if (!level._interior) kinds.Add(level._graveyardType);
+			}
+		}
+		Assert.Equal(Enum.GetValues(typeof(GraveyardType)).Length, kinds.Count);
+		for (int town = GlobalVariables.MATCH3_TOWN_START; town <= GlobalVariables.MATCH3_TOWN_END; town++)
+			Assert.NotNull(LevelDataManager.GetInstance().GetTownData(town));
+	}
+
+	[Fact]
+	public void DraggedZombiesStayOnTheFloorAndSnapToFloorWaypoints()
+	{
+		using PlayerSession s = new PlayerSession();
+		LevelWaypointData data = LevelWaypointData.GetInstance();
+		data.Load(1);
+		Assert.False(data.IsWithinDragLimits(500, 700));
+		Assert.Equal(new UnityEngine.Vector2(500, 470), data.GetClosestDragPointWithOffset(500, 700, 50));
+		// The door point is nearest to (512, 600), but a dropped zombie only lands on floor points.
+		int id = Map.GetInstance().NearestWayPoint(512, 600, false, true);
+		Assert.False(data.GetWaypoint(id)._isDoor);
+		Assert.True(data.GetWaypoint(Map.GetInstance().NearestWayPoint(512, 600, true, false))._isDoor);
+	}
+}

@@ -1,0 +1,215 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The upgrade stage before a funeral-home level: stations bought with the saved money after a
+/// confirmation, assistants dragged onto station platforms, and Play.
+/// </summary>
+public class UpgradeTests
+{
+	/// <summary>A save folder holding one profile with money from a played level, the upgrade tutorial seen, and a complete butler.</summary>
+	static string SaveWithProfile(int money)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "upgrade-test-" + System.Guid.NewGuid().ToString("N"));
+		string folder = dir + GlobalVariables.AppDataLocation;
+		Directory.CreateDirectory(folder);
+		File.WriteAllText(Path.Combine(folder, "players.xml"), "<Players active=\"Ann\"><Player name=\"Ann\" /></Players>");
+		File.WriteAllText(Path.Combine(folder, "profile_Ann.xml"),
+			"<Profile name=\"Ann\" mode=\"NORMAL\" town=\"1\" level=\"1\" money=\"" + money + "\" lastAssistant=\"-1\" lastPart=\"-1\" newPart=\"False\">" +
+			"<Score key=\"1_0\" value=\"900\" /><Tutorial id=\"5\" value=\"1\" /><Assistant id=\"1\" parts=\"1,1,1,1,1\" /></Profile>");
+		return dir;
+	}
+
+	/// <summary>The screen point of the first drawn object whose show line starts with the name and holds the text.</summary>
+	static string At(PlayerSession s, string name, string text = "")
+	{
+		string line = s.Show().First(l => l.StartsWith(name + " (") && l.Contains(text));
+		return line.Substring(line.IndexOf('(') + 1, line.IndexOf(')') - line.IndexOf('(') - 1).Replace(",", "");
+	}
+
+	/// <summary>As a player: past the intro, Play in the main menu, town 1 on the map, its second level twice.</summary>
+	static void EnterUpgradeStage(PlayerSession s)
+	{
+		s.Run("wait 3\nkey Escape\nwait 2\nclick 512 384");
+		Assert.True(s.WaitForScene("MainMenuScene", 60));
+		s.Run("click " + At(s, "button_play"));
+		Assert.True(s.WaitForScene("MapScene", 10));
+		s.Run("click " + At(s, "icon", "town1_") + "\nwait 3");
+		string level = At(s, "level_2");
+		s.Run("click " + level + "\nwait 1\nclick " + level);
+		Assert.True(s.WaitForScene("InteriorScene", 10));
+		s.Run("wait 3");
+		Assert.Equal(GameStateType.UPGRADE, s.Find<InteriorScene>()._gameStateType);
+	}
+
+	static string Click(Vector2 p)
+	{
+		return "click " + p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
+	}
+
+	static Button WindowButton(UI_Type window, string name)
+	{
+		return UIManager.GetInstance().GetWindow(window)._buttons[name];
+	}
+
+	static int Money()
+	{
+		return PlayerDataManager.GetInstance().GetActiveProfile()._money;
+	}
+
+	static string Line(PlayerSession s, string start)
+	{
+		return s.Show().FirstOrDefault(l => l.StartsWith(start));
+	}
+
+	[Fact]
+	public void UpgradeScreenShowsMoneyAndAffordableStations()
+	{
+		using PlayerSession s = new PlayerSession(SaveWithProfile(5000));
+		EnterUpgradeStage(s);
+		Assert.Contains("text=\"$5,000\"", Line(s, "text_cash "));
+		Assert.Contains(s.Show(), l => l.StartsWith("upgrade_arrow "));
+		Assert.NotNull(Line(s, "button_continue "));
+		Assert.Empty(s.Errors);
+	}
+
+	[Fact]
+	public void BuyingStationUpgradeAsksFirstThenTakesPriceAndShowsNewLevel()
+	{
+		using PlayerSession s = new PlayerSession(SaveWithProfile(5000));
+		EnterUpgradeStage(s);
+		Station st = StationManager.GetInstance().GetStation(4, 0);
+		int cost = st.GetStationUpgradeData()._cost;
+
+		s.Run(Click(st.GetScreenPosition()) + "\nwait 2");
+		Assert.Contains("text=\"" + cost.ToString("$#,0") + "\"", Line(s, "text_cost "));
+		Assert.Equal(5000, Money());
+
+		Button buy = WindowButton(UI_Type.UPGRADE_CONFIRMATION, "button_buy");
+		s.Run(Click(buy.GetAbsolutePosition()) + "\nwait 2");
+		Assert.Equal(5000 - cost, Money());
+		Assert.Equal(2, st._dataSaved._upgradeLevel);
+		Assert.Contains(s.Show(), l => l.Contains("sprite=station4_2"));
+		Assert.Contains("text=\"" + (5000 - cost).ToString("$#,0") + "\"", Line(s, "text_cash "));
+	}
+
+	[Fact]
+	public void StationUpgradeIsRefusedWithTooLittleMoney()
+	{
+		using PlayerSession s = new PlayerSession(SaveWithProfile(100));
+		EnterUpgradeStage(s);
+		Station st = StationManager.GetInstance().GetStation(4, 0);
+		Assert.False(st.IsUpgradeAffordable());
+
+		s.Run("move " + Click(st.GetScreenPosition()).Substring(6));
+		Assert.NotNull(Line(s, "insufficient "));
+		s.Run(Click(st.GetScreenPosition()) + "\nwait 2");
+		Button buy = WindowButton(UI_Type.UPGRADE_CONFIRMATION, "button_buy");
+		s.Run(Click(buy.GetAbsolutePosition()) + "\nwait 2");
+		Assert.Equal(100, Money());
+		Assert.Equal(1, st._dataSaved._upgradeLevel);
+	}
+
+	[Fact]
+	public void AssistantDraggedOntoStationStaysAssignedInTheLevelAndAfterRestart()
+	{
+		string dir = SaveWithProfile(5000);
+		Vector3 platform;
+		using (PlayerSession s = new PlayerSession(dir))
+		{
+			EnterUpgradeStage(s);
+			Button open = WindowButton(UI_Type.UPGRADE_HUD, "button_assistants");
+			s.Run(Click(open.GetAbsolutePosition()) + "\nwait 2");
+			Vector2 butler = s.FindAll<Button>().First(b => b.name == "button_asst" && b.gameObject.active).GetAbsolutePosition();
+			Station st = StationManager.GetInstance().GetStation(4, 0);
+			AssistantPlatform onStation = AssistantManager.GetInstance().GetPlatform(st);
+			platform = onStation.transform.position;
+			Vector2 target = onStation.GetComponentInChildren<GMSprite>().GetAbsolutePosition();
+			string at = target.x.ToString(CultureInfo.InvariantCulture) + " " + target.y.ToString(CultureInfo.InvariantCulture);
+			s.Run("down " + Click(butler).Substring(6) + "\nmove " + at + "\nup " + at + "\nwait 1");
+			Assert.Equal(4, AssistantManager.GetInstance().GetAssistantById(1)._stationID);
+
+			// Play: the level loads with the butler still on its station.
+			Button play = WindowButton(UI_Type.UPGRADE_HUD, "button_continue");
+			s.Run(Click(play.GetAbsolutePosition()) + "\nwait 3");
+			Assert.NotEqual(GameStateType.UPGRADE, s.Find<InteriorScene>()._gameStateType);
+			Assert.Same(AssistantManager.GetInstance().GetAssistantById(1), AssistantManager.GetInstance().GetAssistantOnStation(4, 0));
+		}
+		using (PlayerSession s = new PlayerSession(dir))
+		{
+			EnterUpgradeStage(s);
+			Assistant butler = AssistantManager.GetInstance().GetAssistantOnStation(4, 0);
+			Assert.NotNull(butler);
+			Vector3 at = butler._gameObject.transform.position;
+			Assert.Equal(platform.x, at.x, 3);
+			Assert.Equal(platform.y, at.y, 3);
+		}
+		Directory.Delete(dir, true);
+	}
+
+	[Fact]
+	public void PlayStartsTheLevel()
+	{
+		using PlayerSession s = new PlayerSession(SaveWithProfile(5000));
+		EnterUpgradeStage(s);
+		Button play = WindowButton(UI_Type.UPGRADE_HUD, "button_continue");
+		s.Run(Click(play.GetAbsolutePosition()) + "\nwait 8");
+		Assert.Equal(GameStateType.PLAY, s.Find<InteriorScene>()._gameStateType);
+		Assert.Null(UIManager.GetInstance().GetWindow(UI_Type.ASSISTANT_WINDOW));
+	}
+
+	[Fact]
+	public void AssistantUpgradeTakesItsPriceOnceAndStopsAtTheLastLevel()
+	{
+		using PlayerSession s = new PlayerSession(SaveWithProfile(2500));
+		EnterUpgradeStage(s);
+		Assistant butler = AssistantManager.GetInstance().GetAssistantById(1);
+		int cost = UpgradeManager.GetInstance().GetAssistantData(1)._cost;
+		butler.UpgradeAssistant();
+		Assert.Equal(2, butler._level);
+		Assert.Equal(2500 - cost, Money());
+		Assert.False(butler.IsUpgradeable());
+		// At the last level the price shown stays the last one and nothing more is taken.
+		Assert.Equal(cost, UpgradeManager.GetInstance().GetAssistantData(1)._cost);
+		butler.UpgradeAssistant();
+		Assert.Equal(2500 - cost, Money());
+	}
+
+	[Fact]
+	public void AssistantUpgradeIsRefusedWithTooLittleMoney()
+	{
+		using PlayerSession s = new PlayerSession(SaveWithProfile(100));
+		EnterUpgradeStage(s);
+		Assistant butler = AssistantManager.GetInstance().GetAssistantById(1);
+		butler.UpgradeAssistant();
+		Assert.Equal(1, butler._level);
+		Assert.Equal(100, Money());
+	}
+
+	[Fact]
+	public void PlatformGlowSwingsBetweenItsBoundsAndRestsAtThePeak()
+	{
+		using PlayerSession s = new PlayerSession();
+		Cycler cycler = new GameObject("glow").AddComponent<Cycler>();
+		cycler.SetValues(1f, 0.1f, 1f, 0.25f);
+		cycler.SetSpeed(0.9f);
+		cycler.StartCycle();
+		float low = 1f;
+		for (int i = 0; i < 9; i++)
+		{
+			s.Run("wait 0.1");
+			low = Mathf.Min(low, cycler.GetValue());
+		}
+		Assert.InRange(low, 0.1f, 0.15f);
+		s.Run("wait 0.05");
+		Assert.Equal(1f, cycler.GetValue(), 3);
+		s.Run("wait 0.15");
+		Assert.Equal(1f, cycler.GetValue(), 3);
+		cycler.Stop();
+		s.Run("wait 0.3");
+		Assert.Equal(1f, cycler.GetValue(), 3);
+	}
+}
