@@ -76,7 +76,16 @@ public class Host
 	{
 		string[] p = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 		string arg = p.Length > 1 ? p[1] : "";
-		switch (p.Length == 0 ? "" : p[0].ToLowerInvariant())
+		try { Run(p.Length == 0 ? "" : p[0].ToLowerInvariant(), arg, line); }
+		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Print("Bad arguments: " + line); }
+		string printed = _output.ToString();
+		_output.Clear();
+		return printed;
+	}
+
+	void Run(string command, string arg, string line)
+	{
+		switch (command)
 		{
 			case "": case "#": break;
 			case "click": Mouse(arg, 0, true); Frames(1); Mouse(arg, 0, false); Frames(1); break;
@@ -102,12 +111,9 @@ public class Host
 			case "scene": Print(Application.loadedLevelName); break;
 			case "load": Application.LoadLevel(arg.Trim()); Frames(1); break;
 			case "show": foreach (string s in Show()) Print(s); break;
-			case "quit": Runtime.QuitRequested = true; break;
+			case "quit": Application.Quit(); break;
 			default: if (!line.TrimStart().StartsWith("#")) Print("Unknown command: " + line); break;
 		}
-		string printed = _output.ToString();
-		_output.Clear();
-		return printed;
 	}
 
 	static void Mouse(string arg, int button, bool? pressed)

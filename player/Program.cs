@@ -15,6 +15,7 @@ public static class Program
 		Host host = new Host(echo: Console.WriteLine);
 		string line;
 		while (!host.Quit && (line = Console.ReadLine()) != null) host.Execute(line);
+		if (!host.Quit) host.Execute("quit");
 		return 0;
 	}
 }

@@ -126,11 +126,7 @@ public class AchievementManager
     public List<int> GetProgress(string id)
     {
         Dictionary<string, List<int>> saved = PlayerDataManager.GetInstance().GetActiveProfile()._achievements;
-        if (!saved.ContainsKey(id))
-        {
-            saved.Add(id, new List<int>());
-        }
-        return saved[id];
+        return saved.ContainsKey(id) ? saved[id] : new List<int>();
     }
 
     /// <summary>
@@ -138,7 +134,12 @@ public class AchievementManager
     /// </summary>
     private void Count(Achievement achievement, int value)
     {
-        List<int> progress = GetProgress(achievement._ID);
+        Dictionary<string, List<int>> saved = PlayerDataManager.GetInstance().GetActiveProfile()._achievements;
+        if (!saved.ContainsKey(achievement._ID))
+        {
+            saved.Add(achievement._ID, new List<int>());
+        }
+        List<int> progress = saved[achievement._ID];
         if (progress.Count >= achievement._count || progress.Contains(value))
         {
             return;

@@ -1,7 +1,7 @@
 /// <summary>
-/// Loading of a funeral-home level: one step a frame under the loading screen (level data and
-/// stations when no upgrade stage loaded them, the main character, the customers, the windows, the
-/// microgames and power-ups, the side quest and tutorials), then the finished event.
+/// Loading of a funeral-home level: one step a frame under the loading screen (level data, stations
+/// and main character when no upgrade stage loaded them, the assistants, the customers, the windows,
+/// the microgames and power-ups, the side quest and tutorials), then the finished event.
 /// </summary>
 public class LoadState : GameState
 {
@@ -33,6 +33,7 @@ public class LoadState : GameState
 			{
 				LevelManager.GetInstance().LoadCurrentLevelData();
 				StationManager.GetInstance().LoadStations();
+				Singleton.GetInstance()._mainCharacter = new MainCharacter();
 			}
 			else
 			{
@@ -41,7 +42,6 @@ public class LoadState : GameState
 			}
 			break;
 		case 2:
-			Singleton.GetInstance()._mainCharacter = new MainCharacter();
 			AssistantManager.GetInstance().LoadAssistants();
 			break;
 		case 3:
@@ -65,9 +65,11 @@ public class LoadState : GameState
 			PowerUpManager.GetInstance().LoadPowerUps();
 			break;
 		case 7:
+			// The notices first: Initialize drops any made before, and the side quest adds its own.
+			NotificationManager.GetInstance().Initialize();
+			NotificationManager.GetInstance().CreateNotifications();
 			SideQuestManager.GetInstance().Initialize();
 			SideQuestManager.GetInstance().Prepare();
-			NotificationManager.GetInstance().Initialize();
 			break;
 		case 8:
 			TutorialManager.GetInstance().PrepareTutorial();

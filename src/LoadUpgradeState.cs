@@ -1,6 +1,7 @@
 /// <summary>
 /// Loading before the upgrade stage of a funeral-home level: one step a frame under the loading
-/// screen (level data, the stations, the upgrade windows, the assistants), then the finished event.
+/// screen (level data, the stations and the main character, the upgrade windows, the assistants), then
+/// the finished event.
 /// </summary>
 public class LoadUpgradeState : GameState
 {
@@ -28,6 +29,7 @@ public class LoadUpgradeState : GameState
 			break;
 		case 2:
 			StationManager.GetInstance().LoadStations();
+			Singleton.GetInstance()._mainCharacter = new MainCharacter();
 			break;
 		case 3:
 			UIManager.GetInstance().AddWindow(new UpgradeHud());

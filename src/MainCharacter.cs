@@ -144,11 +144,11 @@ public class MainCharacter : Character
     //--------------------------------------------------------------------
 
     /// <summary>
-    /// Walks to a zombie that cannot be carried and whacks it on arrival.
+    /// Walks to a zombie on the move and whacks it on arrival.
     /// </summary>
     public void AttackZombie(Zombie z)
     {
-        if(_moveEntity._checkDoor || z.IsOutOfFuneraria())
+        if(_moveEntity._checkDoor || z.IsOutOfFuneraria() || !z.IsWalking())
         {
             return;
         }

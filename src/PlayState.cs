@@ -47,7 +47,7 @@ public class PlayState : GameState
 		{
 			return true;
 		}
-		return false;
+		return StationManager.GetInstance().MouseDown(x, y);
 	}
 	
 	public override void MouseMove(float x, float y)
@@ -59,6 +59,7 @@ public class PlayState : GameState
 		PowerUpManager.GetInstance().MouseMove(x, y);
 		SideQuestManager.GetInstance().MouseMove(x, y);
 		ZombieManager.GetInstance().MouseMove(x, y);
+		StationManager.GetInstance().MouseMove(x, y);
 	}
 	
 	public override bool MouseUp(float x, float y)
@@ -79,13 +80,6 @@ public class PlayState : GameState
 		{
 			return true;
 		}
-		
-		// A click on a station queues it for the main character.
-		Station st = StationManager.GetInstance().GetHitStation(x, y);
-		if(st != null)
-		{
-			return Singleton.GetInstance()._mainCharacter.AddTask(st);
-		}
-		return false;
+		return StationManager.GetInstance().MouseUp(x, y);
 	}
 }

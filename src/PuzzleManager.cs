@@ -85,14 +85,9 @@ public class PuzzleManager
 		}
 	}
 
-	public int GetPairCount()
+	private int GetPairCount()
 	{
 		return _pieces.Count / 2;
-	}
-
-	public int GetMatchCount()
-	{
-		return _matchCount;
 	}
 
 	/// <summary>

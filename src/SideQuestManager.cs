@@ -181,6 +181,7 @@ public class SideQuestManager
 
     public void StationCleaned(Station st)
     {
+        TutorialManager.GetInstance().UpdateCleaningTutorial();
         if (!_hasSideQuest)
         {
             return;
@@ -198,6 +199,7 @@ public class SideQuestManager
 
     public void StationRepaired(Station st)
     {
+        ProcessTutorial();
         if (!_hasSideQuest)
         {
             return;

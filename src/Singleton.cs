@@ -18,7 +18,6 @@ public class Singleton
 	private Singleton()
 	{
 		_prefabManager = PrefabManager.GetInstance();
-		SinglesReset();
 	}
 
 	private static Singleton SINGLE_INSTANCE = null;
@@ -46,6 +45,8 @@ public class Singleton
 		_microgameTimers.Clear();
 		_pauseCount = 0;
 		_microgamePaused = false;
+		// The next scene pushes its own input layers.
+		InputManager.GetInstance().ClearLayer();
 	}
 
 	/// <summary>

@@ -1,10 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-/*
-    Plays a Spriter animation: one tk2d sprite child per sprite slot, set each frame from the
-    frame data that SpriterAnimationManager loaded. Update must be called every frame.
-*/
+/// <summary>
+/// Plays a Spriter animation: one tk2d sprite child per sprite slot, set each frame from the frame
+/// data that SpriterAnimationManager loaded. Update must be called every frame.
+/// </summary>
 public class SpriterAnimatedSprite
 {
     public delegate void AnimationEndEvent();

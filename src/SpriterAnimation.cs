@@ -1,10 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-/*
-    One loaded Spriter character: its hotspots, named animations, frames and hit box.
-    SpriterAnimationManager fills it from Data/CharacterData and caches it by _name.
-*/
+/// <summary>
+/// One loaded Spriter character: its hotspots, named animations, frames and hit box.
+/// SpriterAnimationManager fills it from Data/CharacterData and caches it by _name.
+/// </summary>
 public class SpriterAnimation
 {
     public string _name;

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
-/*
-    One named animation of a Spriter character: the frames it shows, in order.
-*/
+/// <summary>
+/// One named animation of a Spriter character: the frames it shows, in order.
+/// </summary>
 public class SpriterAnimationData
 {
     public string _animName;

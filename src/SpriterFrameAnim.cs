@@ -1,6 +1,6 @@
-/*
-    One step of a Spriter animation: the frame shown and for how long, in seconds.
-*/
+/// <summary>
+/// One step of a Spriter animation: the frame shown and for how long, in seconds.
+/// </summary>
 public class SpriterFrameAnim
 {
     public string _frameName;

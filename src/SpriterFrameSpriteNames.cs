@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-/*
-    Maps the image names of a Spriter file to the sprite IDs and pixel sizes of one tk2d collection.
-*/
+/// <summary>
+/// Maps the image names of a Spriter file to the sprite IDs and pixel sizes of one tk2d collection.
+/// </summary>
 public class SpriterFrameSpriteNames
 {
     public string _collection;

@@ -299,6 +299,20 @@ public class Station
             assistant.StopWork();
         }
 
+        // Tutorial 2 follows its corpse through these three stations.
+        if(_type == StationType.CHEMICALZ)
+        {
+            TutorialManager.GetInstance().UdpateZombieTutorial(TutorialZombieTriggers.FINISHED_CHEMICALZ);
+        }
+        else if(_type == StationType.BONEFIX)
+        {
+            TutorialManager.GetInstance().UdpateZombieTutorial(TutorialZombieTriggers.FINISHED_BONEFIX);
+        }
+        else if(_type == StationType.CASKET)
+        {
+            TutorialManager.GetInstance().UdpateZombieTutorial(TutorialZombieTriggers.FINISHED_CASKET);
+        }
+
         if(_zombie != null)
         {
             _zombie.ActivityFinished(happy);

@@ -67,7 +67,8 @@ public class StationManager
                     new Vector2(GetFloat(st, "x"), GetFloat(st, "y")),
                     new Vector2(GetFloat(st, "w"), GetFloat(st, "h")),
                     GetFloat(st, "time"),
-                    int.Parse(st.Attributes.GetNamedItem("level").Value),
+                    UpgradeManager.GetInstance().GetStationLevel(int.Parse(st.Attributes.GetNamedItem("id").Value),
+                        int.Parse(st.Attributes.GetNamedItem("number").Value), int.Parse(st.Attributes.GetNamedItem("level").Value)),
                     _stationList.Count);
                 _stationList.Add(station);
                 _hasFreezer = _hasFreezer || station.IsFreezer();
@@ -128,7 +129,12 @@ public class StationManager
         {
             return false;
         }
-        return Singleton.GetInstance()._mainCharacter.AddTask(st);
+        bool added = Singleton.GetInstance()._mainCharacter.AddTask(st);
+        if(added)
+        {
+            TutorialManager.GetInstance().UpdateQueueTutorial();
+        }
+        return added;
     }
 
     //--------------------------------------------------------------------

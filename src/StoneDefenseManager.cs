@@ -4,8 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// Rules of the stone defense: zombies from the level's queue come down on parachutes toward the
 /// house; a click fires the slingshot along the line to the click, a stone that meets a zombie's
-/// parachute takes off its life, and a shot-down zombie crashes and pays. Each throw uses one shot
-/// of the counter; a zombie reaching the house costs a life.
+/// parachute takes off its life, and a shot-down zombie crashes, pays and leaves a crate of power
+/// stones. Each throw uses one shot of the counter; a zombie reaching the house costs a life.
 /// </summary>
 public class StoneDefenseManager
 {
@@ -63,12 +63,18 @@ public class StoneDefenseManager
 	}
 
 	/// <summary>
-	/// The power stones of a crate: the next throws use this type.
+	/// The crate a shot-down zombie leaves: opening it gives power stones of a random kind for the
+	/// throws that follow.
 	/// </summary>
-	public void SetPowerBullet(PowerBulletType type)
+	public bool OpenCrate(float x, float y)
 	{
-		_powerBulletType = type;
-		_slingShotUI.UpdateUIAsset(type);
+		if (!ZombieManager.GetInstance()._powerUpCrate.MouseDown(x, y))
+		{
+			return false;
+		}
+		_powerBulletType = (PowerBulletType)Random.Range((int)PowerBulletType.DUAL, (int)PowerBulletType.SCATTER + 1);
+		_slingShotUI.UpdateUIAsset(_powerBulletType);
+		return true;
 	}
 
 	/// <summary>
@@ -195,6 +201,7 @@ public class StoneDefenseManager
 		zombie.EmptyHealthBar();
 		zombie.SetState(ZombieStateType.FINISHED);
 		LevelManager.GetInstance().AddScore(zombie._data._pay, true);
+		ZombieManager.GetInstance().ShowMysteryCrate(zombie);
 	}
 
 	public void Destroy()

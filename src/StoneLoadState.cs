@@ -37,6 +37,7 @@ public class StoneLoadState : GameState
 		case 3:
 			StationManager.GetInstance().LoadStations();
 			ZombieManager.GetInstance().LoadZombies();
+			ZombieManager.GetInstance().CreatePowerUps();
 			StoneDefenseManager.GetInstance().Load();
 			break;
 		default:

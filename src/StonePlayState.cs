@@ -1,6 +1,6 @@
 /// <summary>
-/// Play of the stone defense: the HUD clock runs, the zombies come down, clicks fire the
-/// slingshot, and the level ends when every zombie is down or gone.
+/// Play of the stone defense: the HUD clock runs, the zombies come down, clicks open crates or
+/// fire the slingshot, and the level ends when every zombie is down or gone.
 /// </summary>
 public class StonePlayState : GameState
 {
@@ -25,6 +25,6 @@ public class StonePlayState : GameState
 
 	public override bool MouseDown(float x, float y)
 	{
-		return StoneDefenseManager.GetInstance().Fire(x, y);
+		return StoneDefenseManager.GetInstance().OpenCrate(x, y) || StoneDefenseManager.GetInstance().Fire(x, y);
 	}
 }

@@ -1,8 +1,7 @@
 /// <summary>
 /// Upgrade stage of a funeral-home level: the upgrade bar shows the player's cash, arrows mark the
-/// stations the cash pays for, hovering a station describes its next level and clicking it opens
-/// the purchase window; the assistants can be moved between platforms. The bar's Continue ends the
-/// stage through its hide event.
+/// stations the cash pays for, clicks go to the assistants and to the stations and main character
+/// to upgrade. The bar's Continue ends the stage through its hide event.
 /// </summary>
 public class UpgradeState : GameState
 {
@@ -29,23 +28,13 @@ public class UpgradeState : GameState
 		{
 			return true;
 		}
-		return StationManager.GetInstance().GetHitStation(x, y) != null;
+		return StationManager.GetInstance().UpgradeMouseDown(x, y);
 	}
 	
 	public override void MouseMove(float x, float y)
 	{
 		AssistantManager.GetInstance().MouseMove(x, y);
-		Station st = StationManager.GetInstance().GetHitStation(x, y);
-		UpgradeHoverWindow hover = (UpgradeHoverWindow)UIManager.GetInstance().GetWindow(UI_Type.UPGRADE_HOVER);
-		if(st != null)
-		{
-			hover.Setup(st);
-			hover.Show();
-		}
-		else
-		{
-			hover.HideStationManager();
-		}
+		StationManager.GetInstance().UpgradeMouseMove(x, y);
 	}
 	
 	public override bool MouseUp(float x, float y)
@@ -54,18 +43,6 @@ public class UpgradeState : GameState
 		{
 			return true;
 		}
-		Station st = StationManager.GetInstance().GetHitStation(x, y);
-		if(st == null)
-		{
-			return false;
-		}
-		
-		StationManager.GetInstance().ResetUpgradeStationTexture();
-		StationManager.GetInstance()._upgradeStation = st;
-		st.SetFocus(true);
-		UpgradeConfirmWindow confirm = (UpgradeConfirmWindow)UIManager.GetInstance().GetWindow(UI_Type.UPGRADE_CONFIRMATION);
-		confirm.Setup(st);
-		confirm.Show();
-		return true;
+		return StationManager.GetInstance().UpgradeMouseUp(x, y);
 	}
 }

@@ -51,11 +51,6 @@ public class WhackPatternManager
 		_nextIndex = 0;
 	}
 
-	public int GetNextZombieId()
-	{
-		return whackZombiePattern[_nextIndex];
-	}
-
 	/// <summary>
 	/// A zombie put back in a grave: the next kind of the pattern is ticked on the HUD, any other
 	/// kind does not count. Returns whether it counted.

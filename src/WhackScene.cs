@@ -142,6 +142,8 @@ public class WhackScene : MonoBehaviour, InputHandler {
 
 	private void OnDisable(){
 		AppManager.GetInstance().StopAllSounds();
+		// The layers pushed for this scene go with it, so a replay of the level takes input anew.
+		InputManager.GetInstance().ClearLayer();
 		_inputManager = null;
 		_background.Destroy();
 		_background = null;

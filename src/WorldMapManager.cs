@@ -35,6 +35,11 @@ public class WorldMapManager : MonoBehaviour, InputHandler
 	private GMSprite _hoverEffect;
 	private GMSprite _hoverGraveyardEffect;
 	
+	/// <summary>
+	/// The summary replayed from the map, while it is open.
+	/// </summary>
+	private Window _replaySummary;
+	
 	private int _currentTown;
 	private int _travelTown = -1;
 	private bool _compassOpen;
@@ -172,6 +177,13 @@ public class WorldMapManager : MonoBehaviour, InputHandler
 		
 		FunerariaSummary summary = (FunerariaSummary)UIManager.GetInstance().GetWindow(UI_Type.FUNERARIA_SUMMARY);
 		summary.Update();
+		
+		// Back on a replayed summary uncovers the map again.
+		if(_replaySummary != null && _replaySummary._state == WindowState.HIDDEN)
+		{
+			_replaySummary = null;
+			UIManager.GetInstance().HideBlackFade();
+		}
 	}
 	
 	// -- towns --
@@ -267,7 +279,6 @@ public class WorldMapManager : MonoBehaviour, InputHandler
 		int levelIndex = _focusedTown._selectedLevel - 1;
 		levelManager.SetTown(townID);
 		levelManager.SetLevel(_focusedTown._townData._levelList[levelIndex]);
-		levelManager.SnycVariables();
 		
 		int score = PlayerDataManager.GetInstance().GetActiveProfile().GetScore(townID, levelIndex);
 		if(score <= 0)
@@ -281,11 +292,13 @@ public class WorldMapManager : MonoBehaviour, InputHandler
 		{
 			FunerariaSummary summary = (FunerariaSummary)UIManager.GetInstance().GetWindow(UI_Type.FUNERARIA_SUMMARY);
 			summary.ShowInMap(score, townID, levelIndex);
+			_replaySummary = summary;
 		}
 		else
 		{
 			GraveSummary summary = (GraveSummary)UIManager.GetInstance().GetWindow(UI_Type.GRAVE_SUMMARY);
 			summary.ShowInMap(score);
+			_replaySummary = summary;
 		}
 	}
 	

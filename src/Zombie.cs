@@ -320,7 +320,6 @@ public class Zombie : Character
         {
             _leaving = false;
             Hide();
-            ZombieManager.GetInstance().CheckAllZombieLeft();
         }
     }
 
@@ -525,6 +524,7 @@ public class Zombie : Character
     /// </summary>
     public void BonnieWhackedZombie(int value)
     {
+        TutorialManager.GetInstance().UpdateWhackTutorial(TutorialZombieTriggers.ZOMBIE_WHACKED);
         _health = Mathf.Max(0, _health - value);
         if(_healthBar != null)
         {

@@ -764,6 +764,7 @@ public class ZombieManager
             }
 
             _heldZombie._patienceHalo.FreezeHalo();
+            TutorialManager.GetInstance().UdpateZombieTutorial(TutorialZombieTriggers.MOVED_TO_TRASH);
 
             _heldZombie = null;
             return true;

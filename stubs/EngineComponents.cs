@@ -9,10 +9,6 @@ namespace UnityEngine
 	{
 		public int width = 64, height = 64;
 	}
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
 
 	public class Material : Object
 	{
@@ -64,14 +60,10 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		public bool useWorldSpace = true;
 		public Vector3[] positions = new Vector3[2];
 		public Color startColor = Color.white, endColor = Color.white;
-		public float startWidth = 1f, endWidth = 1f;
-		public void SetVertexCount(int count) { System.Array.Resize(ref positions, count); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 	}
 
 	/// <summary>Plays for duration seconds (looping ones until stopped); no particles are simulated.</summary>
@@ -83,7 +75,6 @@ namespace UnityEngine
 		private bool _playing, _paused;
 		private float _time;
 		public bool isPlaying => _playing && !_paused;
-		public bool isPaused => _paused;
 		public bool isStopped => !_playing;
 		public float time => _time;
 		/// <summary>withChildren also plays the particle systems of child objects (likewise for Stop and Pause).</summary>
@@ -225,7 +216,6 @@ namespace UnityEngine
 		public void Play() { _playing = clip != null; _time = 0f; }
 		public void Stop() { _playing = false; }
 		public void Pause() { _playing = false; }
-		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
 		internal override void EngineAwake() { if (playOnAwake && clip != null) Play(); }
 		internal override void EngineTick(float dt)
 		{
@@ -234,10 +224,9 @@ namespace UnityEngine
 			if (!loop && _time >= clip.length) _playing = false;
 		}
 	}
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
-	}
+
+	/// <summary>The ears of the scene (nothing is heard here).</summary>
+	public class AudioListener : Behaviour { }
 
 	/// <summary>Editor-only drawing: with no editor view there is nothing to draw.</summary>
 	public static class Gizmos

@@ -110,18 +110,12 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 			=> Runtime.SendMessage(this, methodName, value, options);
 		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (Transform t in GetComponentsInChildren<Transform>()) Runtime.SendMessage(t.gameObject, methodName, value, options);
-		}
 
 		public Renderer renderer => GetComponent<Renderer>();
 		public Animation animation => GetComponent<Animation>();
 		public Collider collider => GetComponent<Collider>();
 		public AudioSource audio => GetComponent<AudioSource>();
 		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-
-		public static GameObject Find(string name) => Runtime.LiveObjects().FirstOrDefault(g => g._active && g.name == name);
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -176,8 +170,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public static void print(object message) => Debug.Log(message);
-		public bool useGUILayout = true;
 	}
 
 	public enum Space { World, Self }
@@ -249,8 +241,6 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string path) => Find(path);
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (Transform c in _children.ToArray()) c.parent = null; }
 
 		public void Translate(Vector3 d) => _localPosition += _localRotation * d;
 		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
@@ -282,12 +272,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public class ExecuteInEditMode : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Class)]
-	public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-
 	[AttributeUsage(AttributeTargets.Field)]
 	public class SerializeField : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class HideInInspector : Attribute { }
 }

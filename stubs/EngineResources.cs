@@ -70,7 +70,8 @@ namespace UnityEngine
 				finally { Runtime.LoadingAssets--; }
 			}
 			if (type == typeof(AudioClip)) return new AudioClip { name = name };
-			if (type == typeof(AnimationClip)) return new AnimationClip { name = name };
+			// A blank clip still takes a moment, so what waits for its end sees it playing first.
+			if (type == typeof(AnimationClip)) return new AnimationClip { name = name, length = 1f };
 			return null;
 		}
 

@@ -324,7 +324,7 @@ namespace UnityEngine
 			List<FieldInfo> list = new List<FieldInfo>();
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((fi.IsPublic || fi.IsDefined(typeof(SerializeField), false)) && !fi.IsNotSerialized && !fi.IsInitOnly && Serializable(fi.FieldType))
+					if ((fi.IsPublic || fi.IsDefined(typeof(SerializeField), false)) && (fi.Attributes & FieldAttributes.NotSerialized) == 0 && !fi.IsInitOnly && Serializable(fi.FieldType))
 						list.Add(fi);
 			return _fields[type] = list.ToArray();
 		}
@@ -378,12 +378,10 @@ namespace UnityEngine
 		public static float deltaTime => _delta * _timeScale;
 		public static float timeScale { get => _timeScale; set => _timeScale = value; }
 		public static float time { get; internal set; }
-		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount => Runtime.FrameCount;
 		internal static void Advance(float dt)
 		{
 			_delta = dt;
-			realtimeSinceStartup += dt;
 			time += dt * _timeScale;
 		}
 	}
@@ -396,10 +394,6 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Log("Error: " + message);
 		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogException(Exception e) => Runtime.Report(e);
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void Break() { }
 	}
 
 	public static class Screen
@@ -440,7 +434,13 @@ namespace UnityEngine
 
 		/// <summary>Takes effect at the end of the frame.</summary>
 		public static void LoadLevel(string name) => Runtime.PendingLevel = name;
-		public static void Quit() { Debug.Log("Application.Quit"); Runtime.QuitRequested = true; }
+		public static void Quit()
+		{
+			Debug.Log("Application.Quit");
+			if (Runtime.QuitRequested) return;
+			Runtime.QuitRequested = true;
+			foreach (GameObject go in Runtime.LiveObjects()) Runtime.SendMessage(go, "OnApplicationQuit", null, SendMessageOptions.DontRequireReceiver);
+		}
 		public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 	}
 
@@ -528,7 +528,8 @@ namespace UnityEngine
 					Runtime.LoadingAssets++;
 					try { _main = new GameObject("Main Camera").AddComponent<Camera>(); }
 					finally { Runtime.LoadingAssets--; }
-					_main.transform.position = new Vector3(0, 0, -10);
+					// Far enough back that collider rays (1100 units long) reach every layer the game uses (z down to -500).
+					_main.transform.position = new Vector3(0, 0, -1000);
 				}
 				return _main;
 			}

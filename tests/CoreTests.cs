@@ -15,13 +15,6 @@ public class CoreTests
 	const string Badge = "896 720", Slot1 = "512 624", Slot2 = "512 528", SelectOk = "704 96", Delete = "512 96";
 	const string CreateAlone = "512 288", ConfirmOk = "416 288", ConfirmCancel = "608 288";
 
-	// The game quits when another process has its name; under "dotnet test" the test host is one of several
-	// "dotnet" processes, so it takes a name of its own first.
-	public CoreTests()
-	{
-		if (OperatingSystem.IsLinux()) File.WriteAllText("/proc/self/comm", "CoreTests");
-	}
-
 	static string NewDir() => Path.Combine(Path.GetTempPath(), "core-test-" + Guid.NewGuid().ToString("N"));
 
 	static void ToMenu(PlayerSession s)

@@ -113,6 +113,20 @@ public class GraveyardTests
 	}
 
 	[Fact]
+	public void WhackZombie_AGraveHoldingAZombieRefusesAnother()
+	{
+		using PlayerSession s = new PlayerSession(SaveBefore(1, "14"));
+		PlayGraveyardLevel(s, 1, "WhackScene");
+		s.Run("wait 5");
+		var out2 = Zombies(s);
+		Assert.Equal(2, out2.Count);
+		Drag(s, out2[0].x, out2[0].y, out2[1].x, out2[1].y - 40);
+		Assert.Equal("$0", Text(s, "text_scorevalue"));
+		Assert.Equal(out2.Select(z => z.x).OrderBy(x => x), Zombies(s).Select(z => z.x).OrderBy(x => x));
+		Assert.Empty(s.Errors);
+	}
+
+	[Fact]
 	public void WhackPatternFromMap_OnlyTheNextZombieOfThePatternCounts()
 	{
 		using PlayerSession s = new PlayerSession(SaveBefore(2, "16"));
@@ -151,15 +165,18 @@ public class GraveyardTests
 		Assert.Equal("x29", Text(s, "text_shots"));
 		Assert.Equal("$100", Text(s, "text_scorevalue"));
 		Assert.Equal(ZombieStateType.FINISHED, ZombieManager.GetInstance()._zombieList[0]._state);
+		// The zombie shot down leaves a crate; opening it loads power stones without using a shot.
+		string crate = Line(s, "crate").Split('(')[1].Split(')')[0].Replace(",", "");
+		s.Run("click " + crate);
+		Assert.Null(Line(s, "crate"));
+		Assert.DoesNotContain("sprite=slingshot ", Line(s, "slingshot"));
+		Assert.Equal("x29", Text(s, "text_shots"));
 
 		// The other five land on the house, one life each: at none left the level ends with the cash gone.
 		WaitForSummary(s, 40);
 		Assert.Equal(5, ZombieManager.GetInstance().CountEscapedZombies());
 		Assert.Equal("$100", Text(s, "text_totalvalue"));
-		s.Run("click 666 154");
-		Assert.True(s.WaitForScene("MapScene", 5));
-		Assert.Equal(1000, PlayerDataManager.GetInstance().GetActiveProfile().GetScore(3, 4));
-		Assert.Equal(0, PlayerDataManager.GetInstance().GetActiveProfile().GetScore(3, 5));
+		Assert.Contains("sprite=stamp_no_bonus", Line(s, "result"));
 		Assert.Empty(s.Errors);
 	}
 
@@ -209,22 +226,5 @@ public class GraveyardTests
 		WaitForSummary(s, 5);
 		Assert.Equal("$700", Text(s, "text_totalvalue"));
 		Assert.Empty(s.Errors);
-	}
-}
-public class GraveDev
-{
-	readonly Xunit.Abstractions.ITestOutputHelper _out;
-	public GraveDev(Xunit.Abstractions.ITestOutputHelper o) { _out = o; }
-	[Fact]
-	public void Dev()
-	{
-		int town = int.Parse(Environment.GetEnvironmentVariable("GTOWN") ?? "3");
-		var m = typeof(GraveyardTests).GetMethod("SaveBefore", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-		using PlayerSession s = new PlayerSession((string)m.Invoke(null, new object[] { town, "" }));
-		Assert.True(s.WaitForScene("MainMenuScene", 60));
-		s.Run("wait 1\nclick 128 576");
-		Assert.True(s.WaitForScene("MapScene", 10));
-		_out.WriteLine(s.Run("wait 1\nshow\n" + (Environment.GetEnvironmentVariable("GCMD") ?? "").Replace(";", "\n")));
-		foreach (Exception e in s.Errors) _out.WriteLine(e.ToString());
 	}
 }

@@ -14,8 +14,6 @@ public class HelpAchievementTests
 	// ACH_FEED is the ninth achievement: second row, fourth column of the postcard wall.
 	const string FeedPostcard = "692 450", LockedPostcard = "152 600";
 
-	public HelpAchievementTests() { File.WriteAllText("/proc/" + Environment.ProcessId + "/comm", "HelpTest"); }
-
 	static void ToMenu(PlayerSession s)
 	{
 		Assert.True(s.WaitForScene("MainMenuScene", 20), s.Scene);

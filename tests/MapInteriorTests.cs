@@ -10,21 +10,11 @@ using Xunit;
 /// </summary>
 public class MapInteriorTests
 {
-	const string Profile = "Velrivex Games/Grave Mania 2";
-	/// <summary>
-	/// The game quits when another process has its name (one copy at a time); the test host runs as "dotnet" beside
-	/// the test runner, so it takes a name of its own, as the player program does.
-	/// </summary>
-	public MapInteriorTests()
-	{
-		if (File.Exists("/proc/self/comm")) File.WriteAllText("/proc/" + Environment.ProcessId + "/comm", "MapInteriorTest");
-	}
-
 	/// <summary>A save folder holding one NORMAL-mode profile "Tester" with the given scores ("town_levelIndex").</summary>
 	static string SaveWith(params (string key, int value)[] scores)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-		string folder = Path.Combine(dir, Profile);
+		string folder = dir + GlobalVariables.AppDataLocation;
 		Directory.CreateDirectory(folder);
 		File.WriteAllText(Path.Combine(folder, "players.xml"), "<Players active=\"Tester\"><Player name=\"Tester\" /></Players>");
 		string lines = string.Concat(scores.Select(s => "<Score key=\"" + s.key + "\" value=\"" + s.value + "\" />"));
@@ -126,7 +116,7 @@ public class MapInteriorTests
 	}
 
 	[Fact]
-	public void CompassListsMatchThreeTownsUpToTheHighestUnlocked()
+	public void CompassListsMatchThreeTownsUpToTheHighestUnlockedAndMenuLeadsBack()
 	{
 		(string, int)[] scores = Enumerable.Range(0, 6).SelectMany(i => new[] { ("1_" + i, 900), ("2_" + i, 900) }).ToArray();
 		using PlayerSession s = new PlayerSession(SaveWith(scores));
@@ -143,6 +133,10 @@ public class MapInteriorTests
 		s.Run("click 819 653\nwait 2");
 		Assert.Null(Line(s, "button_town3"));
 		Assert.Equal("MapScene", s.Scene);
+
+		// The menu button leads back to the main menu.
+		s.Run("click 70 710");
+		Assert.True(s.WaitForScene("MainMenuScene", 5));
 	}
 
 	[Fact]
@@ -181,7 +175,7 @@ public class MapInteriorTests
 		s.Run("click 512 58");
 		Assert.True(s.WaitForScene("MapScene", 10));
 		Assert.Equal(200, PlayerDataManager.GetInstance().GetActiveProfile().GetScore(1, 1));
-		Assert.Contains("<Score key=\"1_1\" value=\"200\"", File.ReadAllText(Path.Combine(s.SaveDir, Profile, "profile_Tester.xml")));
+		Assert.Contains("<Score key=\"1_1\" value=\"200\"", File.ReadAllText(s.SaveDir + GlobalVariables.AppDataLocation + "/profile_Tester.xml"));
 		// Back on the map the town played from is focused again.
 		s.Run("wait 1");
 		Assert.Equal("normal_bronze", Sprite(s, "level_2"));

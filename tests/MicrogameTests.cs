@@ -10,8 +10,6 @@ using Xunit;
 /// </summary>
 public class MicrogameTests
 {
-	public MicrogameTests() { System.IO.File.WriteAllText("/proc/" + Environment.ProcessId + "/comm", "MicroTest"); }
-
 	/// <summary>Screen pixel of a point given in world units from the window's centre (test mode opens it there).</summary>
 	static string At(double x, double y) => Math.Round(512 + x * 384) + " " + Math.Round(384 + y * 384);
 

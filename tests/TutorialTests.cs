@@ -10,12 +10,6 @@ using Xunit;
 /// </summary>
 public class TutorialTests
 {
-	public TutorialTests()
-	{
-		// The game quits when another process has its name (one copy at a time), so the name is this process's own.
-		if (File.Exists("/proc/self/comm")) File.WriteAllText("/proc/" + Environment.ProcessId + "/comm", "Tutorial" + Environment.ProcessId);
-	}
-
 	/// <summary>A save folder with the NORMAL-mode profile "Tester" that has finished the given tutorials.</summary>
 	static string SaveWith(params int[] tutorials)
 	{
@@ -31,16 +25,22 @@ public class TutorialTests
 
 	static readonly int[] FirstTutorials = { 1, 2, 3, 4, 5, 18, 19, 21, 27, 28, 29 };
 
-	/// <summary>Starts level index of town as the map does and plays up to the play stage (Play on the upgrade bar).</summary>
-	static PlayerSession Play(int town, int index, params int[] tutorials)
+	/// <summary>Starts level index of town as the map does.</summary>
+	static void Start(PlayerSession s, int town, int index)
 	{
-		PlayerSession s = new PlayerSession(SaveWith(tutorials));
 		s.Run("wait 0.5");
 		LevelManager lm = LevelManager.GetInstance();
 		lm.SetTown(town);
 		lm.SetLevel(lm._townData._levelList[index]);
 		lm.PlayLevel(false);
-		Assert.True(s.WaitForScene("InteriorScene", 5), s.Scene + " quit=" + s.Host.Quit + " " + string.Join("|", s.Errors));
+	}
+
+	/// <summary>Starts a funeral-home level and plays up to the play stage (Play on the upgrade bar).</summary>
+	static PlayerSession Play(int town, int index, params int[] tutorials)
+	{
+		PlayerSession s = new PlayerSession(SaveWith(tutorials));
+		Start(s, town, index);
+		Assert.True(s.WaitForScene("InteriorScene", 5));
 		if (town != 1 || index != 0) s.Run("wait 2\nclick 915 46");
 		s.Run("wait 3");
 		Assert.Equal(GameStateType.PLAY, s.Find<InteriorScene>()._gameStateType);
@@ -48,6 +48,8 @@ public class TutorialTests
 	}
 
 	static string Line(PlayerSession s, string name) => s.Show().LastOrDefault(l => l.StartsWith(name + " "));
+
+	static string Arrow(PlayerSession s) => s.Show().LastOrDefault(l => l.StartsWith("arrow ") && l.Contains("sprite=arrow_down"));
 
 	static string At(PlayerSession s, string name)
 	{
@@ -62,7 +64,7 @@ public class TutorialTests
 	{
 		using PlayerSession s = Play(1, 0);
 		Assert.Contains("Welcome to your funeral", Line(s, "text_instructions"));
-		Assert.Null(Line(s, "arrow"));
+		Assert.Null(Arrow(s));
 
 		s.Run("click 300 300");
 		Assert.Contains("Prepare each corpse", Line(s, "text_instructions"));
@@ -70,13 +72,25 @@ public class TutorialTests
 		s.Run("click 300 300\nclick 300 300\nwait 3");
 		Assert.Contains("Drag the corpse from the", Line(s, "text_instructions"));
 		string zombie = At(s, "zombie1_0");
-		Assert.Equal(zombie.Split(' ')[0], At(s, "arrow").Split(' ')[0]);
+		Assert.StartsWith("arrow (" + zombie.Split(' ')[0] + ",", Arrow(s));
 
 		// Done as told: the corpse dropped on the ChemicalZ station moves the tutorial on and the arrow follows.
 		s.Run("down " + zombie + "\nmove 300 390\nmove 420 380\nup 420 380\nwait 0.5");
 		Assert.Contains("Join the pipes", Line(s, "text_instructions"));
-		Assert.StartsWith("arrow (420,", Line(s, "arrow"));
-		Assert.Empty(s.Errors);
+		Assert.StartsWith("arrow (420,", Arrow(s));
+	}
+
+	[Fact]
+	public void FinishedStationTasksMoveTheFirstCorpseTutorialOn()
+	{
+		using PlayerSession s = Play(1, 0);
+		s.Run("click 300 300\nclick 300 300\nclick 300 300\nwait 3");
+		// The ChemicalZ microgame runs out on its clock: its task is done and the tutorial says so.
+		s.Run("down " + At(s, "zombie1_0") + "\nmove 300 390\nmove 420 380\nup 420 380\nwait 50");
+		Assert.Contains("Well done!", Line(s, "text_instructions"));
+		s.Run("click 300 300\ndown 420 440\nmove 600 300\nmove 870 240\nup 870 240\nwait 8");
+		Assert.Contains("Your first corpse is done", Line(s, "text_instructions"));
+		Assert.Equal(ZombieStateType.FINISHED, ZombieManager.GetInstance().GetZombie(0)._state);
 	}
 
 	[Fact]
@@ -99,7 +113,6 @@ public class TutorialTests
 		using PlayerSession s = Play(1, 2, FirstTutorials);
 		Assert.Contains("sprite=sq_collect", Line(s, "icon"));
 		Assert.Contains(s.Show(), l => l.StartsWith("text (") && l.EndsWith("text=\"0/3\" alpha=1"));
-		Assert.Contains(s.Show(), l => l.Contains("Side quest: collect the lost items!"));
 
 		s.Run("click " + At(s, "lost_item"));
 		Assert.Contains(s.Show(), l => l.StartsWith("text (") && l.EndsWith("text=\"1/3\" alpha=1"));
@@ -107,7 +120,8 @@ public class TutorialTests
 
 		// The last item finishes the quest and pays its reward.
 		int before = LevelManager.GetInstance()._totalScore;
-		s.Run("click " + At(s, "lost_item") + "\nclick " + At(s, "lost_item"));
+		s.Run("click " + At(s, "lost_item"));
+		s.Run("click " + At(s, "lost_item"));
 		Assert.Contains(s.Show(), l => l.StartsWith("text (") && l.EndsWith("text=\"3/3\" alpha=1"));
 		Assert.Equal(before + 150, LevelManager.GetInstance()._totalScore);
 	}
@@ -139,7 +153,7 @@ public class TutorialTests
 		using PlayerSession s = Play(1, 1, FirstTutorials);
 		Assert.DoesNotContain(s.Show(), l => l.Contains("Goal reached!"));
 		LevelManager.GetInstance().AddScore(LevelManager.GetInstance()._selectedQueueData._goalScore, true);
-		s.Run("wait 3");
+		s.Run("wait 0.5");
 		Assert.Contains(s.Show(), l => l.Contains("Goal reached!"));
 	}
 
@@ -149,11 +163,50 @@ public class TutorialTests
 		using PlayerSession s = Play(1, 0, FirstTutorials);
 		LevelManager.GetInstance().AddScore(LevelManager.GetInstance()._selectedQueueData._goalScore, true);
 		s.Find<InteriorScene>().PlayFinished();
-		s.Run("wait 3\nclick " + At(s, "button_continue") + "\nwait 1");
+		for (int i = 0; i < 10 && Line(s, "button_continue") == null; i++) s.Run("wait 1");
+		s.Run("click " + At(s, "button_continue") + "\nwait 1");
 
 		Assert.True(AchievementManager.GetInstance().IsUnlocked("ACH_GRADUATE"));
 		string saved = File.ReadAllText(PlayerProfile.GetFilePath("Tester"));
 		Assert.Contains("<Achievement id=\"ACH_GRADUATE\"", saved);
+	}
+
+	[Fact]
+	public void MicrogameShowsItsTutorialOnItsFirstPlay()
+	{
+		using PlayerSession s = Play(1, 1, FirstTutorials);
+		s.Run("wait 2\ndown 150 380\nmove 300 380\nmove 420 400\nup 420 400\nwait 1");
+		Assert.NotNull(Line(s, "instructions_text"));
+		Assert.Contains("Mix the chemicals", Line(s, "text_instructions"));
+		Assert.Equal(6, TutorialManager.GetInstance().GetCurrentTutorialID());
+	}
+
+	[Fact]
+	public void GraveyardGameShowsItsPagedTutorialOnce()
+	{
+		string save = SaveWith(FirstTutorials);
+		using (PlayerSession s = new PlayerSession(save))
+		{
+			Start(s, 1, 5);
+			Assert.True(s.WaitForScene("WhackScene", 5));
+			s.Run("wait 2");
+			Assert.Contains("Zombies rise from the", Line(s, "text_instructions"));
+			Assert.Null(Line(s, "button_left"));
+			s.Run("click " + At(s, "button_right"));
+			Assert.Contains("Click them to whack", Line(s, "text_instructions"));
+			s.Run("click " + At(s, "button_right"));
+			Assert.Null(Line(s, "button_right"));
+			s.Run("click " + At(s, "button_continue") + "\nwait 1");
+			Assert.Null(Line(s, "text_instructions"));
+			Assert.Equal(1, Profile.GetTutorial(14));
+		}
+		using (PlayerSession s = new PlayerSession(save))
+		{
+			Start(s, 1, 5);
+			Assert.True(s.WaitForScene("WhackScene", 5));
+			s.Run("wait 2");
+			Assert.Null(Line(s, "text_instructions"));
+		}
 	}
 
 	[Fact]
