@@ -129,7 +129,10 @@ public class Host
 		List<(float z, string line)> lines = new List<(float, string)>();
 		foreach (GameObject go in Runtime.LiveObjects())
 		{
-			if (!go.active || go.renderer == null || !go.renderer.enabled) continue;
+			if (go.renderer == null || !go.renderer.enabled) continue;
+			Transform t = go.transform;
+			while (t != null && t.gameObject.active) t = t.parent;
+			if (t != null) continue;
 			Vector3 w = go.transform.position;
 			string pos = $"({Math.Round(w.x * 384 + Screen.width / 2f)}, {Math.Round(w.y * 384 + Screen.height / 2f)})";
 			tk2dBaseSprite sprite = go.GetComponent<tk2dBaseSprite>();

@@ -61,6 +61,11 @@ public class GMAnimation : MonoBehaviour
 
     public void SetVisible(bool visible)
     {
+        // A window may have switched the object off with its other children.
+        if(visible)
+        {
+            gameObject.active = true;
+        }
         Renderer[] renderers = GetComponentsInChildren<Renderer>(true);
         for(int i = 0; i < renderers.Length; i++)
         {

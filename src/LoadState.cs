@@ -1,7 +1,8 @@
 /// <summary>
 /// Loading of a funeral-home level: one step a frame under the loading screen (level data, stations
 /// and main character when no upgrade stage loaded them, the assistants, the customers, the windows,
-/// the microgames and power-ups, the side quest and tutorials), then the finished event.
+/// the microgames, the grave helper (given the mouse) and power-ups, the side quest and tutorials),
+/// then the finished event.
 /// </summary>
 public class LoadState : GameState
 {
@@ -60,6 +61,8 @@ public class LoadState : GameState
 			break;
 		case 5:
 			MicrogameManager.GetInstance().LoadMicrogames();
+			MicrogameManager.GetInstance().LoadWhackHelper(LevelManager.GetInstance()._townID);
+			InputManager.GetInstance().PushLayer(eInputLayers.GRAVEYARDGAME, MicrogameManager.GetInstance().GetWhackHelper(), LayerControl.PROCESS_THIS_LAYER_IF_HIT);
 			break;
 		case 6:
 			PowerUpManager.GetInstance().LoadPowerUps();

@@ -32,7 +32,7 @@ public class MainCharacter : Character
     public MainCharacter() : base("bonnie", "bonnie", "bonnie")
     {
         _taskQueue = new TaskQueue();
-        _currentLevel = 1;
+        _currentLevel = UpgradeManager.GetInstance().GetHeroLevel();
         ApplyLevel();
 
         // The hero starts by the door, inside.

@@ -43,7 +43,7 @@ public class Station
     private bool _processing;
     private bool _timerPaused;
     private bool _leverActive;
-    private GMText _timerText;
+    private GMTimer _timer;
 
     public Station(int id, int number, StationType type, Vector2 position, Vector2 size, float taskTime, int upgradeLevel, int index)
     {
@@ -71,12 +71,13 @@ public class Station
         _gameObject.transform.position = ScreenUtils.ScreenToWorld(_position.x, _position.y);
         ScreenUtils.AdjustLayering(_gameObject);
 
-        GameObject timerObject = new GameObject();
-        timerObject.name = "task";
+        GameObject timerObject = (GameObject)GameObject.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/GameElements/GMTimer"));
         timerObject.transform.parent = _gameObject.transform;
         timerObject.transform.localPosition = new Vector3(0f, ScreenUtils.ScreenDistanceToWorld(_size.y), -0.02f);
-        _timerText = timerObject.AddComponent<GMText>();
-        _timerText.SetVisible(false);
+        _timer = timerObject.GetComponent<GMTimer>();
+        _timer.SetupSpeedBoost();
+        _timer._timeFinishedEvent = delegate { FinishTask(false); };
+        _timer.SetVisible(false);
     }
 
     public bool HitTest(float x, float y)
@@ -250,8 +251,8 @@ public class Station
             _taskTimeLeft /= assistant.GetTaskRate();
         }
 
-        _timerText.SetVisible(true);
-        _timerText.SetText("task " + Mathf.CeilToInt(_taskTimeLeft));
+        _timer.StartWithTime(_taskTimeLeft);
+        MicrogameManager.GetInstance().GetWhackHelper().CheckAndGenerateHelper(this, _timer);
     }
 
     public bool HasMicrogame()
@@ -269,18 +270,12 @@ public class Station
     /// </summary>
     public void UpdateTask(float dt)
     {
-        if(!_processing || _timerPaused || _taskTimeLeft <= 0f)
+        if(!_processing || _timerPaused)
         {
             return;
         }
 
-        _taskTimeLeft -= dt;
-        _timerText.SetText("task " + Mathf.CeilToInt(Mathf.Max(0f, _taskTimeLeft)));
-
-        if(_taskTimeLeft <= 0f)
-        {
-            FinishTask(false);
-        }
+        _timer.UpdateTimer(dt);
     }
 
     /// <summary>
@@ -289,7 +284,10 @@ public class Station
     public void FinishTask(bool happy)
     {
         _processing = false;
-        _timerText.SetVisible(false);
+        if(!HasMicrogame())
+        {
+            MicrogameManager.GetInstance().GetWhackHelper().CloseHelper();
+        }
         _leverActive = false;
 
         AssistantManager assistants = AssistantManager.GetInstance();

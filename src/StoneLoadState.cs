@@ -1,48 +1,19 @@
 /// <summary>
-/// Loading stage of the stone defense: one step a frame under the loading screen (level data and
-/// tutorials, then the windows, then the graves, the zombies and the slingshot), then the
-/// finished event.
+/// Loading stage of the stone defense: the graveyard loading steps with the stone HUD, the last
+/// one loading the graves, the zombies and the slingshot.
 /// </summary>
-public class StoneLoadState : GameState
+public class StoneLoadState : GraveyardLoadState
 {
-	public Loading _loadScreen;
-	private int _step;
-
-	public override void Start()
+	protected override Window CreateHud()
 	{
-		_step = 0;
+		return new StoneHud();
 	}
 
-	public override void Update(float dt)
+	protected override void LoadLevel()
 	{
-		_step++;
-		if (_loadScreen != null)
-		{
-			_loadScreen.SetFrame(_step * 3);
-		}
-
-		switch (_step)
-		{
-		case 1:
-			LevelManager.GetInstance().LoadCurrentLevelData();
-			TutorialManager.GetInstance().PrepareTutorial();
-			break;
-		case 2:
-			UIManager.GetInstance().AddWindow(new StoneHud());
-			UIManager.GetInstance().AddWindow(new GraveSummary());
-			UIManager.GetInstance().AddWindow(new PauseWindow());
-			UIManager.GetInstance().AddWindow(new OptionsWindow());
-			UIManager.GetInstance().AddWindow(new ConfirmationWindow());
-			break;
-		case 3:
-			StationManager.GetInstance().LoadStations();
-			ZombieManager.GetInstance().LoadZombies();
-			ZombieManager.GetInstance().CreatePowerUps();
-			StoneDefenseManager.GetInstance().Load();
-			break;
-		default:
-			FinishState();
-			break;
-		}
+		StationManager.GetInstance().LoadStations();
+		ZombieManager.GetInstance().LoadZombies();
+		ZombieManager.GetInstance().CreatePowerUps();
+		StoneDefenseManager.GetInstance().Load();
 	}
 }

@@ -21,6 +21,11 @@ public class TutorialPlayState : PlayState
 		_hud.Update();
 		Singleton.GetInstance()._mainCharacter.Update();
 		StationManager.GetInstance().Update();
+		// With no pop-up open the next customer may come in again.
+		if(TutorialManager.GetInstance()._currentTutorial == null)
+		{
+			ZombieManager.GetInstance().DisablePatienceDecrement();
+		}
 		ZombieManager.GetInstance().UpdateForTutorial();
 		PowerUpManager.GetInstance().Update();
 		ZombieManager.GetInstance().CheckAllZombieLeft();

@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Holds the upgrade price lists read from Data/upgradeData (every level of every station and of
-/// every assistant) and the station levels the active profile bought.
+/// every assistant) and the station and hero levels the active profile bought.
 /// </summary>
 public class UpgradeManager
 {
@@ -13,6 +13,7 @@ public class UpgradeManager
 	private Dictionary<int, List<AssistantUpgradeData>> _assistantUpgrades;
 	// "stationID_number" -> level bought
 	private Dictionary<string, int> _stationLevels = new Dictionary<string, int>();
+	private int _heroLevel = 1;
 	private string _loadedProfile;
 
 	public UpgradeManager()
@@ -161,6 +162,7 @@ public class UpgradeManager
 		}
 		_loadedProfile = profileName;
 		_stationLevels.Clear();
+		_heroLevel = 1;
 		string path = GetSavePath(profileName);
 		if (!File.Exists(path))
 		{
@@ -168,6 +170,10 @@ public class UpgradeManager
 		}
 		XmlDocument doc = new XmlDocument();
 		doc.Load(path);
+		if (doc.DocumentElement.HasAttribute("hero"))
+		{
+			_heroLevel = int.Parse(doc.DocumentElement.GetAttribute("hero"));
+		}
 		foreach (XmlNode node in doc.DocumentElement.ChildNodes)
 		{
 			if (node.NodeType == XmlNodeType.Element)
@@ -189,11 +195,22 @@ public class UpgradeManager
 	}
 
 	/// <summary>
-	/// Keeps the levels of the current stations for the profile, with the ones of earlier levels.
+	/// The level the profile bought for the hero.
+	/// </summary>
+	public int GetHeroLevel()
+	{
+		LoadStationLevels();
+		return _heroLevel;
+	}
+
+	/// <summary>
+	/// Keeps the levels of the current stations and of the hero for the profile, with the ones of
+	/// earlier levels.
 	/// </summary>
 	public void SaveStationLevels()
 	{
 		LoadStationLevels();
+		_heroLevel = Singleton.GetInstance()._mainCharacter._currentLevel;
 		foreach (Station st in StationManager.GetInstance()._stationList)
 		{
 			_stationLevels[st._ID + "_" + st._stationNumber] = st._dataSaved._upgradeLevel;
@@ -205,6 +222,7 @@ public class UpgradeManager
 		{
 			writer.WriteStartDocument();
 			writer.WriteStartElement("Stations");
+			WriterUtils.WriteAttribute(writer, "hero", _heroLevel.ToString());
 			foreach (string key in _stationLevels.Keys)
 			{
 				string[] words = key.Split('_');

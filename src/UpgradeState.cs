@@ -35,6 +35,11 @@ public class UpgradeState : GameState
 	{
 		AssistantManager.GetInstance().MouseMove(x, y);
 		StationManager.GetInstance().UpgradeMouseMove(x, y);
+		// The hero's tooltip goes once the cursor leaves her.
+		if(!Singleton.GetInstance()._mainCharacter.HitTest(x, y))
+		{
+			((UpgradeHoverWindow)UIManager.GetInstance().GetWindow(UI_Type.UPGRADE_HOVER)).HideBonnie();
+		}
 	}
 	
 	public override bool MouseUp(float x, float y)

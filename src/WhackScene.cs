@@ -14,7 +14,7 @@ public class WhackScene : MonoBehaviour, InputHandler {
 	private InputManager _inputManager;
 	private InteriorBackground _background;
 	private Loading _loadScreen;
-	private WhackHud _hud;
+	protected WhackHud _hud;
 	private float _time;
 	private int _nextZombie;
 	private bool _entered;
@@ -33,8 +33,7 @@ public class WhackScene : MonoBehaviour, InputHandler {
 		StationManager.GetInstance().LoadStations();
 		ZombieManager.GetInstance().LoadZombies();
 
-		_hud = new WhackHud();
-		UIManager.GetInstance().AddWindow( _hud );
+		AddHud();
 		UIManager.GetInstance().AddWindow( new GraveSummary() );
 		UIManager.GetInstance().AddWindow( new PauseWindow() );
 		UIManager.GetInstance().AddWindow( new OptionsWindow() );
@@ -51,7 +50,7 @@ public class WhackScene : MonoBehaviour, InputHandler {
 			// The loading screen stays up for the frame the level was built in.
 			_loadScreen.Destroy();
 			_loadScreen = null;
-			_hud.Show();
+			ShowHud();
 			_gameStateType = GameStateType.ENTRY;
 		}else if( _gameStateType == GameStateType.ENTRY ){
 			if( !_entered && _hud._gameObject.GetComponent<GMTween>().IsShown() ){
@@ -59,14 +58,31 @@ public class WhackScene : MonoBehaviour, InputHandler {
 				FinishedEntrance();
 			}
 		}else if( _gameStateType == GameStateType.PLAY && !Singleton.GetInstance().CheckPause() ){
-			_hud.Update();
-			ReleaseZombies( Time.deltaTime );
-			ZombieManager.GetInstance().UpdateWhackGame();
+			UpdateGame();
 		}
 	}
 
+	protected virtual void AddHud(){
+		_hud = new WhackHud();
+		UIManager.GetInstance().AddWindow( _hud );
+	}
+
+	protected virtual void ShowHud(){
+		_hud.Show();
+	}
+
+	protected virtual void UpdateGame(){
+		_hud.Update();
+		ReleaseZombies( Time.deltaTime );
+		ZombieManager.GetInstance().UpdateWhackGame();
+	}
+
+	protected virtual int GetTutorial(){
+		return _WHACK_TUTORIAL;
+	}
+
 	private void FinishedEntrance(){
-		if( TutorialManager.GetInstance().TriggerGraveyardTutorial( _WHACK_TUTORIAL ) ){
+		if( TutorialManager.GetInstance().TriggerGraveyardTutorial( GetTutorial() ) ){
 			TutorialManager.GetInstance()._endTutorialEvent = TutorialEnded;
 		}
 		if( TutorialManager.GetInstance()._currentTutorial == null ){
@@ -85,7 +101,7 @@ public class WhackScene : MonoBehaviour, InputHandler {
 	/// Zombies climb out in queue order, each at its arrival time, from a grave still under soil.
 	/// One waits while no such grave is left.
 	/// </summary>
-	private void ReleaseZombies( float dt ){
+	protected void ReleaseZombies( float dt ){
 		_time += dt;
 		List<Zombie> zombies = ZombieManager.GetInstance()._zombieList;
 		while( _nextZombie < zombies.Count && zombies[ _nextZombie ]._queueData._arrivalTime <= _time ){
@@ -127,11 +143,17 @@ public class WhackScene : MonoBehaviour, InputHandler {
 		Station grave = StationManager.GetInstance().GetHitStation( x, y );
 		bool wasOpen = grave != null && grave._graveState != GraveState.CLOSED;
 		bool hit = ZombieManager.GetInstance().MouseUpWhack( x, y );
-		// A zombie let go over an open grave is put back in it; the grave closes and the zombie pays.
 		if( held != null && wasOpen && held._station == grave && grave._graveState == GraveState.CLOSED ){
-			LevelManager.GetInstance().AddScore( held._data._pay, true );
+			ZombieBackInGrave( held );
 		}
 		return hit;
+	}
+
+	/// <summary>
+	/// A zombie let go over an open grave is put back in it; the grave closes and the zombie pays.
+	/// </summary>
+	protected virtual void ZombieBackInGrave( Zombie zombie ){
+		LevelManager.GetInstance().AddScore( zombie._data._pay, true );
 	}
 
 	public void MouseMove( float x, float y ){
@@ -140,7 +162,7 @@ public class WhackScene : MonoBehaviour, InputHandler {
 		}
 	}
 
-	private void OnDisable(){
+	protected virtual void OnDisable(){
 		AppManager.GetInstance().StopAllSounds();
 		// The layers pushed for this scene go with it, so a replay of the level takes input anew.
 		InputManager.GetInstance().ClearLayer();

@@ -250,4 +250,43 @@ public class MicrogameTests
 		Assert.True(confirmed);
 		Assert.False(arrow.gameObject.active);
 	}
+
+	[Fact]
+	public void GraveHelperPromptsAtTheCasketEndItsTimedTaskEarly()
+	{
+		using PlayerSession s = new PlayerSession();
+		s.Run("wait 2");
+		PlayerProfile profile = PlayerDataManager.GetInstance().GetActiveProfile();
+		profile._gameMode = GameMode.NORMAL;
+		for (int i = 0; i < 60; i++) profile.SaveTutorial(i, 1);
+		LevelManager.GetInstance().SetTown(1);
+		LevelManager.GetInstance().SetLevel(1);
+		LevelManager.GetInstance().PlayLevel(false);
+		s.Run("wait 8");
+		// The first customer is dragged to each station of its queue; their microgames run out on their clocks.
+		Zombie z = ZombieManager.GetInstance()._zombieList[0];
+		for (int step = 0; step < 4; step++)
+		{
+			Vector2 from = z._station.GetScreenPosition(), st = StationManager.GetInstance().GetStation(z.GetStationOfCurrentQueue(), 0).GetScreenPosition();
+			s.Run($"down {from.x} {from.y + 50}\nmove 600 300\nmove {st.x} {st.y + 20}\nup {st.x} {st.y + 20}\nwait 0.2");
+			if (z._station._type == StationType.CASKET) break;
+			for (int i = 0; i < 60 && z._state == ZombieStateType.INGAME_PROCESSING; i++) s.Run("wait 1");
+		}
+		// On the casket (a 3 s timed task) the helper asks for drags; each is made along its arrow.
+		Assert.True(Shows(s, "part1", "timer_part1"));
+		int prompts = 0;
+		for (; prompts < 5 && Shows(s, "GraveWhackHelper(Clone)", "arrow_red"); prompts++)
+		{
+			int[] a = Pos(s, "button_drag ").Split(' ').Select(int.Parse).ToArray(), b = Pos(s, "target_end ").Split(' ').Select(int.Parse).ToArray();
+			// Release a little past the end target.
+			int x = b[0] + (b[0] - a[0]) / 10, y = b[1] + (b[1] - a[1]) / 10;
+			s.Run($"down {a[0]} {a[1]}\nmove {(a[0] + b[0]) / 2} {(a[1] + b[1]) / 2}\nmove {x} {y}\nup {x} {y}");
+		}
+		Assert.InRange(prompts, 1, 4);
+		// The last drag fast-forwards the station's timer: the customer is done and leaves long before 3 s.
+		s.Run("wait 0.2");
+		Assert.Equal(ZombieStateType.FINISHED, ZombieManager.GetInstance()._zombieList[0]._state);
+		Assert.False(s.Show().Any(l => l.StartsWith("part1 ") || l.StartsWith("GraveWhackHelper")));
+		Assert.Empty(s.Errors);
+	}
 }

@@ -88,9 +88,15 @@ public class TutorialTests
 		// The ChemicalZ microgame runs out on its clock: its task is done and the tutorial says so.
 		s.Run("down " + At(s, "zombie1_0") + "\nmove 300 390\nmove 420 380\nup 420 380\nwait 50");
 		Assert.Contains("Well done!", Line(s, "text_instructions"));
-		s.Run("click 300 300\ndown 420 440\nmove 600 300\nmove 870 240\nup 870 240\nwait 8");
+		s.Run("click 300 300\ndown 420 440\nmove 550 400\nmove 650 380\nup 650 380\nwait 50");
+		Assert.Contains("Great!", Line(s, "text_instructions"));
+		s.Run("click 300 300\nclick 300 300\ndown 650 440\nmove 750 300\nmove 870 240\nup 870 240\nwait 8");
 		Assert.Contains("Your first corpse is done", Line(s, "text_instructions"));
 		Assert.Equal(ZombieStateType.FINISHED, ZombieManager.GetInstance().GetZombie(0)._state);
+		// After the last step the level goes on: the next customer comes in with its own tutorial.
+		s.Run("click 300 300\nwait 3");
+		Assert.NotEqual(ZombieStateType.WAITING, ZombieManager.GetInstance().GetZombie(1)._state);
+		Assert.Equal(21, TutorialManager.GetInstance().GetCurrentTutorialID());
 	}
 
 	[Fact]

@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The upgrade stage before a funeral-home level: stations bought with the saved money after a
-/// confirmation, assistants dragged onto station platforms, and Play.
+/// The upgrade stage before a funeral-home level: stations and the hero bought with the saved money
+/// after a confirmation, assistants dragged onto station platforms, and Play.
 /// </summary>
 public class UpgradeTests
 {
@@ -111,6 +111,45 @@ public class UpgradeTests
 		s.Run(Click(buy.GetAbsolutePosition()) + "\nwait 2");
 		Assert.Equal(100, Money());
 		Assert.Equal(1, st._dataSaved._upgradeLevel);
+	}
+
+	[Fact]
+	public void HeroUpgradeIsBoughtAfterConfirmingAndKeptAfterRestart()
+	{
+		string dir = SaveWithProfile(5000);
+		using (PlayerSession s = new PlayerSession(dir))
+		{
+			EnterUpgradeStage(s);
+			string hero = At(s, "bonnie_0");
+			s.Run("move " + hero + "\nwait 1");
+			Assert.Contains("$1,500", Line(s, "text_cost "));
+			s.Run("move 300 650\nwait 1");
+			Assert.Null(Line(s, "text_cost "));
+
+			s.Run("click " + hero + "\nwait 2");
+			Assert.Equal(5000, Money());
+			s.Run(Click(WindowButton(UI_Type.UPGRADE_CONFIRMATION, "button_buy").GetAbsolutePosition()) + "\nwait 2");
+			Assert.Equal(3500, Money());
+			Assert.Equal(2, Singleton.GetInstance()._mainCharacter._currentLevel);
+			s.Run(Click(WindowButton(UI_Type.UPGRADE_HUD, "button_continue").GetAbsolutePosition()) + "\nwait 3");
+		}
+		using (PlayerSession s = new PlayerSession(dir))
+		{
+			EnterUpgradeStage(s);
+			Assert.Equal(2, Singleton.GetInstance()._mainCharacter._currentLevel);
+		}
+		Directory.Delete(dir, true);
+	}
+
+	[Fact]
+	public void HeroUpgradeIsRefusedWithTooLittleMoney()
+	{
+		using PlayerSession s = new PlayerSession(SaveWithProfile(100));
+		EnterUpgradeStage(s);
+		s.Run("click " + At(s, "bonnie_0") + "\nwait 2");
+		s.Run(Click(WindowButton(UI_Type.UPGRADE_CONFIRMATION, "button_buy").GetAbsolutePosition()) + "\nwait 2");
+		Assert.Equal(100, Money());
+		Assert.Equal(1, Singleton.GetInstance()._mainCharacter._currentLevel);
 	}
 
 	[Fact]

@@ -5,8 +5,9 @@ using Xunit;
 
 /// <summary>
 /// The play of the first funeral-home level: customers arriving, dragged onto stations, served or
-/// gone, and the hero. Level 1's queue: zombie 0 needs station 4 (chemicals) then the casket (2),
-/// zombie 1 station 5 (bones) then the casket. Stretchers stand at (150, 330) and (150, 170).
+/// gone, and the hero. Level 1's queue: zombie 0 needs station 4 (chemicals), 5 (bones) then the casket (2),
+/// zombie 1 station 5 then the casket, zombie 2 station 4 then the casket. Stretchers stand at (150, 330)
+/// and (150, 170).
 /// </summary>
 public class ZombieStationTests
 {
@@ -32,8 +33,8 @@ public class ZombieStationTests
 	static string Line(PlayerSession s, string name) => s.Show().FirstOrDefault(l => l.StartsWith(name + " "));
 	static Zombie Customer(int i) => ZombieManager.GetInstance()._zombieList[i];
 	const string DragFirstToChemicals = "down 150 380\nmove 300 380\nmove 420 400\nup 420 400";
-	// The chemicals microgame runs out on its clock and the customer waits for the casket.
-	const string ServeFirst = DragFirstToChemicals + "\nwait 50\ndown 420 440\nmove 600 300\nmove 870 240\nup 870 240\nwait 8";
+	// The second customer's bones microgame runs out on its clock and the customer waits for the casket.
+	const string ServeSecond = "wait 2\ndown 150 230\nmove 400 300\nmove 650 400\nup 650 400\nwait 50\ndown 650 440\nmove 760 300\nmove 870 240\nup 870 240\nwait 8";
 
 	[Fact]
 	public void ShowListsTheStationsAndTheCustomersComingIn()
@@ -74,11 +75,11 @@ public class ZombieStationTests
 	public void ServedCustomerPaysAndLeaves()
 	{
 		using PlayerSession s = StartLevel();
-		s.Run(ServeFirst);
-		Assert.Equal(ZombieStateType.FINISHED, Customer(0)._state);
-		Assert.Null(Line(s, "zombie1_0"));
+		s.Run(ServeSecond);
+		Assert.Equal(ZombieStateType.FINISHED, Customer(1)._state);
+		Assert.Null(Line(s, "zombie2_0"));
 		// Fee 100 and 10 for each heart of patience left.
-		int paid = Customer(0).GetPay() + Customer(0).GetBonus();
+		int paid = Customer(1).GetPay() + Customer(1).GetBonus();
 		Assert.True(paid > 100);
 		Assert.Equal(paid, LevelManager.GetInstance()._totalScore);
 		Assert.Contains("text=\"$" + paid + "\"", Line(s, "text_scorevalue"));
@@ -99,11 +100,11 @@ public class ZombieStationTests
 	public void LevelEndsWhenTheQueueIsDone()
 	{
 		using PlayerSession s = StartLevel();
-		s.Run(ServeFirst + "\nwait 45");
+		s.Run(ServeSecond + "\nwait 45");
 		Assert.Equal(1, ZombieManager.GetInstance().CountProcessedZombies());
-		Assert.Equal(1, ZombieManager.GetInstance().CountEscapedZombies());
+		Assert.Equal(2, ZombieManager.GetInstance().CountEscapedZombies());
 		Assert.Contains("text=\"End of the day\"", Line(s, "text_title"));
-		Assert.StartsWith("zombie1 ", s.Show().First(l => l.Contains("sprite=z1")));
+		Assert.StartsWith("zombie2 ", s.Show().First(l => l.Contains("sprite=z2")));
 	}
 
 	[Fact]
