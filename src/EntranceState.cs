@@ -17,10 +17,14 @@ public class EntranceState : GameState
 		_hud.Show();
 		
 		int newZombie = ZombieManager.GetInstance().GetNewZombie();
+		NewZombieWindow card = (NewZombieWindow)UIManager.GetInstance().GetWindow(UI_Type.NEW_ZOMBIE);
 		if(newZombie != -1)
 		{
-			NewZombieWindow card = (NewZombieWindow)UIManager.GetInstance().GetWindow(UI_Type.NEW_ZOMBIE);
 			card.Setup(newZombie);
+		}
+		else if(SideQuestManager.GetInstance().HasVIP())
+		{
+			card.SetupVIP(SideQuestManager.GetInstance().GetVIPIntro(), SideQuestManager.GetInstance().GetVIPImage());
 		}
 	}
 	

@@ -216,9 +216,16 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void VipKilledFailsTheLevelAndWipesItsScore()
+	public void VipIsIntroducedAndKillingItFailsTheLevelAndWipesItsScore()
 	{
-		using PlayerSession s = Play(1, 4, FirstTutorials);
+		using PlayerSession s = new PlayerSession(SaveWith(FirstTutorials));
+		Start(s, 1, 4);
+		Assert.True(s.WaitForScene("InteriorScene", 5));
+		s.Run("wait 2\nclick 915 46\nwait 3");
+		Assert.NotNull(Line(s, "text_title"));
+		Assert.Contains("VIP", Line(s, "text_title"));
+		s.Run("click " + At(s, "button_ok") + "\nwait 3");
+		Assert.Equal(GameStateType.PLAY, s.Find<InteriorScene>()._gameStateType);
 		Assert.True(SideQuestManager.GetInstance().HasVIP());
 		LevelManager.GetInstance().AddScore(100, true);
 		for (int i = 0; i < 3; i++) SideQuestManager.GetInstance().HitVIP();
