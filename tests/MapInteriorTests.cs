@@ -164,6 +164,24 @@ public class MapInteriorTests
 	}
 
 	[Fact]
+	public void PauseStopsTheClockResumeGoesOnAndMapAsksFirst()
+	{
+		using PlayerSession s = new PlayerSession(SaveWith(("1_0", 200)));
+		StartSecondLevel(s);
+		s.Run("key Escape\nwait 1");
+		string clock = Line(s, "arrow");
+		s.Run("wait 3");
+		Assert.Equal(clock, Line(s, "arrow"));
+		s.Run("click " + Line(s, "button_resume").Split('(', ')')[1].Replace(",", "") + "\nwait 3");
+		Assert.NotEqual(clock, Line(s, "arrow"));
+		s.Run("key Escape\nwait 1");
+		s.Run("click " + Line(s, "button_map").Split('(', ')')[1].Replace(",", "") + "\nwait 1");
+		Assert.Equal("InteriorScene", s.Scene);
+		s.Run("click " + Line(s, "button_ok").Split('(', ')')[1].Replace(",", "") + "\nwait 2");
+		Assert.True(s.WaitForScene("MapScene", 10));
+	}
+
+	[Fact]
 	public void ScoreAtTheGoalIsSavedAndTheMapOpensTheNextLevel()
 	{
 		using PlayerSession s = new PlayerSession(SaveWith(("1_0", 200)));
