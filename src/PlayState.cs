@@ -23,6 +23,7 @@ public class PlayState : GameState
 		
 		_hud.Update();
 		Singleton.GetInstance()._mainCharacter.Update();
+		StationManager.GetInstance().Update();
 		ZombieManager.GetInstance().Update();
 		PowerUpManager.GetInstance().Update();
 		SideQuestManager.GetInstance().Update();
