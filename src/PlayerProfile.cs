@@ -343,11 +343,19 @@ public class PlayerProfile
 		return profile;
 	}
 
+	/// <summary>
+	/// Deletes the profile's file with the upgrade and assistant files kept beside it, so a new
+	/// profile of the same name starts afresh.
+	/// </summary>
 	public void DeleteFile()
 	{
-		if (File.Exists(GetFilePath(_name)))
+		foreach (string prefix in new string[] { "/profile_", "/upgrades_", "/assistants_" })
 		{
-			File.Delete(GetFilePath(_name));
+			string path = Utils.GetSaveFolder() + prefix + _name + ".xml";
+			if (File.Exists(path))
+			{
+				File.Delete(path);
+			}
 		}
 	}
 }

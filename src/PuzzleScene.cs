@@ -164,8 +164,6 @@ public class PuzzleScene : MonoBehaviour, InputHandler {
 			_gameStates[ stateType ].Stop();
 		}
 		
-		// The layers pushed for this scene go with it, so a replay of the level takes input anew.
-		InputManager.GetInstance().ClearLayer();
 		_inputManager = null;
 		_gameStates.Clear();
 		

@@ -165,8 +165,6 @@ public class RailDefenseScene : MonoBehaviour, InputHandler {
 			_gameStates[ stateType ].Stop();
 		}
 		
-		// The layers pushed for this scene go with it, so a replay of the level takes input anew.
-		InputManager.GetInstance().ClearLayer();
 		_inputManager = null;
 		_gameStates.Clear();
 		

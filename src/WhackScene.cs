@@ -164,8 +164,6 @@ public class WhackScene : MonoBehaviour, InputHandler {
 
 	protected virtual void OnDisable(){
 		AppManager.GetInstance().StopAllSounds();
-		// The layers pushed for this scene go with it, so a replay of the level takes input anew.
-		InputManager.GetInstance().ClearLayer();
 		_inputManager = null;
 		_background.Destroy();
 		_background = null;
