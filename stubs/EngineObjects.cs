@@ -25,7 +25,6 @@ namespace UnityEngine
 		public override bool Equals(object o) => ReferenceEquals(this, o);
 		public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 		public override string ToString() => name + " (" + GetType().Name + ")";
-		public int GetInstanceID() => GetHashCode();
 
 		public static Object Instantiate(Object original) => Runtime.Clone(original, null, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Runtime.Clone(original, position, rotation);

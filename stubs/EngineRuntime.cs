@@ -30,13 +30,12 @@ namespace UnityEngine
 		/// <summary>Exceptions thrown by game scripts; the engine logs them and goes on.</summary>
 		public static readonly List<Exception> Errors = new List<Exception>();
 		public static bool QuitRequested;
-		public static int FrameCount;
 
 		/// <summary>Forgets every object and asset, as a new start of the program.</summary>
 		public static void Reset()
 		{
 			_live.Clear(); _destroyQueue.Clear(); _timedDestroy.Clear(); Errors.Clear(); _reported.Clear();
-			PendingLevel = null; QuitRequested = false; FrameCount = 0;
+			PendingLevel = null; QuitRequested = false;
 			Time.timeScale = 1f; Time.time = 0f;
 			Application.loadedLevelName = "";
 			Input.Reset();
@@ -247,7 +246,6 @@ namespace UnityEngine
 		/// <summary>Runs one frame: Start for new scripts, Update, LateUpdate, then the end-of-frame destroys and scene load.</summary>
 		public static void Frame()
 		{
-			FrameCount++;
 			Time.Advance(FrameTime);
 			GameObject[] objects = _live.ToArray();
 			foreach (GameObject go in objects)
@@ -378,7 +376,6 @@ namespace UnityEngine
 		public static float deltaTime => _delta * _timeScale;
 		public static float timeScale { get => _timeScale; set => _timeScale = value; }
 		public static float time { get; internal set; }
-		public static int frameCount => Runtime.FrameCount;
 		internal static void Advance(float dt)
 		{
 			_delta = dt;
@@ -389,11 +386,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Runtime.LogSink?.Invoke(message == null ? "Null" : message.ToString());
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => Log("Warning: " + message);
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Log("Error: " + message);
-		public static void LogError(object message, Object context) => LogError(message);
 	}
 
 	public static class Screen
@@ -416,8 +410,6 @@ namespace UnityEngine
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isEditor => false;
-		public static bool isPlaying => true;
-		public static string dataPath => Resources.Root ?? ".";
 
 		/// <summary>Env GAME_DATA_DIR, default ./save; created when first asked for.</summary>
 		public static string persistentDataPath
@@ -465,27 +457,15 @@ namespace UnityEngine
 		/// <summary>Characters typed during this frame ('\b' for backspace, '\n' for return).</summary>
 		public static string inputString { get; private set; } = "";
 
-		public static bool GetMouseButton(int b) => _mouse[b];
 		public static bool GetMouseButtonDown(int b) => _mouseDown[b];
 		public static bool GetMouseButtonUp(int b) => _mouseUp[b];
 		public static bool GetKey(KeyCode k) => _held.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => _down.Contains(k);
 		public static bool GetKeyUp(KeyCode k) => _up.Contains(k);
-		public static bool GetKey(string k) => GetKey(Parse(k));
-		public static bool GetKeyDown(string k) => GetKeyDown(Parse(k));
-		public static bool GetKeyUp(string k) => GetKeyUp(Parse(k));
-		public static bool anyKey => _held.Count > 0 || _mouse.Any(m => m);
 		public static bool anyKeyDown => _down.Count > 0 || _mouseDown.Any(m => m);
 		/// <summary>Virtual buttons: Fire1 is the left mouse button (or left control), Fire2 the right one.</summary>
-		public static bool GetButton(string name) => name == "Fire1" ? _mouse[0] || GetKey(KeyCode.LeftControl) : name == "Fire2" && _mouse[1];
 		public static bool GetButtonDown(string name) => name == "Fire1" ? _mouseDown[0] || GetKeyDown(KeyCode.LeftControl) : name == "Fire2" && _mouseDown[1];
 		public static bool GetButtonUp(string name) => name == "Fire1" ? _mouseUp[0] || GetKeyUp(KeyCode.LeftControl) : name == "Fire2" && _mouseUp[1];
-
-		static KeyCode Parse(string k)
-		{
-			if (k.Length == 1 && char.IsLetter(k[0])) return (KeyCode)char.ToLowerInvariant(k[0]);
-			return Enum.TryParse(k.Replace(" ", ""), true, out KeyCode c) ? c : KeyCode.None;
-		}
 
 		// ---- host side: set before a frame; the per-frame flags clear after it ----
 		public static void FeedMousePosition(float x, float y) => mousePosition = new Vector3(x, y, 0);
@@ -534,11 +514,8 @@ namespace UnityEngine
 				return _main;
 			}
 		}
-		public float orthographicSize = 1f;
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 			=> new Vector3((p.x - Screen.width / 2f) / PixelsPerUnit, (p.y - Screen.height / 2f) / PixelsPerUnit, transform.position.z + p.z);
-		public Vector3 WorldToScreenPoint(Vector3 p)
-			=> new Vector3(p.x * PixelsPerUnit + Screen.width / 2f, p.y * PixelsPerUnit + Screen.height / 2f, p.z - transform.position.z);
 		public Ray ScreenPointToRay(Vector3 p)
 		{
 			Vector3 o = ScreenToWorldPoint(new Vector3(p.x, p.y, 0));

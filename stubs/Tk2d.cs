@@ -24,7 +24,6 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 	public string spriteCollectionName;
 	public tk2dSpriteDefinition[] spriteDefinitions = new tk2dSpriteDefinition[0];
 	public Texture[] textures = { new Texture { width = BlankSize, height = BlankSize } };
-	public int Count => spriteDefinitions.Length;
 
 	public int GetSpriteIdByName(string name)
 	{
@@ -55,7 +54,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	public BoxCollider boxCollider => GetComponent<BoxCollider>();
 	public MeshCollider meshCollider => GetComponent<MeshCollider>();
 
-	public tk2dSpriteDefinition CurrentSprite => GetCurrentSpriteDef();
 	public tk2dSpriteDefinition GetCurrentSpriteDef()
 		=> _collection != null && _spriteId >= 0 && _spriteId < _collection.spriteDefinitions.Length ? _collection.spriteDefinitions[_spriteId] : null;
 	public int GetSpriteIdByName(string name) => _collection.GetSpriteIdByName(name);
