@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
-using UnityEngine;
 
 /// <summary>
 /// One bone fixing level: the round length and, per bone part, its tilt and the clicks it takes to
@@ -19,25 +18,17 @@ public class BoneFixData
 	{
 		boneInfo = new List<FixBonesInfo>();
 
-		XmlNodeList nodes = XMLReaderUtils.GetMainNodes("Data/MicrogameData/boneFixData", "Level");
-		foreach (XmlNode node in nodes)
-		{
-			if (int.Parse(node.Attributes["id"].Value) != levelID)
-			{
-				continue;
-			}
+		XmlNode node = XMLReaderUtils.GetLevelNode("Data/MicrogameData/boneFixData", levelID);
+		if (node == null) return;
 
-			gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
-			foreach (XmlNode child in node.ChildNodes)
-			{
-				FixBonesInfo info = new FixBonesInfo();
-				info.SetBonePart(child.Attributes["part"].Value);
-				info.SetBoneTilt(child.Attributes["tilt"].Value);
-				info.ClicksToFix = int.Parse(child.Attributes["clicks"].Value);
-				boneInfo.Add(info);
-			}
-			return;
+		gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
+		foreach (XmlNode child in node.ChildNodes)
+		{
+			FixBonesInfo info = new FixBonesInfo();
+			info.SetBonePart(child.Attributes["part"].Value);
+			info.SetBoneTilt(child.Attributes["tilt"].Value);
+			info.ClicksToFix = int.Parse(child.Attributes["clicks"].Value);
+			boneInfo.Add(info);
 		}
-		Debug.LogError("No bone fix data for level " + levelID);
 	}
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
-using UnityEngine;
 
 /// <summary>
 /// One chemical Z level: the round length, the grid used, the pipe in each used cell, the entry and
@@ -24,29 +23,21 @@ public class ChemicalZData
 	{
 		pipeInfo = new Dictionary<ChemZGridPos, ChemicalPipeInfo>();
 
-		XmlNodeList nodes = XMLReaderUtils.GetMainNodes("Data/MicrogameData/chemicalZData", "Level");
-		foreach (XmlNode node in nodes)
-		{
-			if (int.Parse(node.Attributes["id"].Value) != levelID)
-			{
-				continue;
-			}
+		XmlNode node = XMLReaderUtils.GetLevelNode("Data/MicrogameData/chemicalZData", levelID);
+		if (node == null) return;
 
-			gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
-			gridType = (ChemZGridType)System.Enum.Parse(typeof(ChemZGridType), node.Attributes["grid"].Value);
-			entryPipe = (ChemZGridPos)System.Enum.Parse(typeof(ChemZGridPos), node.Attributes["entry"].Value);
-			exitPipe = (ChemZGridPos)System.Enum.Parse(typeof(ChemZGridPos), node.Attributes["exit"].Value);
-			entryPipePos = (ChemZPipePos)System.Enum.Parse(typeof(ChemZPipePos), node.Attributes["entryRow"].Value);
-			exitPipePos = (ChemZPipePos)System.Enum.Parse(typeof(ChemZPipePos), node.Attributes["exitRow"].Value);
-			foreach (XmlNode child in node.ChildNodes)
-			{
-				ChemicalPipeInfo info = new ChemicalPipeInfo();
-				info.pipeType = (ChemicalPipeType)System.Enum.Parse(typeof(ChemicalPipeType), child.Attributes["type"].Value);
-				info.pipeRotation = (ChemicalPipeRotation)System.Enum.Parse(typeof(ChemicalPipeRotation), child.Attributes["rotation"].Value);
-				pipeInfo.Add((ChemZGridPos)System.Enum.Parse(typeof(ChemZGridPos), child.Attributes["pos"].Value), info);
-			}
-			return;
+		gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
+		gridType = (ChemZGridType)System.Enum.Parse(typeof(ChemZGridType), node.Attributes["grid"].Value);
+		entryPipe = (ChemZGridPos)System.Enum.Parse(typeof(ChemZGridPos), node.Attributes["entry"].Value);
+		exitPipe = (ChemZGridPos)System.Enum.Parse(typeof(ChemZGridPos), node.Attributes["exit"].Value);
+		entryPipePos = (ChemZPipePos)System.Enum.Parse(typeof(ChemZPipePos), node.Attributes["entryRow"].Value);
+		exitPipePos = (ChemZPipePos)System.Enum.Parse(typeof(ChemZPipePos), node.Attributes["exitRow"].Value);
+		foreach (XmlNode child in node.ChildNodes)
+		{
+			ChemicalPipeInfo info = new ChemicalPipeInfo();
+			info.pipeType = (ChemicalPipeType)System.Enum.Parse(typeof(ChemicalPipeType), child.Attributes["type"].Value);
+			info.pipeRotation = (ChemicalPipeRotation)System.Enum.Parse(typeof(ChemicalPipeRotation), child.Attributes["rotation"].Value);
+			pipeInfo.Add((ChemZGridPos)System.Enum.Parse(typeof(ChemZGridPos), child.Attributes["pos"].Value), info);
 		}
-		Debug.LogError("No chemical Z data for level " + levelID);
 	}
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
-using UnityEngine;
 
 /// <summary>
 /// One cleansing level: the round length and the dirt items to clear from the corpse.
@@ -18,21 +17,13 @@ public class CleaningGameData
 	{
 		filthItems = new List<CleansingItemType>();
 
-		XmlNodeList nodes = XMLReaderUtils.GetMainNodes("Data/MicrogameData/cleaningData", "Level");
-		foreach (XmlNode node in nodes)
-		{
-			if (int.Parse(node.Attributes["id"].Value) != levelID)
-			{
-				continue;
-			}
+		XmlNode node = XMLReaderUtils.GetLevelNode("Data/MicrogameData/cleaningData", levelID);
+		if (node == null) return;
 
-			gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
-			foreach (string item in node.Attributes["filth"].Value.Split(','))
-			{
-				filthItems.Add((CleansingItemType)System.Enum.Parse(typeof(CleansingItemType), item.Trim()));
-			}
-			return;
+		gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
+		foreach (string item in node.Attributes["filth"].Value.Split(','))
+		{
+			filthItems.Add((CleansingItemType)System.Enum.Parse(typeof(CleansingItemType), item.Trim()));
 		}
-		Debug.LogError("No cleaning data for level " + levelID);
 	}
 }

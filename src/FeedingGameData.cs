@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
-using UnityEngine;
 
 /// <summary>
 /// One feeding level: the round length, the food asked for on each plate spot and the dish in each
@@ -21,29 +20,21 @@ public class FeedingGameData
 		foodsOnPlate = new Dictionary<FoodItemPos, FoodItemType>();
 		foodsOnMenu = new Dictionary<FoodMenuItemPos, FoodItemType>();
 
-		XmlNodeList nodes = XMLReaderUtils.GetMainNodes("Data/MicrogameData/feedingData", "Level");
-		foreach (XmlNode node in nodes)
-		{
-			if (int.Parse(node.Attributes["id"].Value) != levelID)
-			{
-				continue;
-			}
+		XmlNode node = XMLReaderUtils.GetLevelNode("Data/MicrogameData/feedingData", levelID);
+		if (node == null) return;
 
-			gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
-			foreach (XmlNode child in node.ChildNodes)
+		gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
+		foreach (XmlNode child in node.ChildNodes)
+		{
+			FoodItemType food = (FoodItemType)System.Enum.Parse(typeof(FoodItemType), child.Attributes["food"].Value);
+			if (child.Name == "Plate")
 			{
-				FoodItemType food = (FoodItemType)System.Enum.Parse(typeof(FoodItemType), child.Attributes["food"].Value);
-				if (child.Name == "Plate")
-				{
-					foodsOnPlate.Add((FoodItemPos)System.Enum.Parse(typeof(FoodItemPos), child.Attributes["pos"].Value), food);
-				}
-				else if (child.Name == "Menu")
-				{
-					foodsOnMenu.Add((FoodMenuItemPos)System.Enum.Parse(typeof(FoodMenuItemPos), child.Attributes["pos"].Value), food);
-				}
+				foodsOnPlate.Add((FoodItemPos)System.Enum.Parse(typeof(FoodItemPos), child.Attributes["pos"].Value), food);
 			}
-			return;
+			else if (child.Name == "Menu")
+			{
+				foodsOnMenu.Add((FoodMenuItemPos)System.Enum.Parse(typeof(FoodMenuItemPos), child.Attributes["pos"].Value), food);
+			}
 		}
-		Debug.LogError("No feeding data for level " + levelID);
 	}
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
-using UnityEngine;
 
 /// <summary>
 /// One makeup level: the round length, the item the guest asks for, the item in each menu slot and
@@ -21,24 +20,16 @@ public class MakeupGameData
 	{
 		_choices = new Dictionary<MakeupMenuPos, MakeupItemType>();
 
-		XmlNodeList nodes = XMLReaderUtils.GetMainNodes("Data/MicrogameData/makeupData", "Level");
-		foreach (XmlNode node in nodes)
-		{
-			if (int.Parse(node.Attributes["id"].Value) != levelID)
-			{
-				continue;
-			}
+		XmlNode node = XMLReaderUtils.GetLevelNode("Data/MicrogameData/makeupData", levelID);
+		if (node == null) return;
 
-			_gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
-			_answer = (MakeupItemType)System.Enum.Parse(typeof(MakeupItemType), node.Attributes["answer"].Value);
-			_failOnError = bool.Parse(node.Attributes["failOnError"].Value);
-			foreach (XmlNode child in node.ChildNodes)
-			{
-				_choices.Add((MakeupMenuPos)System.Enum.Parse(typeof(MakeupMenuPos), child.Attributes["pos"].Value),
-					(MakeupItemType)System.Enum.Parse(typeof(MakeupItemType), child.Attributes["item"].Value));
-			}
-			return;
+		_gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
+		_answer = (MakeupItemType)System.Enum.Parse(typeof(MakeupItemType), node.Attributes["answer"].Value);
+		_failOnError = bool.Parse(node.Attributes["failOnError"].Value);
+		foreach (XmlNode child in node.ChildNodes)
+		{
+			_choices.Add((MakeupMenuPos)System.Enum.Parse(typeof(MakeupMenuPos), child.Attributes["pos"].Value),
+				(MakeupItemType)System.Enum.Parse(typeof(MakeupItemType), child.Attributes["item"].Value));
 		}
-		Debug.LogError("No makeup data for level " + levelID);
 	}
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
-using UnityEngine;
 
 /// <summary>
 /// One photo level: the round length, the pose to shoot, the poses the guest cycles through and
@@ -21,26 +20,18 @@ public class PhotoGameData
 	{
 		posesAvailable = new List<PhotoGamePoseData>();
 
-		XmlNodeList nodes = XMLReaderUtils.GetMainNodes("Data/MicrogameData/photoData", "Level");
-		foreach (XmlNode node in nodes)
-		{
-			if (int.Parse(node.Attributes["id"].Value) != levelID)
-			{
-				continue;
-			}
+		XmlNode node = XMLReaderUtils.GetLevelNode("Data/MicrogameData/photoData", levelID);
+		if (node == null) return;
 
-			gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
-			targetPose = (PhotoGamePoseType)System.Enum.Parse(typeof(PhotoGamePoseType), node.Attributes["target"].Value);
-			shuffle = bool.Parse(node.Attributes["shuffle"].Value);
-			foreach (XmlNode child in node.ChildNodes)
-			{
-				PhotoGamePoseData pose = new PhotoGamePoseData();
-				pose.type = (PhotoGamePoseType)System.Enum.Parse(typeof(PhotoGamePoseType), child.Attributes["type"].Value);
-				pose.duration = float.Parse(child.Attributes["duration"].Value, CultureInfo.InvariantCulture);
-				posesAvailable.Add(pose);
-			}
-			return;
+		gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
+		targetPose = (PhotoGamePoseType)System.Enum.Parse(typeof(PhotoGamePoseType), node.Attributes["target"].Value);
+		shuffle = bool.Parse(node.Attributes["shuffle"].Value);
+		foreach (XmlNode child in node.ChildNodes)
+		{
+			PhotoGamePoseData pose = new PhotoGamePoseData();
+			pose.type = (PhotoGamePoseType)System.Enum.Parse(typeof(PhotoGamePoseType), child.Attributes["type"].Value);
+			pose.duration = float.Parse(child.Attributes["duration"].Value, CultureInfo.InvariantCulture);
+			posesAvailable.Add(pose);
 		}
-		Debug.LogError("No photo data for level " + levelID);
 	}
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
-using UnityEngine;
 
 /// <summary>
 /// One toothbrush level: the round length and the brushing strokes in order, each an arrow type
@@ -23,23 +22,15 @@ public class ToothbrushGameData
 		xFlips = new List<bool>();
 		yFlips = new List<bool>();
 
-		XmlNodeList nodes = XMLReaderUtils.GetMainNodes("Data/MicrogameData/toothbrushData", "Level");
-		foreach (XmlNode node in nodes)
-		{
-			if (int.Parse(node.Attributes["id"].Value) != levelID)
-			{
-				continue;
-			}
+		XmlNode node = XMLReaderUtils.GetLevelNode("Data/MicrogameData/toothbrushData", levelID);
+		if (node == null) return;
 
-			gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
-			foreach (XmlNode child in node.ChildNodes)
-			{
-				strokes.Add((ToothbrushDirectionType)System.Enum.Parse(typeof(ToothbrushDirectionType), child.Attributes["type"].Value));
-				xFlips.Add(bool.Parse(child.Attributes["xFlip"].Value));
-				yFlips.Add(bool.Parse(child.Attributes["yFlip"].Value));
-			}
-			return;
+		gameTime = float.Parse(node.Attributes["gameTime"].Value, CultureInfo.InvariantCulture);
+		foreach (XmlNode child in node.ChildNodes)
+		{
+			strokes.Add((ToothbrushDirectionType)System.Enum.Parse(typeof(ToothbrushDirectionType), child.Attributes["type"].Value));
+			xFlips.Add(bool.Parse(child.Attributes["xFlip"].Value));
+			yFlips.Add(bool.Parse(child.Attributes["yFlip"].Value));
 		}
-		Debug.LogError("No toothbrush data for level " + levelID);
 	}
 }
