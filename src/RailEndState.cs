@@ -1,18 +1,6 @@
 /// <summary>
-/// End of the rail defense: the zombies stop and the grave summary is shown, once.
+/// End of the rail defense: the graveyard end.
 /// </summary>
-public class RailEndState : GameState
+public class RailEndState : GraveyardEndState
 {
-	private bool _ended;
-
-	public override void Start()
-	{
-		if (_ended)
-		{
-			return;
-		}
-		_ended = true;
-		ZombieManager.GetInstance().SetPaused(true);
-		UIManager.GetInstance().ShowLevelSummary();
-	}
 }

@@ -1,19 +1,10 @@
 /// <summary>
-/// End of the stone defense: the zombies stop and the grave summary is shown, once.
+/// End of the stone defense: the graveyard end, the slingshot hidden first.
 /// </summary>
-public class StoneEndState : GameState
+public class StoneEndState : GraveyardEndState
 {
-	private bool _ended;
-
-	public override void Start()
+	protected override void HideWindows()
 	{
-		if (_ended)
-		{
-			return;
-		}
-		_ended = true;
-		ZombieManager.GetInstance().SetPaused(true);
 		UIManager.GetInstance().GetWindow(UI_Type.SLINGSHOT).Hide();
-		UIManager.GetInstance().ShowLevelSummary();
 	}
 }

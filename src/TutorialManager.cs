@@ -50,7 +50,7 @@ public class TutorialManager : InputHandler
 		
 		// This writes to the project's asset folder by relative path, so it only lands in the
 		// right file when run from the project root.
-		string path = "Resources/Data/tutorialData.xml";
+		string path = "Assets/Game/Resources/Data/tutorialData.xml";
 		XmlWriter writer = XmlWriter.Create(path, settings);
 		
 		try 

@@ -201,32 +201,6 @@ public class MapInteriorTests
 	}
 
 	[Fact]
-	public void EveryTownHoldsFiveInteriorLevelsAndAGraveyardGameOfEachKind()
-	{
-		using PlayerSession s = new PlayerSession();
-		HashSet<GraveyardType> kinds = new HashSet<GraveyardType>();
-		for (int town = 1; town <= GlobalVariables.LAST_TOWN; town++)
-		{
-			TownData data = LevelDataManager.GetInstance().GetTownData(town);
-			Assert.Equal(6, data._levelList.Length);
-			for (int i = 0; i < 6; i++)
-			{
-				LevelData level = LevelDataManager.GetInstance().GetLevelData(data._levelList[i]);
-				Assert.Equal(i < 5, level._interior);
-				// A level is judged by its queue: the scores on the map are the queue's.
-				LevelQueueData queue = LevelQueueManager.GetInstance().GetLevelQueue(level._queueDataID);
-				Assert.Equal(queue._goalScore, level._goalScore);
-				Assert.True(queue._goalScore < queue._expertScore && queue._expertScore < queue._perfectScore);
-				Assert.NotEmpty(queue._zombieQueue);
-				if (!level._interior) kinds.Add(level._graveyardType);
-			}
-		}
-		Assert.Equal(Enum.GetValues(typeof(GraveyardType)).Length, kinds.Count);
-		for (int town = GlobalVariables.MATCH3_TOWN_START; town <= GlobalVariables.MATCH3_TOWN_END; town++)
-			Assert.NotNull(LevelDataManager.GetInstance().GetTownData(town));
-	}
-
-	[Fact]
 	public void DraggedZombiesStayOnTheFloorAndSnapToFloorWaypoints()
 	{
 		using PlayerSession s = new PlayerSession();

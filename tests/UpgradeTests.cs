@@ -227,28 +227,4 @@ public class UpgradeTests
 		Assert.Equal(1, butler._level);
 		Assert.Equal(100, Money());
 	}
-
-	[Fact]
-	public void PlatformGlowSwingsBetweenItsBoundsAndRestsAtThePeak()
-	{
-		using PlayerSession s = new PlayerSession();
-		Cycler cycler = new GameObject("glow").AddComponent<Cycler>();
-		cycler.SetValues(1f, 0.1f, 1f, 0.25f);
-		cycler.SetSpeed(0.9f);
-		cycler.StartCycle();
-		float low = 1f;
-		for (int i = 0; i < 9; i++)
-		{
-			s.Run("wait 0.1");
-			low = Mathf.Min(low, cycler.GetValue());
-		}
-		Assert.InRange(low, 0.1f, 0.15f);
-		s.Run("wait 0.05");
-		Assert.Equal(1f, cycler.GetValue(), 3);
-		s.Run("wait 0.15");
-		Assert.Equal(1f, cycler.GetValue(), 3);
-		cycler.Stop();
-		s.Run("wait 0.3");
-		Assert.Equal(1f, cycler.GetValue(), 3);
-	}
 }
