@@ -74,6 +74,10 @@ public class Zombie : Character
     public GMParticles _particles;
     public Parachute _parachute;
     public Zombie _targetZombie;
+    /// <summary>
+    /// The VIP this zombie walks in to bite, or null.
+    /// </summary>
+    private GameObject _targetVIP;
 
     public bool _affectedByPowerup;
     public bool _tutorial;
@@ -205,6 +209,7 @@ public class Zombie : Character
         _moveEntity.SetPosition(door.x, door.y);
         Vector2 target = stretcher.GetScreenPosition();
         GoToPoint(target.x, target.y);
+        TargetVIP();
         return true;
     }
 
@@ -305,6 +310,12 @@ public class Zombie : Character
 
     protected override void OnArrived()
     {
+        if(_targetVIP != null)
+        {
+            PlayAnimation("bite", BiteVIP, false);
+            return;
+        }
+
         base.OnArrived();
 
         if(_entering)
@@ -507,6 +518,51 @@ public class Zombie : Character
         _wrongDrops = 0;
     }
 
+    //--------------------------------------------------------------------
+    // Biting the VIP
+    //--------------------------------------------------------------------
+
+    /// <summary>
+    /// While the level has a living VIP, the zombie walking in goes first to within
+    /// GlobalVariables.ZOMBIE_BITE_ZOMBIE_RANGE of it, to bite it once.
+    /// </summary>
+    private void TargetVIP()
+    {
+        if(!SideQuestManager.GetInstance().HasVIP())
+        {
+            return;
+        }
+
+        _targetVIP = SideQuestManager.GetInstance().GetVIPObject();
+        Vector2 vip = ScreenUtils.WorldToScreen(_targetVIP.transform.position);
+        Vector2 spot = vip + (_moveEntity._position - vip).normalized * GlobalVariables.ZOMBIE_BITE_ZOMBIE_RANGE;
+        GoToPoint(spot.x, spot.y);
+    }
+
+    /// <summary>
+    /// The end of the bite: on to the stretcher, and the VIP takes the hit.
+    /// </summary>
+    private void BiteVIP()
+    {
+        UntargetVIP();
+        SideQuestManager.GetInstance().HitVIP();
+    }
+
+    /// <summary>
+    /// Leaves the VIP alone and walks on to the stretcher.
+    /// </summary>
+    private void UntargetVIP()
+    {
+        if(_targetVIP == null)
+        {
+            return;
+        }
+
+        _targetVIP = null;
+        Vector2 target = _station.GetScreenPosition();
+        GoToPoint(target.x, target.y);
+    }
+
     public void UntargetZombie(Zombie z)
     {
         if(_targetZombie == z)
@@ -520,11 +576,13 @@ public class Zombie : Character
     //--------------------------------------------------------------------
 
     /// <summary>
-    /// The hero's whack costs health; at none left a walking zombie stops dazed and can be carried.
+    /// The hero's whack costs health and makes it leave the VIP alone; at none left a walking zombie
+    /// stops dazed and can be carried.
     /// </summary>
     public void BonnieWhackedZombie(int value)
     {
         TutorialManager.GetInstance().UpdateWhackTutorial(TutorialZombieTriggers.ZOMBIE_WHACKED);
+        UntargetVIP();
         _health = Mathf.Max(0, _health - value);
         if(_healthBar != null)
         {

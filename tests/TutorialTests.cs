@@ -215,26 +215,52 @@ public class TutorialTests
 		}
 	}
 
-	[Fact]
-	public void VipIsIntroducedAndKillingItFailsTheLevelAndWipesItsScore()
+	/// <summary>Starts town 1's VIP level, clicks its VIP card away and waits for the first customer to come in at the door.</summary>
+	static PlayerSession PlayVip()
 	{
-		using PlayerSession s = new PlayerSession(SaveWith(FirstTutorials));
+		PlayerSession s = new PlayerSession(SaveWith(FirstTutorials));
 		Start(s, 1, 4);
 		Assert.True(s.WaitForScene("InteriorScene", 5));
 		s.Run("wait 2\nclick 915 46\nwait 3");
-		Assert.NotNull(Line(s, "text_title"));
 		Assert.Contains("VIP", Line(s, "text_title"));
-		s.Run("click " + At(s, "button_ok") + "\nwait 3");
-		Assert.Equal(GameStateType.PLAY, s.Find<InteriorScene>()._gameStateType);
-		Assert.True(SideQuestManager.GetInstance().HasVIP());
-		LevelManager.GetInstance().AddScore(100, true);
-		for (int i = 0; i < 3; i++) SideQuestManager.GetInstance().HitVIP();
-		s.Run("wait 1");
+		s.Run("click " + At(s, "button_ok"));
+		for (int i = 0; i < 50 && Line(s, "zombie1_0") == null; i++) s.Run("wait 0.1");
+		return s;
+	}
 
+	static void WaitForEnd(PlayerSession s)
+	{
+		for (int i = 0; i < 40 && s.Find<InteriorScene>()._gameStateType != GameStateType.END; i++) s.Run("wait 5");
+		s.Run("wait 3");
+	}
+
+	[Fact]
+	public void VipLeftAloneIsBittenByEachCustomerAndTheThirdBiteFailsTheLevelAndWipesItsScore()
+	{
+		using PlayerSession s = PlayVip();
+		LevelManager.GetInstance().AddScore(100, true);
+		s.Run("wait 2");
+		Assert.Contains("sprite=hit", Line(s, "vip_0"));
+		Assert.True(SideQuestManager.GetInstance().HasVIP());
+
+		WaitForEnd(s);
 		Assert.False(SideQuestManager.GetInstance().HasVIP());
-		Assert.Equal(GameStateType.END, s.Find<InteriorScene>()._gameStateType);
 		Assert.Equal(0, LevelManager.GetInstance()._totalScore);
-		Assert.True(SideQuestManager.GetInstance().CauseLevelFail());
+		Assert.Contains("The VIP left unhappy", Line(s, "text_totaltitle"));
+	}
+
+	[Fact]
+	public void ClickingTheWalkingAttackerSendsTheHeroToWhackItAndTheVipSurvivesAndPays()
+	{
+		using PlayerSession s = PlayVip();
+		s.Run("wait 0.2\nclick " + At(s, "zombie1_0") + "\nwait 2");
+		Assert.Contains("sprite=dazed", Line(s, "zombie1_0"));
+		Assert.Contains("sprite=idle", Line(s, "vip_0"));
+
+		WaitForEnd(s);
+		Assert.True(SideQuestManager.GetInstance().HasVIP());
+		Assert.Contains("sprite=thankful", Line(s, "vip_0"));
+		Assert.Equal("300", Line(s, "text_totalvalue").Split('"')[1]);
 	}
 
 	[Fact]
