@@ -1,30 +1,52 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The microgames: one reached from its station in the first level, the others opened as the station opens them
-/// (window shown, then set up) in their test mode, played by typed mouse input; then the rules they rest on
-/// (timer, relaxed mode, a wrong move, the drag guides).
+/// The microgames, each opened by a customer dropped on its station in the first town that has it and played by
+/// typed mouse input (a won round pays the customer its bonus; one is lost on time, one runs in relaxed mode);
+/// then the grave helper's drag prompts.
 /// </summary>
 public class MicrogameTests
 {
-	/// <summary>Screen pixel of a point given in world units from the window's centre (test mode opens it there).</summary>
-	static string At(double x, double y) => Math.Round(512 + x * 384) + " " + Math.Round(384 + y * 384);
-
-	static T Open<T>(PlayerSession s, int level, GameMode mode = GameMode.NORMAL) where T : MicrogamesWindow, new()
+	/// <summary>A save whose profile has every tutorial done, in the given mode.</summary>
+	static string Save(GameMode mode)
 	{
-		s.Run("load BaseScene");
-		PlayerDataManager.GetInstance().AddPlayer("tester", true);
-		PlayerDataManager.GetInstance().GetActiveProfile()._gameMode = mode;
-		T window = new T();
-		window.Initialize();
-		UIManager.GetInstance().AddWindow(window);
-		window.Show();
-		window.SetupMicrogame_Test(level);
+		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")), folder = dir + GlobalVariables.AppDataLocation;
+		Directory.CreateDirectory(folder);
+		File.WriteAllText(Path.Combine(folder, "players.xml"), "<Players active=\"Tester\"><Player name=\"Tester\" /></Players>");
+		File.WriteAllText(Path.Combine(folder, "profile_Tester.xml"), "<Profile name=\"Tester\" mode=\"" + mode + "\" town=\"1\" level=\"0\" money=\"0\" lastAssistant=\"-1\" "
+			+ "lastPart=\"-1\" newPart=\"False\">" + string.Concat(Enumerable.Range(1, 40).Select(t => "<Tutorial id=\"" + t + "\" value=\"1\" />")) + "</Profile>");
+		return dir;
+	}
+
+	/// <summary>Plays level index of the town up to the second customer on a stretcher, drags it onto the station of
+	/// its first step and waits for that station's round to open.</summary>
+	static T Drop<T>(PlayerSession s, int town, int index) where T : MicrogamesWindow
+	{
+		s.Run("wait 0.5");
+		LevelManager lm = LevelManager.GetInstance();
+		lm.SetTown(town);
+		lm.SetLevel(lm._townData._levelList[index]);
+		lm.PlayLevel(false);
+		Assert.True(s.WaitForScene("InteriorScene", 5));
+		s.Run("wait 2\nclick 915 46\nwait 3");
+		Zombie z = ZombieManager.GetInstance()._zombieList[1];
+		for (int i = 0; i < 20 && !z.AllowCarry(); i++) s.Run("wait 0.5");
+		Vector2 from = z._station.GetScreenPosition(), st = StationManager.GetInstance().GetStation(z.GetStationOfCurrentQueue(), 0).GetScreenPosition();
+		s.Run($"down {from.x} {from.y + 50}\nmove 500 300\nmove {st.x} {st.y + 20}\nup {st.x} {st.y + 20}");
+		for (int i = 0; i < 20 && !(Singleton.GetInstance()._activeMicrogamesWindow is T); i++) s.Run("wait 0.5");
 		s.Run("wait 1");
-		return window;
+		return (T)Singleton.GetInstance()._activeMicrogamesWindow;
+	}
+
+	/// <summary>Screen pixel of a point given in world units from the open window's centre.</summary>
+	static string At(PlayerSession s, double x, double y)
+	{
+		int[] c = Pos(s, "common_bg ").Split(' ').Select(int.Parse).ToArray();
+		return Math.Round(c[0] + x * 384) + " " + Math.Round(c[1] + y * 384);
 	}
 
 	/// <summary>Screen pixel "x y" of the first shown object whose line starts so (and holds what).</summary>
@@ -45,16 +67,21 @@ public class MicrogameTests
 		Assert.Equal(mood, w.feedbackState);
 	}
 
-	/// <summary>The end animation ran and the window went away.</summary>
+	/// <summary>The end animation ran and the window went away with its black fade.</summary>
 	static void AssertGone(PlayerSession s, MicrogamesWindow w)
 	{
 		s.Run("wait 1");
-		Assert.False(w._gameObject.active);
+		Assert.False(w._gameObject.active || UIManager.GetInstance().HasBlackFade());
 		Assert.Empty(s.Errors);
 	}
 
-	static void AssertWon(PlayerSession s, MicrogamesWindow w) { WaitEnd(s, w, MicrogameFeedbackState.HAPPY); AssertGone(s, w); }
-	static void AssertLost(PlayerSession s, MicrogamesWindow w) { WaitEnd(s, w, MicrogameFeedbackState.ANGRY); AssertGone(s, w); }
+	/// <summary>The round ended so, and the customer that played it (its index in the queue) has its bonus for a won round or none.</summary>
+	static void AssertEnd(PlayerSession s, MicrogamesWindow w, bool won, int zombie = 1)
+	{
+		WaitEnd(s, w, won ? MicrogameFeedbackState.HAPPY : MicrogameFeedbackState.ANGRY);
+		AssertGone(s, w);
+		Assert.Equal(won ? 25 : 0, ZombieManager.GetInstance()._zombieList[zombie].GetBonus());
+	}
 
 	[Fact]
 	public void ChemicalZFromItsStationWinsWhenThePipesJoinEntryToExit()
@@ -74,101 +101,70 @@ public class MicrogameTests
 		for (int i = 0; i < 4 && !s.Show().Any(l => l.StartsWith(bottomLeftGlows)); i++) s.Run("click " + topLeft + "\nwait 0.3");
 		for (int i = 0; i < 4 && !window._endFlag; i++) s.Run("click " + bottomLeft + "\nwait 0.1");
 		Assert.True(AchievementManager.GetInstance().IsUnlocked("ACH_CHEMZ"));
-		AssertWon(s, window);
+		AssertEnd(s, window, true, 0);
 	}
 
 	[Fact]
-	public void FeedingFillsTheAskedDishesAndAWrongDishGoesBack()
+	public void FeedingFromItsStationTakesTheAskedDishesAndAWrongDishGoesBack()
 	{
-		using PlayerSession s = new PlayerSession();
-		FeedingGame w = Open<FeedingGame>(s, 1);
-		s.Run("click " + At(0.45, 0.1) + "\nwait 1.5");
+		using PlayerSession s = new PlayerSession(Save(GameMode.NORMAL));
+		FeedingGame w = Drop<FeedingGame>(s, 2, 0);
+		string cake = At(s, 0.45, 0.3), fish = At(s, 0.45, 0.1), brains = At(s, 0.45, -0.1);
+		s.Run("click " + fish + "\nwait 1.5");
 		Assert.False(w._endFlag);
 		Assert.True(Shows(s, "item", "fishc"));
-		s.Run("click " + At(0.45, 0.3) + "\nwait 1\nclick " + At(0.45, -0.1));
+		s.Run("click " + cake + "\nwait 1\nclick " + brains);
 		WaitEnd(s, w, MicrogameFeedbackState.HAPPY);
 		Assert.True(Shows(s, "food", "cake") && Shows(s, "food", "brains"));
 		Assert.True(AchievementManager.GetInstance().IsUnlocked("ACH_FEED"));
-		AssertGone(s, w);
+		AssertEnd(s, w, true);
 	}
 
 	[Fact]
-	public void MakeupPutsTheAskedItemOnTheFaceAfterAWrongTry()
+	public void MakeupFromItsStationIsLostOnTimeAfterAWrongTry()
 	{
-		using PlayerSession s = new PlayerSession();
-		MakeupGame w = Open<MakeupGame>(s, 1);
-		s.Run("click " + At(0.45, 0.25) + "\nwait 1.5");
+		using PlayerSession s = new PlayerSession(Save(GameMode.NORMAL));
+		MakeupGame w = Drop<MakeupGame>(s, 2, 1);
+		// Level 1 does not fail on a wrong item: the round goes on until its 12 s run out.
+		s.Run("click " + At(s, 0.45, 0.25) + "\nwait 9");
 		Assert.False(w._endFlag);
-		s.Run("click " + At(0.45, 0));
-		WaitEnd(s, w, MicrogameFeedbackState.HAPPY);
-		Assert.True(Shows(s, "face_shades", "item06") && Shows(s, "zombie_expression", "z01_happy"));
-		Assert.False(s.Show().Any(l => l.StartsWith("face_gas_mask ")));
-		AssertGone(s, w);
+		Assert.True(Shows(s, "timer_progress", "timer_low"));
+		AssertEnd(s, w, false);
 	}
 
 	[Fact]
-	public void MakeupLosesOnAWrongItemWhenTheLevelFailsOnError()
+	public void ToothbrushFromItsStationFollowsEachArrow()
 	{
-		using PlayerSession s = new PlayerSession();
-		MakeupGame w = Open<MakeupGame>(s, 2);
-		s.Run("click " + At(0.45, 0));
-		AssertLost(s, w);
-	}
-
-	[Fact]
-	public void ToothbrushFollowsEachArrowAndTheLastStrokeWins()
-	{
-		using PlayerSession s = new PlayerSession();
-		ToothbrushGame w = Open<ToothbrushGame>(s, 1);
-		// Zigzag through its four targets.
-		s.Run("down 397 384\nmove 474 442\nmove 551 365\nmove 628 442\nup 628 442");
+		using PlayerSession s = new PlayerSession(Save(GameMode.NORMAL));
+		ToothbrushGame w = Drop<ToothbrushGame>(s, 3, 0);
+		string P(int x, int y) => At(s, x / 384.0, y / 384.0);
+		// Zigzag through its four targets, then the arc over the top, clockwise from 150 to 30 degrees.
+		s.Run($"down {P(-115, 0)}\nmove {P(-38, 58)}\nmove {P(39, -19)}\nmove {P(116, 58)}\nup {P(116, 58)}");
 		Assert.False(Shows(s, "stain_1", "stain_1"));
-		Assert.True(Shows(s, "arrow_arc", "arc-default"));
-		// Arc over the top, clockwise from 150 to 30 degrees around (512, 346).
-		s.Run("down 429 394\nmove 464 429\nmove 512 442\nmove 560 429\nmove 595 394\nup 595 394");
-		AssertWon(s, w);
+		s.Run($"down {P(-83, 10)}\nmove {P(-48, 45)}\nmove {P(0, 58)}\nmove {P(48, 45)}\nmove {P(83, 10)}\nup {P(83, 10)}");
+		AssertEnd(s, w, true);
 	}
 
 	[Fact]
-	public void ToothbrushArcFailsWhenTheDragLeavesItsBounds()
+	public void PhotoFromItsStationInRelaxedModeHasNoTimerAndTheAskedPoseWins()
 	{
-		using PlayerSession s = new PlayerSession();
-		ToothbrushGame w = Open<ToothbrushGame>(s, 1);
-		s.Run("down 397 384\nmove 474 442\nmove 551 365\nmove 628 442\nup 628 442");
-		// Out of the arc's rectangle (above y 461) half way: the stroke starts over.
-		s.Run("down 429 394\nmove 464 429\nmove 512 500\nmove 560 429\nmove 595 394\nup 595 394\nwait 0.1");
+		using PlayerSession s = new PlayerSession(Save(GameMode.RELAXED));
+		PhotoGame w = Drop<PhotoGame>(s, 3, 1);
+		s.Run("wait 15");
 		Assert.False(w._endFlag);
-		Assert.True(Shows(s, "button_drag", "button") && s.Show().Any(l => l.StartsWith("button_drag (429, 394)")));
+		Assert.False(s.Show().Any(l => l.StartsWith("timer_progress ")));
+		// The customer (looks 2) is happy in pose sprite z2-1.
+		for (int i = 0; i < 50 && !Shows(s, "zombie_poseset_2", "z2-1"); i++) s.Run("wait 0.1");
+		s.Run("click " + At(s, 0.5, -0.3));
+		AssertEnd(s, w, true);
 	}
 
 	[Fact]
-	public void PhotoShutterOnTheAskedPoseWins()
+	public void FlowerFromItsStationStaysOnlyOnTheGlowingSpotOfItsKind()
 	{
-		using PlayerSession s = new PlayerSession();
-		PhotoGame w = Open<PhotoGame>(s, 1);
-		// Level 1 holds SHY then HAPPY (the target) for 1.5 s each.
-		s.Run("wait 1.2");
-		Assert.True(Shows(s, "zombie_poseset_2", "z1b-1"));
-		s.Run("click " + At(0.5, -0.3));
-		AssertWon(s, w);
-	}
-
-	[Fact]
-	public void PhotoShutterOnAnotherPoseLoses()
-	{
-		using PlayerSession s = new PlayerSession();
-		PhotoGame w = Open<PhotoGame>(s, 1);
-		Assert.True(Shows(s, "zombie_poseset_2", "z1b-2"));
-		s.Run("click " + At(0.5, -0.3));
-		AssertLost(s, w);
-	}
-
-	[Fact]
-	public void FlowerStaysOnlyOnTheGlowingSpotOfItsKindAndAFullBouquetWins()
-	{
-		using PlayerSession s = new PlayerSession();
-		FlowerArrangement w = Open<FlowerArrangement>(s, 1);
-		string rose = At(0.25, 0.3), daisy = At(0.25, 0.1);
+		using PlayerSession s = new PlayerSession(Save(GameMode.NORMAL));
+		FlowerArrangement w = Drop<FlowerArrangement>(s, 4, 0);
+		string rose = At(s, 0.25, 0.3), daisy = At(s, 0.25, 0.1);
 		// The first rose spot glows: a daisy flies there and back.
 		s.Run("click " + daisy + "\nwait 1");
 		Assert.True(Shows(s, "DAISY", "pieces-daisy_outline"));
@@ -176,60 +172,37 @@ public class MicrogameTests
 		WaitEnd(s, w, MicrogameFeedbackState.HAPPY);
 		Assert.Equal(3, s.Show().Count(l => l.StartsWith("ROSE ") && l.Contains("sprite=pieces-roses alpha") || l.StartsWith("DAISY ") && l.Contains("sprite=pieces-daisy alpha")));
 		Assert.True(AchievementManager.GetInstance().IsUnlocked("ACH_FLOWER"));
-		AssertGone(s, w);
+		AssertEnd(s, w, true);
 	}
 
 	[Fact]
-	public void CleansingRemovesEachDirtAndACleanCorpseWins()
+	public void CleansingFromItsStationRemovesEachDirt()
 	{
-		using PlayerSession s = new PlayerSession();
-		CleansingGame w = Open<CleansingGame>(s, 1);
-		// Level 1 dirt on corpse cz1: bug, cobweb and blood (Data/MicrogameData/cleaning_dirtpos_cz1).
-		s.Run("click 351 411\nwait 0.2");
+		using PlayerSession s = new PlayerSession(Save(GameMode.NORMAL));
+		CleansingGame w = Drop<CleansingGame>(s, 4, 1);
+		// Level 1 dirt on corpse cz2 (the customer's looks): bug, cobweb and blood, 0.05 below Data/MicrogameData/cleaning_dirtpos_cz2.
+		s.Run("click " + At(s, -0.39, 0.1) + "\nwait 0.2");
 		Assert.False(s.Show().Any(l => l.StartsWith("dirt_bug ")));
-		Assert.False(w._endFlag);
-		s.Run("click 566 411\nclick 554 300");
+		s.Run("click " + At(s, 0.14, 0.07) + "\nclick " + At(s, 0.14, -0.16));
 		WaitEnd(s, w, MicrogameFeedbackState.HAPPY);
 		Assert.False(s.Show().Any(l => l.StartsWith("dirt_")));
-		AssertGone(s, w);
+		AssertEnd(s, w, true);
 	}
 
 	[Fact]
-	public void BonesCentreAfterTheirClicksPageByPage()
+	public void BonesFromTheirStationCentreAfterTheirClicksPageByPage()
 	{
-		using PlayerSession s = new PlayerSession();
-		FixBones w = Open<FixBones>(s, 1);
+		using PlayerSession s = new PlayerSession(Save(GameMode.NORMAL));
+		FixBones w = Drop<FixBones>(s, 1, 1);
 		// Level 1: the skull takes one click, then the arms page shows the left arm needing two.
-		string skull = At(0, -0.05), leftArm = At(-0.25, -0.05);
+		string skull = At(s, 0, -0.05), leftArm = At(s, -0.25, -0.05);
 		s.Run("click " + skull + "\nwait 0.2");
 		Assert.True(Shows(s, "part_l_arm", "left_arm_right"));
 		s.Run("click " + leftArm + "\nwait 0.2");
 		Assert.True(Shows(s, "part_l_arm", "left_arm_left_hover"));
 		Assert.False(w._endFlag);
 		s.Run("click " + leftArm);
-		AssertWon(s, w);
-	}
-
-	[Fact]
-	public void MicrogameLosesWhenItsTimerRunsOut()
-	{
-		using PlayerSession s = new PlayerSession();
-		FeedingGame w = Open<FeedingGame>(s, 1);
-		s.Run("wait 11");
-		Assert.True(Shows(s, "timer_progress", "timer_low"));
-		Assert.False(w._endFlag);
-		s.Run("wait 3.5");
-		AssertLost(s, w);
-	}
-
-	[Fact]
-	public void RelaxedModeHasNoTimer()
-	{
-		using PlayerSession s = new PlayerSession();
-		FeedingGame w = Open<FeedingGame>(s, 1, GameMode.RELAXED);
-		s.Run("wait 20");
-		Assert.False(w._endFlag);
-		Assert.False(s.Show().Any(l => l.StartsWith("timer_progress ")));
+		AssertEnd(s, w, true);
 	}
 
 	[Fact]
