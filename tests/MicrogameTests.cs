@@ -42,10 +42,11 @@ public class MicrogameTests
 		return (T)Singleton.GetInstance()._activeMicrogamesWindow;
 	}
 
-	/// <summary>Screen pixel of a point given in world units from the open window's centre.</summary>
+	/// <summary>Screen pixel of a point given in world units from the open window's centre; it is on the screen.</summary>
 	static string At(PlayerSession s, double x, double y)
 	{
 		int[] c = Pos(s, "common_bg ").Split(' ').Select(int.Parse).ToArray();
+		Assert.InRange(c[0] + x * 384, 0, 1023);
 		return Math.Round(c[0] + x * 384) + " " + Math.Round(c[1] + y * 384);
 	}
 
