@@ -172,14 +172,33 @@ public class AssistantManager
 	}
 
 	/// <summary>
-	/// Called when a zombie carrying a body part is finished: the part is kept until the level
-	/// ends and is saved only then.
+	/// Called when a zombie carrying a body part is served: a part the profile lacks is kept until
+	/// the level is won and is saved only then.
 	/// </summary>
 	public void CapturePart(int id, int part)
 	{
+		if (HasPart(id, part))
+		{
+			return;
+		}
 		_capturedParts.Add(new int[] { id, part });
 		NotificationManager.GetInstance().CreateAssistantUpdateNotification();
 		NotificationManager.GetInstance().ShowAssistantUpdateNotification();
+	}
+
+	/// <summary>
+	/// Whether a customer of the level's queue carries a part the profile lacks.
+	/// </summary>
+	public bool IsPartInLevel()
+	{
+		foreach (ZombieQueue queue in LevelManager.GetInstance()._selectedQueueData._zombieQueue)
+		{
+			if (queue._assistantID > 0 && !HasPart(queue._assistantID, queue._assistantPart))
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	/// <summary>

@@ -138,6 +138,11 @@ public class FunerariaSummary : Window
             }
         }
 
+        // The parts found in a won level go into the profile now, so that it shows them.
+        if (_success)
+        {
+            AssistantManager.GetInstance().SaveCapturedAssistants();
+        }
         if (PlayerDataManager.GetInstance().GetActiveProfile().HasNewAssistantPart())
         {
             int part = PlayerDataManager.GetInstance().GetActiveProfile()._lastAssistantPart;

@@ -129,6 +129,10 @@ public class NotificationManager
         {
             AddToNotifications(NotificationType.LEVEL);
             AddToNotifications(NotificationType.SCORE);
+            if (AssistantManager.GetInstance().IsPartInLevel())
+            {
+                AddToNotifications(NotificationType.ASSISTANT);
+            }
         }
         else if (LevelManager.GetInstance()._currentScene == SceneType.WHACK_ZOMBIE)
         {

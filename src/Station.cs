@@ -139,6 +139,16 @@ public class Station
         return UpgradeManager.GetInstance().GetStationData(_ID, _dataSaved._upgradeLevel + 1);
     }
 
+    /// <summary>
+    /// The size of an effect the station has at its level (0 patience rate, 1 add patience, 2 task
+    /// rate), or 0 without it.
+    /// </summary>
+    public float GetUpgradeEffect(int effect)
+    {
+        StationUpgradeData data = UpgradeManager.GetInstance().GetStationData(_ID, _dataSaved._upgradeLevel);
+        return (data != null && data._upgradeEffects[effect] >= 1f) ? data._upgradeEffects[effect] : 0f;
+    }
+
     public bool IsUpgradeAffordable()
     {
         StationUpgradeData data = GetStationUpgradeData();
@@ -223,7 +233,7 @@ public class Station
 
     /// <summary>
     /// Starts the zombie's current task here: the station's microgame, or the timer of a station
-    /// without one. An assistant on the station shortens the time.
+    /// without one. The station's task rate and an assistant on it shorten the time.
     /// </summary>
     public void StartTask()
     {
@@ -245,6 +255,7 @@ public class Station
         }
 
         _taskTimeLeft = GlobalVariables.INSTANT_TASK ? GlobalVariables.INSTANT_TASKTIME : _taskTime;
+        _taskTimeLeft /= Mathf.Max(1f, GetUpgradeEffect(2));
         Assistant assistant = AssistantManager.GetInstance().GetAssistantOnStation(_ID, _stationNumber);
         if(assistant != null)
         {

@@ -286,7 +286,8 @@ public class Zombie : Character
             return;
         }
 
-        _patienceHalo.Update(dt);
+        // A station's patience rate slows the patience of the zombie on it.
+        _patienceHalo.Update(_station != null ? dt / Mathf.Max(1f, _station.GetUpgradeEffect(0)) : dt);
         if(_patienceHalo.IsEmpty())
         {
             Leave(false);
@@ -365,7 +366,7 @@ public class Zombie : Character
 
     /// <summary>
     /// Frees the station and walks out through the door. A served zombie pays its fee plus the
-    /// bonus; an impatient one leaves nothing.
+    /// bonus and hands over the assistant part it carries; an impatient one leaves nothing.
     /// </summary>
     public void Leave(bool served)
     {
@@ -392,6 +393,10 @@ public class Zombie : Character
                 SetupCashText();
             }
             _cashText.Show(GetPay() + GetBonus());
+            if(_queueData._assistantID > 0)
+            {
+                AssistantManager.GetInstance().CapturePart(_queueData._assistantID, _queueData._assistantPart);
+            }
         }
         else
         {
@@ -459,6 +464,11 @@ public class Zombie : Character
             _station._zombie = null;
         }
 
+        // A station's add patience gives a heart to the zombie coming onto it.
+        if(_station != st)
+        {
+            _patienceHalo.IncrementPatience((int)st.GetUpgradeEffect(1));
+        }
         _station = st;
         st._zombie = this;
         st.PositionZombieOnStation();
