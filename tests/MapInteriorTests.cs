@@ -201,6 +201,31 @@ public class MapInteriorTests
 	}
 
 	[Fact]
+	public void ServedCustomerHandsOverItsAssistantPartWhichTheWonLevelKeeps()
+	{
+		using PlayerSession s = new PlayerSession(SaveWith(("1_0", 200)));
+		StartSecondLevel(s);
+		Assert.Equal("Get an assistant part", NotificationManager.GetInstance().GetNotification(NotificationType.ASSISTANT).transform.FindChild("text").GetComponent<GMText>().GetText());
+		// The second customer carries the butler's head: bones, then the casket.
+		PlayerDataManager.GetInstance().GetActiveProfile().SaveTutorial(7, 1);
+		Zombie carrier = ZombieManager.GetInstance()._zombieList[1];
+		s.Run("wait 9\ndown 150 230\nmove 400 300\nmove 650 400\nup 650 400");
+		for (int i = 0; i < 60 && carrier.GetStationOfCurrentQueue() != 2; i++) s.Run("wait 1");
+		s.Run("down 650 440\nmove 760 300\nmove 870 240\nup 870 240");
+		for (int i = 0; i < 40 && Line(s, "part_0") == null; i++) s.Run("wait 0.25");
+		Assert.Equal(ZombieStateType.FINISHED, carrier._state);
+		Assert.Equal("butler_head", Sprite(s, "part_0"));
+
+		LevelManager.GetInstance().AddScore(200, true);
+		WaitForSummary(s);
+		Assert.Contains("You found an assistant part!", Line(s, "text_partfound"));
+		Assert.Equal("butler_head", Sprite(s, "butler"));
+		s.Run("click 512 58");
+		Assert.True(s.WaitForScene("MapScene", 10));
+		Assert.Contains("<Assistant id=\"1\" parts=\"1,0,0,0,0\"", File.ReadAllText(s.SaveDir + GlobalVariables.AppDataLocation + "/profile_Tester.xml"));
+	}
+
+	[Fact]
 	public void EveryTownHoldsFiveInteriorLevelsAndAGraveyardGameOfEachKind()
 	{
 		using PlayerSession s = new PlayerSession();

@@ -190,6 +190,25 @@ public class UpgradeTests
 	}
 
 	[Fact]
+	public void StretcherBoughtToLevelTwoSlowsItsCustomersPatienceByTheDataRate()
+	{
+		using PlayerSession s = new PlayerSession(SaveWithProfile(5000));
+		EnterUpgradeStage(s);
+		// Tutorials seen: their cards stop the patience.
+		for (int i = 1; i < 60; i++) PlayerDataManager.GetInstance().GetActiveProfile().SaveTutorial(i, 1);
+		Station st = StationManager.GetInstance().GetStation(1, 0);
+		s.Run(Click(st.GetScreenPosition()) + "\nwait 2");
+		s.Run(Click(WindowButton(UI_Type.UPGRADE_CONFIRMATION, "button_buy").GetAbsolutePosition()) + "\nwait 2");
+		s.Run(Click(WindowButton(UI_Type.UPGRADE_HUD, "button_continue").GetAbsolutePosition()) + "\nwait 14");
+		Zombie waiting = st._zombie;
+		float before = waiting._patienceHalo._patience;
+		s.Run("wait 10");
+		float rate = UpgradeManager.GetInstance().GetStationData(1, 2)._upgradeEffects[0];
+		Assert.True(rate > 1f);
+		Assert.Equal(GlobalVariables.PATIENCE_SPEED * 10f / rate, before - waiting._patienceHalo._patience, 2);
+	}
+
+	[Fact]
 	public void PlayStartsTheLevel()
 	{
 		using PlayerSession s = new PlayerSession(SaveWithProfile(5000));
