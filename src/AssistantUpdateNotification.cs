@@ -34,7 +34,7 @@ public class AssistantUpdateNotification : Notification
 			_parts[i].SwitchSprite(data.GetIngameImageName((AssistantPart)i));
 			_parts[i].SetColor(AssistantManager.GetInstance().HasPart(id, i) ? found : missing);
 		}
-		SetText(Language.Get("GET_ASSISTANT_PART"));
+		SetText(Language.Get("ASSISTANT_PART_FOUND"));
 		base.Show();
 	}
 }
