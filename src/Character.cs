@@ -22,6 +22,7 @@ public class Character
         _gameObject.name = name;
         _spriterAnimation = new SpriterAnimatedSprite(spriterName, collection);
         CreateMoveEntity();
+        PlayAnimation("idle", null, true);
     }
 
     /// <summary>

@@ -49,6 +49,13 @@ public class CreateProfileWindow : Window
 			pos.x = 0f;
 			_buttons["button_create"].transform.localPosition = pos;
 		}
+		else
+		{
+			// Back at its own place, across from Cancel.
+			Vector3 pos = _buttons["button_cancel"].transform.localPosition;
+			pos.x = -pos.x;
+			_buttons["button_create"].transform.localPosition = pos;
+		}
 	}
 
 	public void ClickedCreate()

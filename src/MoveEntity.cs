@@ -59,6 +59,12 @@ public class MoveEntity : MonoBehaviour
         transform.localPosition = pos;
     }
 
+    // Starts from where the object stands.
+    void Start()
+    {
+        _position = ScreenUtils.WorldToScreen(transform.position);
+    }
+
     void Update()
     {
         if(_paused || _path.Count == 0)

@@ -129,6 +129,7 @@ public class SelectProfileWindow : Window
 					if(! _panels[key]._withData )
 					{
 						InputManager.GetInstance().PopLayer( eInputLayers.PROFILE_LAYER );
+						((CreateProfileWindow)UIManager.GetInstance().GetWindow(UI_Type.CREATE_PROFILE))._hideCancel = false;
 						UIManager.GetInstance().HideThenShow( UI_Type.SELECT_PROFILE , 
 							UI_Type.CREATE_PROFILE );	
 					}
@@ -228,6 +229,7 @@ public class SelectProfileWindow : Window
 		}
 		else
 		{
+			((CreateProfileWindow)UIManager.GetInstance().GetWindow(UI_Type.CREATE_PROFILE))._hideCancel = true;
 			UIManager.GetInstance().Show(UI_Type.CREATE_PROFILE);
 		}
 	}
