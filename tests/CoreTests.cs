@@ -59,8 +59,10 @@ public class CoreTests
 	{
 		using PlayerSession s = new PlayerSession();
 		ToMenuWithProfile(s, "Ann");
-		// The first profile was made without a cancel button, so create stays alone in the middle.
-		s.Run($"click {Badge}\nwait 1\nclick {Slot2}\nwait 1\ntype Bob\nclick {CreateAlone}\nwait 1.5");
+		// With a profile the window has Cancel, back to the list; Create sits beside it.
+		s.Run($"click {Badge}\nwait 1\nclick {Slot2}\nwait 1\nclick {ConfirmCancel}\nwait 1");
+		Assert.True(Shows(s, "text_title", "Choose a profile"));
+		s.Run($"click {Slot2}\nwait 1\ntype Bob\nclick {ConfirmOk}\nwait 1.5");
 		Assert.Equal("Bob", PlayerDataManager.GetInstance().GetActiveProfile()._name);
 
 		s.Run($"click {Badge}\nwait 1\nclick {Slot1}\nclick {SelectOk}\nwait 1");

@@ -129,9 +129,11 @@ public class HelpAchievementTests
 	public void StressTestAddsAStationAndACharacterThatWalksToAClick()
 	{
 		using PlayerSession s = new PlayerSession();
-		s.Run("load StressTestScene\nwait 1.2\nclick 120 650\nwait 0.2\nclick 120 720\nwait 0.2\nclick 600 300\nwait 4");
-		Assert.True(Shows(s, "DebugText", "characters: 1,  stations: 1,  fps: 60"));
-		Assert.True(Shows(s, "bonnie_normal_0", "(600, 364)"));
+		s.Run("load StressTestScene\nwait 1.2\nclick 120 650\nwait 0.2\nclick 120 720\nwait 0.2\nclick 120 720\nwait 0.2\nclick 600 300\nwait 4");
+		Assert.True(Shows(s, "DebugText", "characters: 2,  stations: 1,  fps: 60"));
+		// The newest walked to the click; the other stands idle where it was added.
+		Assert.True(Shows(s, "bonnie_normal_0", "(600, 364) sprite=idle"));
+		Assert.True(Shows(s, "bonnie_normal_0", "(200, 564) sprite=idle"));
 		Assert.Empty(s.Errors);
 	}
 
@@ -139,8 +141,12 @@ public class HelpAchievementTests
 	public void TestCharacterZombieWalksToEachClick()
 	{
 		using PlayerSession s = new PlayerSession();
-		s.Run("load TestCharacterScene\nwait 0.2\nclick 800 200\nwait 4");
-		Assert.True(Shows(s, "zombie1b_0", "(783, 260)"));
+		// It walks from where it stands (the screen's middle), then stands idle at the click.
+		string log = s.Run("load TestCharacterScene\nwait 0.2\nclick 800 200\nwait 1");
+		Assert.True(Shows(s, "zombie1b_0", "(686, 337) sprite=walk_side"));
+		log += s.Run("wait 3");
+		Assert.True(Shows(s, "zombie1b_0", "(800, 264) sprite=idle"));
+		Assert.DoesNotContain("has no animation", log);
 		Assert.Empty(s.Errors);
 	}
 
