@@ -47,8 +47,8 @@ public class MapInteriorTests
 		ToMap(s);
 		s.Run("click 128 154\nwait 1\nclick 339 384\nwait 0.5\nclick 339 384");
 		Assert.True(s.WaitForScene("InteriorScene", 10));
-		// Upgrade stage: the tutorial card is skipped, then Play on the upgrade bar.
-		s.Run("wait 4\nclick 723 476\nwait 1\nclick 915 46\nwait 5");
+		// Upgrade stage: the tutorial card is skipped, then Play on the upgrade bar; the first customer's card is clicked away.
+		s.Run("wait 4\nclick 723 476\nwait 1\nclick 915 46\nwait 5\nclick 512 173\nwait 3");
 		Assert.Equal(GameStateType.PLAY, s.Find<InteriorScene>()._gameStateType);
 	}
 
@@ -198,6 +198,38 @@ public class MapInteriorTests
 		s.Run("wait 1");
 		Assert.Equal("normal_bronze", Sprite(s, "level_2"));
 		Assert.Equal("normal_unlocked", Sprite(s, "level_3"));
+	}
+
+	[Fact]
+	public void ASecondLevelInTheSameRunPlaysItsOwnCustomersToItsOwnSummary()
+	{
+		using PlayerSession s = new PlayerSession(SaveWith(("1_0", 200)));
+		StartSecondLevel(s);
+		LevelManager.GetInstance().AddScore(200, true);
+		WaitForSummary(s);
+		s.Run("click 512 58");
+		Assert.True(s.WaitForScene("MapScene", 10));
+		// Level 3 opens with its customer not met before (the card), then the level's notice.
+		s.Run("wait 1\nclick 454 384\nwait 0.5\nclick 454 384");
+		Assert.True(s.WaitForScene("InteriorScene", 10));
+		s.Run("wait 4\nclick 915 46\nwait 5");
+		Assert.Contains("Mrs. Stiff", Line(s, "text_title"));
+		s.Run("click 512 173");
+		Assert.False(PlayerDataManager.GetInstance().GetActiveProfile().CheckNewZombie(2));
+		for (int i = 0; i < 50 && !s.Show().Contains("text (819, 614) text=\"Level 3\" alpha=1"); i++) s.Run("wait 0.1");
+		Assert.Contains("text (819, 614) text=\"Level 3\" alpha=1", s.Show());
+		// Its second customer is served: bone fix (its tutorial clicked on; skull, then the left arm twice), then the casket.
+		for (int i = 0; i < 30 && Line(s, "zombie2_0") != "zombie2_0 (150, 234) sprite=idle alpha=1"; i++) s.Run("wait 0.5");
+		s.Run("down 150 234\nmove 300 300\nmove 650 380\nup 650 380\nwait 2\nclick 300 600\nwait 1");
+		s.Run("click 650 365\nwait 0.2\nclick 554 365\nwait 0.2\nclick 554 365\nwait 2\ndown 650 444\nmove 700 300\nmove 870 220\nup 870 220\nwait 5");
+		Assert.Equal(ZombieStateType.FINISHED, ZombieManager.GetInstance().GetZombie(1)._state);
+		LevelManager.GetInstance().AddScore(250, true);
+		WaitForSummary(s);
+		Assert.Contains("1 of 3", Line(s, "text_prepared"));
+		s.Run("click 512 58");
+		Assert.True(s.WaitForScene("MapScene", 10));
+		Assert.True(PlayerDataManager.GetInstance().GetActiveProfile().GetScore(1, 2) > 0);
+		Assert.Empty(s.Errors);
 	}
 
 	[Fact]

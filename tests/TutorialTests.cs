@@ -41,7 +41,8 @@ public class TutorialTests
 		PlayerSession s = new PlayerSession(SaveWith(tutorials));
 		Start(s, town, index);
 		Assert.True(s.WaitForScene("InteriorScene", 5));
-		if (town != 1 || index != 0) s.Run("wait 2\nclick 915 46");
+		// After the upgrade stage the first customer not met before is introduced by its card: clicked away.
+		if (town != 1 || index != 0) s.Run("wait 2\nclick 915 46\nwait 5\nclick 512 173");
 		s.Run("wait 3");
 		Assert.Equal(GameStateType.PLAY, s.Find<InteriorScene>()._gameStateType);
 		return s;
@@ -219,6 +220,9 @@ public class TutorialTests
 	public void VipIsIntroducedAndKillingItFailsTheLevelAndWipesItsScore()
 	{
 		using PlayerSession s = new PlayerSession(SaveWith(FirstTutorials));
+		// A player at this level has met its customers, so no customer's card comes before the VIP's.
+		Profile.SetNewZombieAsSeen(1);
+		Profile.SetNewZombieAsSeen(2);
 		Start(s, 1, 4);
 		Assert.True(s.WaitForScene("InteriorScene", 5));
 		s.Run("wait 2\nclick 915 46\nwait 3");

@@ -195,7 +195,7 @@ public class UpgradeTests
 		using PlayerSession s = new PlayerSession(SaveWithProfile(5000));
 		EnterUpgradeStage(s);
 		Button play = WindowButton(UI_Type.UPGRADE_HUD, "button_continue");
-		s.Run(Click(play.GetAbsolutePosition()) + "\nwait 8");
+		s.Run(Click(play.GetAbsolutePosition()) + "\nwait 5\nclick 512 173\nwait 3");
 		Assert.Equal(GameStateType.PLAY, s.Find<InteriorScene>()._gameStateType);
 		Assert.Null(UIManager.GetInstance().GetWindow(UI_Type.ASSISTANT_WINDOW));
 	}
