@@ -11,14 +11,14 @@ using Xunit;
 /// </summary>
 public class MicrogameTests
 {
-	/// <summary>A save whose profile has every tutorial done, in the given mode.</summary>
+	/// <summary>A save whose profile has every tutorial done and met both customers, in the given mode.</summary>
 	static string Save(GameMode mode)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")), folder = dir + GlobalVariables.AppDataLocation;
 		Directory.CreateDirectory(folder);
 		File.WriteAllText(Path.Combine(folder, "players.xml"), "<Players active=\"Tester\"><Player name=\"Tester\" /></Players>");
 		File.WriteAllText(Path.Combine(folder, "profile_Tester.xml"), "<Profile name=\"Tester\" mode=\"" + mode + "\" town=\"1\" level=\"0\" money=\"0\" lastAssistant=\"-1\" "
-			+ "lastPart=\"-1\" newPart=\"False\">" + string.Concat(Enumerable.Range(1, 40).Select(t => "<Tutorial id=\"" + t + "\" value=\"1\" />")) + "</Profile>");
+			+ "lastPart=\"-1\" newPart=\"False\">" + string.Concat(Enumerable.Range(1, 40).Select(t => "<Tutorial id=\"" + t + "\" value=\"1\" />")) + "<Zombie id=\"1\" /><Zombie id=\"2\" /></Profile>");
 		return dir;
 	}
 

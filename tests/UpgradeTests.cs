@@ -194,8 +194,10 @@ public class UpgradeTests
 	{
 		using PlayerSession s = new PlayerSession(SaveWithProfile(5000));
 		EnterUpgradeStage(s);
-		// Tutorials seen: their cards stop the patience.
+		// Tutorials and customers seen: their cards stop the patience.
 		for (int i = 1; i < 60; i++) PlayerDataManager.GetInstance().GetActiveProfile().SaveTutorial(i, 1);
+		PlayerDataManager.GetInstance().GetActiveProfile().SetNewZombieAsSeen(1);
+		PlayerDataManager.GetInstance().GetActiveProfile().SetNewZombieAsSeen(2);
 		Station st = StationManager.GetInstance().GetStation(1, 0);
 		s.Run(Click(st.GetScreenPosition()) + "\nwait 2");
 		s.Run(Click(WindowButton(UI_Type.UPGRADE_CONFIRMATION, "button_buy").GetAbsolutePosition()) + "\nwait 2");
@@ -214,7 +216,7 @@ public class UpgradeTests
 		using PlayerSession s = new PlayerSession(SaveWithProfile(5000));
 		EnterUpgradeStage(s);
 		Button play = WindowButton(UI_Type.UPGRADE_HUD, "button_continue");
-		s.Run(Click(play.GetAbsolutePosition()) + "\nwait 8");
+		s.Run(Click(play.GetAbsolutePosition()) + "\nwait 5\nclick 512 173\nwait 3");
 		Assert.Equal(GameStateType.PLAY, s.Find<InteriorScene>()._gameStateType);
 		Assert.Null(UIManager.GetInstance().GetWindow(UI_Type.ASSISTANT_WINDOW));
 	}
