@@ -64,6 +64,10 @@ public class MatchThreeScene : MonoBehaviour, InputHandler {
 		if( paused != _paused ){
 			_paused = paused;
 			_manager.SetPause( paused );
+			// Pausing hid the bar; it comes back with play, so the summary can follow it.
+			if( !paused && _playing ){
+				_hud.Show();
+			}
 		}
 		if( _playing ){
 			_hud.Update();

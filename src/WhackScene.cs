@@ -99,7 +99,8 @@ public class WhackScene : MonoBehaviour, InputHandler {
 
 	/// <summary>
 	/// Zombies climb out in queue order, each at its arrival time, from a grave still under soil.
-	/// One waits while no such grave is left.
+	/// One waits while no such grave is left. Each escapes after WHACK_MIN_PATIENCE_RATE to
+	/// WHACK_MAX_PATIENCE_RATE seconds out of its grave.
 	/// </summary>
 	protected void ReleaseZombies( float dt ){
 		_time += dt;
@@ -116,6 +117,7 @@ public class WhackScene : MonoBehaviour, InputHandler {
 			grave.SetGraveState( GraveState.OPEN );
 			zombie.SetState( ZombieStateType.INGAME_IDLE );
 			zombie._currentCursorState = CursorType.DRAG;
+			zombie._patienceHalo._rate = zombie._patienceHalo._maxPatience / Random.Range( GlobalVariables.WHACK_MIN_PATIENCE_RATE, GlobalVariables.WHACK_MAX_PATIENCE_RATE );
 			zombie.SetVisible( true );
 			zombie.UpdateHitbox();
 			_nextZombie++;
@@ -131,7 +133,14 @@ public class WhackScene : MonoBehaviour, InputHandler {
 		UIManager.GetInstance().ShowLevelSummary();
 	}
 
+	/// <summary>
+	/// A zombie shut in a closed grave stays there.
+	/// </summary>
 	public bool MouseDown( float x, float y ){
+		Zombie zombie = ZombieManager.GetInstance().GetHitZombie( x, y );
+		if( zombie != null && zombie._station != null && zombie._station._graveState == GraveState.CLOSED ){
+			return false;
+		}
 		return _gameStateType == GameStateType.PLAY && ZombieManager.GetInstance().MouseDownWhack( x, y );
 	}
 

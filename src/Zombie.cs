@@ -577,6 +577,10 @@ public class Zombie : Character
         {
             _queueIcon.SetVisible(visible);
         }
+        if(_healthBar != null)
+        {
+            _healthBar.SetVisible(visible);
+        }
     }
 
     public void Hide()
