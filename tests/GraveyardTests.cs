@@ -127,30 +127,63 @@ public class GraveyardTests
 	}
 
 	[Fact]
-	public void WhackPatternFromMap_OnlyTheNextZombieOfThePatternCounts()
+	public void WhackZombie_LeftAloneIsLostAfterThreeEscapes()
+	{
+		using PlayerSession s = new PlayerSession(SaveBefore(1, "14"));
+		PlayGraveyardLevel(s, 1, "WhackScene");
+		float start = UnityEngine.Time.time;
+		WaitForSummary(s, 60);
+		Assert.True(UnityEngine.Time.time - start < 50);
+		Assert.Equal(3, ZombieManager.GetInstance().CountEscapedZombies());
+		Assert.Equal("$100", Text(s, "text_totalvalue"));
+		Assert.Empty(s.Errors);
+	}
+
+	[Fact]
+	public void WhackZombie_AZombieInAClosedGraveStaysThere_HiddenZombiesShowNoHealthBar()
+	{
+		using PlayerSession s = new PlayerSession(SaveBefore(1, "14"));
+		PlayGraveyardLevel(s, 1, "WhackScene");
+		var zombie = Assert.Single(Zombies(s));
+		Assert.Equal(5, s.Show().Count(l => l.StartsWith("fill_")));
+		var grave = OtherGrave(zombie.x);
+		Drag(s, zombie.x, zombie.y, grave.x, grave.y + 10);
+		var shut = Zombies(s).Single(z => z.x == grave.x);
+		var other = Graves.First(g => g.x != grave.x && g.x != zombie.x);
+		Drag(s, shut.x, shut.y, other.x, other.y + 10);
+		Assert.Equal("$100", Text(s, "text_scorevalue"));
+		Assert.Equal(shut, Zombies(s).Single(z => z.x == grave.x));
+		Assert.Empty(s.Errors);
+	}
+
+	[Fact]
+	public void WhackPatternFromMap_OnlyTheNextZombieOfThePatternCounts_APatternIsMadeFromTheQueue()
 	{
 		using PlayerSession s = new PlayerSession(SaveBefore(2, "16"));
 		PlayGraveyardLevel(s, 2, "WhackPatternScene");
-		s.Run("wait 5");
 		int[] pattern = WhackPatternManager.GetInstance().whackZombiePattern;
 		Assert.Equal(3, pattern.Length);
 		Assert.StartsWith("z" + pattern[0], Line(s, "zombie1").Split("sprite=")[1]);
 
-		// The two zombies out now are of kinds 1 and 2 (the queue's first two); the one the pattern does
-		// not want next is put back first and is not ticked.
-		List<Zombie> outside = ZombieManager.GetInstance()._zombieList.Take(2).ToList();
-		Zombie wrong = outside.First(z => z.GetId() != pattern[0]);
-		Zombie right = outside.First(z => z.GetId() == pattern[0]);
-		float wx = wrong._station.GetScreenPosition().x, rx = right._station.GetScreenPosition().x;
-		var wrongPoint = Zombies(s).Single(z => z.x == wx);
-		var rightPoint = Zombies(s).Single(z => z.x == rx);
-		var graves = Graves.Where(g => g.x != wx && g.x != rx).ToArray();
-
-		Drag(s, wrongPoint.x, wrongPoint.y, graves[0].x, graves[0].y + 10);
-		Assert.Null(Line(s, "correct1"));
-		Drag(s, rightPoint.x, rightPoint.y, graves[1].x, graves[1].y + 10);
-		Assert.NotNull(Line(s, "correct1"));
-		Assert.Null(Line(s, "correct2"));
+		// Each zombie is put back in its own grave as it climbs out, while it is the next kind of the
+		// pattern; the first of another kind is put back too and is not ticked, the others escape.
+		int next = 0;
+		bool wrongPutBack = false;
+		foreach (Zombie z in ZombieManager.GetInstance()._zombieList)
+		{
+			while (z._state == ZombieStateType.WAITING) s.Run("wait 0.5");
+			bool right = z.GetId() == pattern[next];
+			if (!right && wrongPutBack) continue;
+			var grave = Graves.Single(g => g.x == z._station.GetScreenPosition().x);
+			var point = Zombies(s).Single(p => p.x == grave.x);
+			Drag(s, point.x, point.y, grave.x, grave.y + 10);
+			if (right && ++next == 3) break;
+			wrongPutBack |= !right;
+			Assert.True(next == 0 || Line(s, "correct" + next) != null);
+			Assert.Null(Line(s, "correct" + (next + 1)));
+		}
+		Assert.Equal(3, next);
+		Assert.Equal("$100", Text(s, "text_scorevalue"));
 		Assert.Empty(s.Errors);
 	}
 
@@ -181,7 +214,7 @@ public class GraveyardTests
 	}
 
 	[Fact]
-	public void RailDefenseFromMap_AClickStopsAZombie_TheLevelEndsWhenAllAreStoppedOrThrough()
+	public void RailDefenseFromMap_AClickStopsAZombie_TheLevelIsLostAtTheEscapeLimit()
 	{
 		using PlayerSession s = new PlayerSession(SaveBefore(4, "37"));
 		PlayGraveyardLevel(s, 4, "RailDefenseScene");
@@ -191,11 +224,44 @@ public class GraveyardTests
 		Assert.Equal("$100", Text(s, "text_scorevalue"));
 		Assert.Empty(Zombies(s));
 
-		// The other two walk to the cart and get through; then no zombie is left and the level ends.
-		WaitForSummary(s, 30);
-		Assert.Equal(2, ZombieManager.GetInstance().CountEscapedZombies());
-		Assert.Equal("$200", Text(s, "text_totalvalue"));
+		// The next ones walk to the cart and get through: the fifth ends the level with the cash gone.
+		WaitForSummary(s, 40);
+		Assert.Equal(5, ZombieManager.GetInstance().CountEscapedZombies());
+		Assert.Equal("$100", Text(s, "text_totalvalue"));
 		Assert.Empty(s.Errors);
+	}
+
+	/// <summary>Plays the night, clicking each zombie at (its point + offset) once it is well on its way;
+	/// returns the seconds until the summary.</summary>
+	static float KeepUp(PlayerSession s, Func<(float x, float y, string sprite), bool> due, float dx, float dy)
+	{
+		float start = UnityEngine.Time.time;
+		while (Text(s, "text_totalvalue") == null && UnityEngine.Time.time - start < 80)
+		{
+			// Those still coming (a zombie shot down falls away).
+			foreach (var z in Zombies(s).Where(z => due(z) && ZombieManager.GetInstance()._zombieList.Any(c => c._state == ZombieStateType.INGAME_IDLE && Math.Abs(c._moveEntity._position.x - z.x) < 1)))
+				s.Run(FormattableString.Invariant($"click {z.x + dx} {z.y + dy}"));
+			s.Run("wait 1");
+		}
+		Assert.Equal(0, ZombieManager.GetInstance().CountEscapedZombies());
+		Assert.Empty(s.Errors);
+		return UnityEngine.Time.time - start;
+	}
+
+	[Fact]
+	public void StoneDefense_KeepingUpRunsTheNightToItsClock()
+	{
+		using PlayerSession s = new PlayerSession(SaveBefore(3, "15"));
+		PlayGraveyardLevel(s, 3, "StoneDefenseScene");
+		Assert.InRange(KeepUp(s, z => z.y < 500, 0, -30), 58, 62);
+	}
+
+	[Fact]
+	public void RailDefense_KeepingUpRunsTheNightToItsClock()
+	{
+		using PlayerSession s = new PlayerSession(SaveBefore(4, "37"));
+		PlayGraveyardLevel(s, 4, "RailDefenseScene");
+		Assert.InRange(KeepUp(s, z => z.x > 300, 2, -6), 58, 62);
 	}
 
 	[Fact]

@@ -115,6 +115,18 @@ public class MatchThreeTests
 	}
 
 	[Fact]
+	public void PausedAndResumedBattleStillEndsWithItsSummary()
+	{
+		using PlayerSession s = Start(3);
+		s.Run("key Escape\nwait 1");
+		(int x, int y) = Position(s, "button_resume");
+		s.Run($"click {x} {y}\nwait 1");
+		Bar(s, "HeroesHP")._health = 1;
+		s.Run("wait 32");
+		Assert.Contains(s.Show(), l => l.StartsWith("result_failed"));
+	}
+
+	[Fact]
 	public void PauseStopsTheRaceAndQuitAsksBeforeReturningToTheMap()
 	{
 		using PlayerSession s = Start(3);
