@@ -171,7 +171,7 @@ public class GraveyardTests
 		bool wrongPutBack = false;
 		foreach (Zombie z in ZombieManager.GetInstance()._zombieList)
 		{
-			while (z._state == ZombieStateType.WAITING) s.Run("wait 0.5");
+			for (int i = 0; i < 120 && z._state == ZombieStateType.WAITING; i++) s.Run("wait 0.5");
 			bool right = z.GetId() == pattern[next];
 			if (!right && wrongPutBack) continue;
 			var grave = Graves.Single(g => g.x == z._station.GetScreenPosition().x);
