@@ -2,12 +2,13 @@ using UnityEngine;
 
 /// <summary>
 /// Entrance of a funeral-home level: the HUD slides in and the stage ends once it is shown and no
-/// card is open. A customer never met before is introduced by its card first.
+/// card is open. A customer never met before is introduced by its card first, then the VIP by its own.
 /// </summary>
 public class EntranceState : GameState
 {
 	private Window _hud;
 	private bool _finished;
+	private bool _vipIntroduced;
 	
 	public override void Start()
 	{
@@ -16,15 +17,11 @@ public class EntranceState : GameState
 		_hud = UIManager.GetInstance().GetWindow(UI_Type.HUD);
 		_hud.Show();
 		
+		_vipIntroduced = !SideQuestManager.GetInstance().HasVIP();
 		int newZombie = ZombieManager.GetInstance().GetNewZombie();
-		NewZombieWindow card = (NewZombieWindow)UIManager.GetInstance().GetWindow(UI_Type.NEW_ZOMBIE);
 		if(newZombie != -1)
 		{
-			card.Setup(newZombie);
-		}
-		else if(SideQuestManager.GetInstance().HasVIP())
-		{
-			card.SetupVIP(SideQuestManager.GetInstance().GetVIPIntro(), SideQuestManager.GetInstance().GetVIPImage());
+			((NewZombieWindow)UIManager.GetInstance().GetWindow(UI_Type.NEW_ZOMBIE)).Setup(newZombie);
 		}
 	}
 	
@@ -32,6 +29,14 @@ public class EntranceState : GameState
 	{
 		if(_finished || Singleton.GetInstance().CheckPause())
 		{
+			return;
+		}
+		
+		// The VIP's card follows the card of a customer not met before.
+		if(!_vipIntroduced)
+		{
+			_vipIntroduced = true;
+			((NewZombieWindow)UIManager.GetInstance().GetWindow(UI_Type.NEW_ZOMBIE)).SetupVIP(SideQuestManager.GetInstance().GetVIPIntro(), SideQuestManager.GetInstance().GetVIPImage());
 			return;
 		}
 		

@@ -220,12 +220,12 @@ public class TutorialTests
 	static PlayerSession PlayVip()
 	{
 		PlayerSession s = new PlayerSession(SaveWith(FirstTutorials));
-		// A player at this level has met its customers, so no customer's card comes before the VIP's.
-		Profile.SetNewZombieAsSeen(1);
-		Profile.SetNewZombieAsSeen(2);
 		Start(s, 1, 4);
 		Assert.True(s.WaitForScene("InteriorScene", 5));
+		// The card of a customer not met before comes first, then the VIP's.
 		s.Run("wait 2\nclick 915 46\nwait 3");
+		Assert.Contains("Stiff", Line(s, "text_title"));
+		s.Run("click " + At(s, "button_ok") + "\nwait 3");
 		Assert.Contains("VIP", Line(s, "text_title"));
 		s.Run("click " + At(s, "button_ok"));
 		for (int i = 0; i < 50 && Line(s, "zombie1_0") == null; i++) s.Run("wait 0.1");
