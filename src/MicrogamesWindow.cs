@@ -12,7 +12,7 @@ public abstract class MicrogamesWindow : Window
 	public abstract void SetupMicrogame(Station station);
 	public abstract void Shown();
 	
-	public bool HasTutorial										{ get { return _hasTutorial; } }
+	public bool HasTutorial										{ get { return _hasTutorial && TutorialManager.GetInstance()._currentTutorial != null; } }
 	public MicrogameFeedbackState feedbackState 				{ get { return _feedbackState;}}
 	
 	//Constants

@@ -952,6 +952,7 @@ public class TutorialManager : InputHandler
 		
 		SkipSpecialTutorials(_currentTutorial);
 		_currentTutorial =null;
+		TutorialResume();
 		
 		InputManager.GetInstance().PopLayer(eInputLayers.TUTORIALMANAGER);
 	}
