@@ -76,6 +76,8 @@ public class LoadState : GameState
 			break;
 		case 8:
 			TutorialManager.GetInstance().PrepareTutorial();
+			// A level whose unseen tutorials hold the queue one watches the drops for it.
+			ZombieManager.GetInstance()._tutorialZombieStations = TutorialManager.GetInstance()._availableTutorials.ContainsKey(4);
 			break;
 		case 9:
 			AppManager.GetInstance().PlayBGM("funeraria", true);

@@ -200,6 +200,17 @@ public class MainCharacter : Character
     {
         if(_moveType == MainChar_MoveType.TO_STATION)
         {
+            // Her work starts the task of a customer waiting there; she stays on while its
+            // microgame is open.
+            if(_workStation.HasZombieForProcessing())
+            {
+                _workStation.StartTask();
+            }
+            if(_workStation.IsProcessing() && _workStation.HasMicrogame())
+            {
+                PlayAnimation("work", OnWorkDone, false);
+                return;
+            }
             _taskQueue.RemoveFirstTask();
         }
 

@@ -79,9 +79,13 @@ public class Singleton
 		_microgamePaused = true;
 	}
 
+	/// <summary>
+	/// Ends the pause of a closed microgame and takes away the black fade it opened with.
+	/// </summary>
 	public void MicrogameResume()
 	{
 		_microgamePaused = false;
+		UIManager.GetInstance().HideBlackFade();
 	}
 
 	public bool CheckPause()

@@ -232,11 +232,6 @@ public class Station
         _processing = true;
         _timerPaused = false;
 
-        if(Singleton.GetInstance()._mainCharacter != null)
-        {
-            Singleton.GetInstance()._mainCharacter.AddTask(this);
-        }
-
         if(HasMicrogame())
         {
             _taskTimeLeft = 0f;

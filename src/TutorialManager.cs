@@ -460,6 +460,32 @@ public class TutorialManager : InputHandler
 			return;
 		
 		ActivateTutorial();
+		
+		// The messy-station tutorial holds the timers of the stations at work until it ends.
+		if(triggerType == TutorialTriggerDisplay.STATION_MESSY)
+		{
+			SetWorkTimersPaused(true);
+		}
+	}
+	
+	private void SetWorkTimersPaused(bool pause)
+	{
+		for(int i=0; i<StationManager.GetInstance()._stationList.Count; i++)
+		{
+			Station station = StationManager.GetInstance()._stationList[i];
+			
+			if(station._zombie !=null && station._zombie._state == ZombieStateType.INGAME_PROCESSING)
+			{
+				if(pause)
+				{
+					station.PauseTimer();
+				}
+				else
+				{
+					station.ResumeTimer();
+				}
+			}
+		}
 	}
 	
 	//returns whether or not the tutorial for the given level exists and is not complete
@@ -828,6 +854,7 @@ public class TutorialManager : InputHandler
 		
 		if(_currentTutorial._ID == 18)
 		{
+			SetWorkTimersPaused(false);
 			ZombieManager.GetInstance().FinishedMessyTutorial();
 		}
 		

@@ -1,5 +1,5 @@
 /// <summary>
-/// Play of the first level while its tutorials are pending: patience stays off, customers come in
+/// Play of the first level while its tutorials are pending: patience starts off, customers come in
 /// only when the tutorials let them (each entry can open its tutorial), and they are handled
 /// through the tutorial's own drag rules, which point the arrow at each next station.
 /// </summary>
@@ -21,10 +21,16 @@ public class TutorialPlayState : PlayState
 		_hud.Update();
 		Singleton.GetInstance()._mainCharacter.Update();
 		StationManager.GetInstance().Update();
-		// With no pop-up open the next customer may come in again.
-		if(TutorialManager.GetInstance()._currentTutorial == null)
+		// With no pop-up up, the first customer's tutorial done lets the second customer in, and
+		// the messy-station tutorial done lets the third in once the second is served.
+		TutorialManager tutorials = TutorialManager.GetInstance();
+		if(tutorials._currentTutorial == null && tutorials.IsTutorialFinished(2) && ZombieManager.GetInstance().GetZombie(1)._state == ZombieStateType.WAITING)
 		{
-			ZombieManager.GetInstance().DisablePatienceDecrement();
+			ZombieManager.GetInstance()._allowZombieEntrance = true;
+		}
+		if(tutorials._currentTutorial == null && tutorials.IsTutorialFinished(18))
+		{
+			ZombieManager.GetInstance().FinishedMessyTutorial();
 		}
 		ZombieManager.GetInstance().UpdateForTutorial();
 		PowerUpManager.GetInstance().Update();

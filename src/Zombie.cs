@@ -279,11 +279,11 @@ public class Zombie : Character
             return;
         }
 
-        // A zombie standing at the station its step needs gets that station's work.
-        if(_station != null && _station._zombie == this && _station._ID == GetStationOfCurrentQueue() && !_station.IsStretcher() && !_station.IsFreezer())
+        // A zombie standing at the station its step needs has the hero queued there; her work
+        // there starts the station's task.
+        if(_station != null && _station._zombie == this && _station._ID == GetStationOfCurrentQueue() && !_station.IsStretcher() && !_station.IsFreezer() && Singleton.GetInstance()._mainCharacter != null)
         {
-            _station.StartTask();
-            return;
+            Singleton.GetInstance()._mainCharacter.AddTask(_station);
         }
 
         _patienceHalo.Update(dt);
@@ -414,13 +414,7 @@ public class Zombie : Character
         _moveEntity.Stop();
         _moveEntity._withLayerAdjust = false;
 
-        // The station is free while the zombie hangs from the cursor; a drop on nothing takes it
-        // back.
-        if(_station != null && _station._zombie == this)
-        {
-            _station._zombie = null;
-        }
-
+        // The station stays the zombie's while it hangs from the cursor, so no arrival takes it.
         if(_station != null && _station.IsFreezer())
         {
             _patienceHalo.UnFreezeHalo();
