@@ -65,7 +65,7 @@ public class MicrogameTests
 		// The first zombie walks in to the stretcher and is dragged from there onto the chemical Z station.
 		for (int i = 0; i < 20 && !s.Show().Any(l => l.StartsWith("zombie1_0 ") && l.Contains("sprite=idle")); i++) s.Run("wait 0.5");
 		string zombie = Pos(s, "zombie1_0 "), station = Pos(s, "sprite1 ", "sprite=station4_1");
-		s.Run("down " + zombie + "\nmove 300 390\nmove " + station + "\nup " + station + "\nwait 2");
+		s.Run("down " + zombie + "\nmove 300 390\nmove " + station + "\nup " + station + "\nwait 4");
 		ChemicalZ window = (ChemicalZ)Singleton.GetInstance()._activeMicrogamesWindow;
 		Assert.True(Shows(s, "pipe_entry_top", "pipe_entry_top") && Shows(s, "pipe_exit_bot", "pipe_exit_bot"));
 		// Top left turns until the flow reaches the bottom left elbow, which then turns until the exit is joined.
@@ -268,7 +268,8 @@ public class MicrogameTests
 		for (int step = 0; step < 4; step++)
 		{
 			Vector2 from = z._station.GetScreenPosition(), st = StationManager.GetInstance().GetStation(z.GetStationOfCurrentQueue(), 0).GetScreenPosition();
-			s.Run($"down {from.x} {from.y + 50}\nmove 600 300\nmove {st.x} {st.y + 20}\nup {st.x} {st.y + 20}\nwait 0.2");
+			s.Run($"down {from.x} {from.y + 50}\nmove 600 300\nmove {st.x} {st.y + 20}\nup {st.x} {st.y + 20}");
+			for (int i = 0; i < 20 && z._state != ZombieStateType.INGAME_PROCESSING; i++) s.Run("wait 0.5");
 			if (z._station._type == StationType.CASKET) break;
 			for (int i = 0; i < 60 && z._state == ZombieStateType.INGAME_PROCESSING; i++) s.Run("wait 1");
 		}

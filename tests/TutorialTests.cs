@@ -181,7 +181,7 @@ public class TutorialTests
 	public void MicrogameShowsItsTutorialOnItsFirstPlay()
 	{
 		using PlayerSession s = Play(1, 1, FirstTutorials);
-		s.Run("wait 2\ndown 150 380\nmove 300 380\nmove 420 400\nup 420 400\nwait 1");
+		s.Run("wait 2\ndown 150 380\nmove 300 380\nmove 420 400\nup 420 400\nwait 3");
 		Assert.NotNull(Line(s, "instructions_text"));
 		Assert.Contains("Mix the chemicals", Line(s, "text_instructions"));
 		Assert.Equal(6, TutorialManager.GetInstance().GetCurrentTutorialID());

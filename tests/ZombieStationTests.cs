@@ -34,7 +34,7 @@ public class ZombieStationTests
 	static Zombie Customer(int i) => ZombieManager.GetInstance()._zombieList[i];
 	const string DragFirstToChemicals = "down 150 380\nmove 300 380\nmove 420 400\nup 420 400";
 	// The second customer's bones microgame runs out on its clock and the customer waits for the casket.
-	const string ServeSecond = "wait 2\ndown 150 230\nmove 400 300\nmove 650 400\nup 650 400\nwait 50\ndown 650 440\nmove 760 300\nmove 870 240\nup 870 240\nwait 8";
+	const string ServeSecond = "wait 2\ndown 150 230\nmove 400 300\nmove 650 400\nup 650 400\nwait 50\ndown 650 440\nmove 760 300\nmove 870 240\nup 870 240\nwait 10";
 
 	[Fact]
 	public void ShowListsTheStationsAndTheCustomersComingIn()
@@ -50,11 +50,15 @@ public class ZombieStationTests
 	}
 
 	[Fact]
-	public void DraggingOntoItsFreeStationStartsTheTask()
+	public void DroppedOnItsFreeStationItWaitsForTheHeroWhoseWorkStartsTheTask()
 	{
 		using PlayerSession s = StartLevel();
-		s.Run(DragFirstToChemicals + "\nwait 1");
+		s.Run(DragFirstToChemicals + "\nwait 0.2");
 		Assert.StartsWith("zombie1_0 (420, 444)", Line(s, "zombie1_0"));
+		Assert.Equal(ZombieStateType.INGAME_IDLE, Customer(0)._state);
+		Assert.Null(Line(s, "common_bg"));
+		Assert.Equal(MainCharState.WALKING, Singleton.GetInstance()._mainCharacter._state);
+		s.Run("wait 2");
 		Assert.Equal(ZombieStateType.INGAME_PROCESSING, Customer(0)._state);
 		// The station's microgame window is open.
 		Assert.NotNull(Line(s, "common_bg"));
@@ -62,13 +66,19 @@ public class ZombieStationTests
 	}
 
 	[Fact]
-	public void DroppedOnNothingGoesBackToItsStretcher()
+	public void DroppedOnNothingWhileACustomerArrivesGoesBackToItsStretcher()
 	{
 		using PlayerSession s = StartLevel();
-		s.Run("down 150 380\nmove 400 250\nup 400 250\nwait 1");
+		// Held while the third customer may come in: its stretcher is not free, so the newcomer waits outside.
+		s.Run("down 150 380\nmove 400 250\nwait 6\nup 400 250\nwait 1");
 		Assert.StartsWith("zombie1_0 (150, 394)", Line(s, "zombie1_0"));
 		Assert.Same(Customer(0), StationManager.GetInstance().GetStation(1, 0)._zombie);
 		Assert.Equal(ZombieStateType.INGAME_IDLE, Customer(0)._state);
+		Assert.Equal(ZombieStateType.WAITING, Customer(2)._state);
+		// Served on, the first frees its stretcher for the newcomer, who walks onto it.
+		s.Run(DragFirstToChemicals + "\nwait 4");
+		Assert.Same(Customer(2), StationManager.GetInstance().GetStation(1, 0)._zombie);
+		Assert.StartsWith("zombie1_0 (150, 394) sprite=idle", s.Show().Last(l => l.StartsWith("zombie1_0 ")));
 	}
 
 	[Fact]
