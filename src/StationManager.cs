@@ -32,6 +32,10 @@ public class StationManager
     public Station _upgradeStation;
 
     private List<GMSprite> _upgradeIndicators = new List<GMSprite>();
+    /// <summary>
+    /// The station a press began on; a release on it is a click, a drop on it is not.
+    /// </summary>
+    private Station _pressedStation;
 
     /// <summary>
     /// Loads the layout of the level LevelManager holds.
@@ -102,7 +106,8 @@ public class StationManager
 
     public bool MouseDown(float x, float y)
     {
-        return GetHitStation(x, y) != null;
+        _pressedStation = GetHitStation(x, y);
+        return _pressedStation != null;
     }
 
     /// <summary>
@@ -125,7 +130,9 @@ public class StationManager
     public bool MouseUp(float x, float y)
     {
         Station st = GetHitStation(x, y);
-        if(st == null || Singleton.GetInstance()._mainCharacter == null)
+        Station pressed = _pressedStation;
+        _pressedStation = null;
+        if(st == null || st != pressed || Singleton.GetInstance()._mainCharacter == null)
         {
             return false;
         }

@@ -188,6 +188,16 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void TwoCustomersWaitingOnStationsShowTheQueueTutorialWithTheirNames()
+	{
+		using PlayerSession s = Play(1, 1, FirstTutorials.Where(t => t != 4).ToArray());
+		// Both dropped before the hero, walking to the first, gets there.
+		s.Run("wait 6\ndown 150 380\nmove 300 380\nmove 420 400\nup 420 400\ndown 150 220\nmove 400 300\nmove 650 400\nup 650 400");
+		Assert.Contains("waiting at \\nChemicalZ and Bonefix", Line(s, "text_instructions"));
+		Assert.True(Singleton.GetInstance()._mainCharacter._queueTutorial);
+	}
+
+	[Fact]
 	public void GraveyardGameShowsItsPagedTutorialOnce()
 	{
 		string save = SaveWith(FirstTutorials);
