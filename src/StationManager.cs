@@ -263,13 +263,15 @@ public class StationManager
     }
 
     /// <summary>
-    /// A stretcher with nobody on it, or null when all are taken.
+    /// A stretcher with nobody on it, or null when all are taken. The stretcher of a held zombie is
+    /// not free: a drop on nothing puts the zombie back on it.
     /// </summary>
     public Station GetFreeStretcher()
     {
+        Zombie held = ZombieManager.GetInstance()._heldZombie;
         for(int i = 0; i < _stationList.Count; i++)
         {
-            if(_stationList[i].IsStretcher() && _stationList[i]._zombie == null)
+            if(_stationList[i].IsStretcher() && _stationList[i]._zombie == null && (held == null || held._station != _stationList[i]))
             {
                 return _stationList[i];
             }

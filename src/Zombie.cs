@@ -414,7 +414,13 @@ public class Zombie : Character
         _moveEntity.Stop();
         _moveEntity._withLayerAdjust = false;
 
-        // The station stays the zombie's while it hangs from the cursor, so no arrival takes it.
+        // The station is free while the zombie hangs from the cursor; a drop on nothing takes it
+        // back.
+        if(_station != null && _station._zombie == this)
+        {
+            _station._zombie = null;
+        }
+
         if(_station != null && _station.IsFreezer())
         {
             _patienceHalo.UnFreezeHalo();
