@@ -32,6 +32,10 @@ public class StationManager
     public Station _upgradeStation;
 
     private List<GMSprite> _upgradeIndicators = new List<GMSprite>();
+    /// <summary>
+    /// The station a press began on; a release on it is a click, a drop on it is not.
+    /// </summary>
+    private Station _pressedStation;
 
     /// <summary>
     /// Loads the layout of the level LevelManager holds.
@@ -102,7 +106,8 @@ public class StationManager
 
     public bool MouseDown(float x, float y)
     {
-        return GetHitStation(x, y) != null;
+        _pressedStation = GetHitStation(x, y);
+        return _pressedStation != null;
     }
 
     /// <summary>
@@ -125,7 +130,9 @@ public class StationManager
     public bool MouseUp(float x, float y)
     {
         Station st = GetHitStation(x, y);
-        if(st == null || Singleton.GetInstance()._mainCharacter == null)
+        Station pressed = _pressedStation;
+        _pressedStation = null;
+        if(st == null || st != pressed || Singleton.GetInstance()._mainCharacter == null)
         {
             return false;
         }
@@ -256,13 +263,15 @@ public class StationManager
     }
 
     /// <summary>
-    /// A stretcher with nobody on it, or null when all are taken.
+    /// A stretcher with nobody on it, or null when all are taken. The stretcher of a held zombie is
+    /// not free: a drop on nothing puts the zombie back on it.
     /// </summary>
     public Station GetFreeStretcher()
     {
+        Zombie held = ZombieManager.GetInstance()._heldZombie;
         for(int i = 0; i < _stationList.Count; i++)
         {
-            if(_stationList[i].IsStretcher() && _stationList[i]._zombie == null)
+            if(_stationList[i].IsStretcher() && _stationList[i]._zombie == null && (held == null || held._station != _stationList[i]))
             {
                 return _stationList[i];
             }

@@ -284,11 +284,11 @@ public class Zombie : Character
             return;
         }
 
-        // A zombie standing at the station its step needs gets that station's work.
-        if(_station != null && _station._zombie == this && _station._ID == GetStationOfCurrentQueue() && !_station.IsStretcher() && !_station.IsFreezer())
+        // A zombie standing at the station its step needs has the hero queued there; her work
+        // there starts the station's task.
+        if(_station != null && _station._zombie == this && _station._ID == GetStationOfCurrentQueue() && !_station.IsStretcher() && !_station.IsFreezer() && Singleton.GetInstance()._mainCharacter != null)
         {
-            _station.StartTask();
-            return;
+            Singleton.GetInstance()._mainCharacter.AddTask(_station);
         }
 
         // A station's patience rate slows the patience of the zombie on it.

@@ -182,10 +182,20 @@ public class TutorialTests
 	public void MicrogameShowsItsTutorialOnItsFirstPlay()
 	{
 		using PlayerSession s = Play(1, 1, FirstTutorials);
-		s.Run("wait 2\ndown 150 380\nmove 300 380\nmove 420 400\nup 420 400\nwait 1");
+		s.Run("wait 2\ndown 150 380\nmove 300 380\nmove 420 400\nup 420 400\nwait 3");
 		Assert.NotNull(Line(s, "instructions_text"));
 		Assert.Contains("Mix the chemicals", Line(s, "text_instructions"));
 		Assert.Equal(6, TutorialManager.GetInstance().GetCurrentTutorialID());
+	}
+
+	[Fact]
+	public void TwoCustomersWaitingOnStationsShowTheQueueTutorialWithTheirNames()
+	{
+		using PlayerSession s = Play(1, 1, FirstTutorials.Where(t => t != 4).ToArray());
+		// Both dropped before the hero, walking to the first, gets there.
+		s.Run("wait 6\ndown 150 380\nmove 300 380\nmove 420 400\nup 420 400\ndown 150 220\nmove 400 300\nmove 650 400\nup 650 400");
+		Assert.Contains("waiting at \\nChemicalZ and Bonefix", Line(s, "text_instructions"));
+		Assert.True(Singleton.GetInstance()._mainCharacter._queueTutorial);
 	}
 
 	[Fact]
