@@ -230,13 +230,12 @@ public abstract class MicrogamesWindow : Window
 	}
 	
 	/// <summary>
-	/// Called when the end animation finishes: the black fade ShowMicrogame put up goes. The zombie
-	/// is told of the result only outside test mode, and the input layer pushed in ShownBase is popped.
+	/// Called when the end animation finishes. The zombie is told of the result only outside test
+	/// mode, and the input layer pushed in ShownBase is popped.
 	/// </summary>
 	public void EndGame()
 	{
 		Hide();
-		UIManager.GetInstance().HideBlackFade();
 		Singleton.GetInstance().MicrogameResume();
 		if(!_testMode)
 		{

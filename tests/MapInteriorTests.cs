@@ -218,10 +218,13 @@ public class MapInteriorTests
 		Assert.False(PlayerDataManager.GetInstance().GetActiveProfile().CheckNewZombie(2));
 		for (int i = 0; i < 50 && !s.Show().Contains("text (819, 614) text=\"Level 3\" alpha=1"); i++) s.Run("wait 0.1");
 		Assert.Contains("text (819, 614) text=\"Level 3\" alpha=1", s.Show());
-		// Its second customer is served: bone fix (its tutorial clicked on; skull, then the left arm twice), then the casket.
+		// Its second customer is served: bone fix once the hero is there (its tutorial clicked on; skull, then the left arm twice), then the casket.
 		for (int i = 0; i < 30 && Line(s, "zombie2_0") != "zombie2_0 (150, 234) sprite=idle alpha=1"; i++) s.Run("wait 0.5");
-		s.Run("down 150 234\nmove 300 300\nmove 650 380\nup 650 380\nwait 2\nclick 300 600\nwait 1");
-		s.Run("click 650 365\nwait 0.2\nclick 554 365\nwait 0.2\nclick 554 365\nwait 2\ndown 650 444\nmove 700 300\nmove 870 220\nup 870 220\nwait 5");
+		s.Run("down 150 234\nmove 300 300\nmove 650 380\nup 650 380");
+		for (int i = 0; i < 20 && Line(s, "common_bg") == null; i++) s.Run("wait 0.5");
+		s.Run("wait 1\nclick 300 600\nwait 1");
+		s.Run("click 650 365\nwait 0.2\nclick 554 365\nwait 0.2\nclick 554 365\nwait 2\ndown 650 444\nmove 700 300\nmove 870 220\nup 870 220");
+		for (int i = 0; i < 20 && ZombieManager.GetInstance().GetZombie(1)._state != ZombieStateType.FINISHED; i++) s.Run("wait 0.5");
 		Assert.Equal(ZombieStateType.FINISHED, ZombieManager.GetInstance().GetZombie(1)._state);
 		LevelManager.GetInstance().AddScore(250, true);
 		WaitForSummary(s);

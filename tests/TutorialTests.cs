@@ -179,13 +179,17 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void MicrogameShowsItsTutorialOnItsFirstPlay()
+	public void MicrogameShowsItsTutorialOnItsFirstPlayAndSkipLetsTheClocksRun()
 	{
 		using PlayerSession s = Play(1, 1, FirstTutorials);
 		s.Run("wait 2\ndown 150 380\nmove 300 380\nmove 420 400\nup 420 400\nwait 3");
 		Assert.NotNull(Line(s, "instructions_text"));
 		Assert.Contains("Mix the chemicals", Line(s, "text_instructions"));
 		Assert.Equal(6, TutorialManager.GetInstance().GetCurrentTutorialID());
+		// Skip: the level's clock and the round's timer run again.
+		s.Run("click " + At(s, "button_skip") + "\nwait 1");
+		Assert.False(((MainHud)UIManager.GetInstance().GetWindow(UI_Type.HUD))._pauseTime);
+		Assert.False(Singleton.GetInstance()._activeMicrogamesWindow.HasTutorial);
 	}
 
 	[Fact]
