@@ -141,11 +141,6 @@ public class Assistant : Character
 		_arrow.SetVisible(show);
 	}
 
-	public void HideArrow()
-	{
-		_arrow.SetVisible(false);
-	}
-
 	public void SetVisible(bool visible)
 	{
 		_gameObject.SetActiveRecursively(visible);

@@ -92,11 +92,6 @@ public class AssistantCollectionWindow : Window
 		}
 	}
 
-	public AssistantUpgradeGroup GetGroup(int id)
-	{
-		return _groups[id - 1];
-	}
-
 	public override bool MouseDown(float x, float y)
 	{
 		if (_state != WindowState.NORMAL)

@@ -16,11 +16,6 @@ public class LevelPopup
 		return SINGLE_INSTANCE;
 	}
 
-	public void SetLightsOut(bool active)
-	{
-		_lightsOutActive = active;
-	}
-
 	public bool IsLightsOutActive()
 	{
 		return _lightsOutActive;

@@ -230,10 +230,4 @@ public class MainCharacter : Character
         _text.SetText(_state + " " + _moveType);
         _text.SetVisible(visible);
     }
-
-    public void Destroy()
-    {
-        _taskQueue.Destroy();
-        Object.Destroy(_gameObject);
-    }
 }

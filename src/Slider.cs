@@ -40,11 +40,6 @@ public class Slider
 		_knob.UpdateHitBox();
 	}
 
-	public float GetValue()
-	{
-		return _value;
-	}
-
 	public void MouseDown(float x, float y)
 	{
 		_bar.UpdateHitBox();

@@ -118,11 +118,6 @@ public class SpriterAnimatedSprite
         _playing = false;
     }
 
-    public bool IsPlaying()
-    {
-        return _playing;
-    }
-
     public void Update()
     {
         if(!_playing)

@@ -102,15 +102,6 @@ public class UpgradeManager
 		return null;
 	}
 
-	public int GetStationMaxLevel(int stationID)
-	{
-		if (!_stationUpgrades.ContainsKey(stationID))
-		{
-			return 0;
-		}
-		return _stationUpgrades[stationID].Count;
-	}
-
 	/// <summary>
 	/// The data of the given level of an assistant, or null when it has no such level.
 	/// </summary>
