@@ -157,6 +157,26 @@ public class GraveyardTests
 	}
 
 	[Fact]
+	public void WhackAfterStoneDefenseInOneRun_ItsZombiesStillEscape()
+	{
+		using PlayerSession s = new PlayerSession(SaveBefore(3, "14,15"));
+		PlayGraveyardLevel(s, 3, "StoneDefenseScene");
+		WaitForSummary(s, 40);
+		s.Run("click 666 154");
+		Assert.True(s.WaitForScene("MapScene", 5));
+		// Town 1 from the map (a click puts town 3 away first); its played graveyard level starts from its summary.
+		for (int i = 0; i < 30 && (Text(s, "text_town") != "Town 1" || Line(s, "level_6") == null); i++)
+			s.Run("click " + s.Show().First(l => l.Contains("sprite=town1_")).Split('(', ')')[1].Replace(",", "") + "\nwait 1");
+		s.Run("click 800 384\nwait 0.5\nclick 800 384\nwait 1.5\nclick 666 154");
+		Assert.True(s.WaitForScene("WhackScene", 5));
+		float start = UnityEngine.Time.time;
+		WaitForSummary(s, 60);
+		Assert.True(UnityEngine.Time.time - start < 50);
+		Assert.Equal(3, ZombieManager.GetInstance().CountEscapedZombies());
+		Assert.Empty(s.Errors);
+	}
+
+	[Fact]
 	public void WhackPatternFromMap_OnlyTheNextZombieOfThePatternCounts_APatternIsMadeFromTheQueue()
 	{
 		using PlayerSession s = new PlayerSession(SaveBefore(2, "16"));
