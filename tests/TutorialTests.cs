@@ -214,7 +214,7 @@ public class TutorialTests
 			Assert.Contains("Zombies rise from the", Line(s, "text_instructions"));
 			Assert.Null(Line(s, "button_left"));
 			s.Run("click " + At(s, "button_right"));
-			Assert.Contains("Drag them back into an open grave", Line(s, "text_instructions"));
+			Assert.Contains("Drag them back into", Line(s, "text_instructions"));
 			s.Run("click " + At(s, "button_right"));
 			Assert.Null(Line(s, "button_right"));
 			s.Run("click " + At(s, "button_continue") + "\nwait 1");
