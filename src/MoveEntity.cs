@@ -67,7 +67,8 @@ public class MoveEntity : MonoBehaviour
 
     void Update()
     {
-        if(_paused || _path.Count == 0)
+        // A paused game holds everyone where they stand.
+        if(_paused || _path.Count == 0 || Singleton.GetInstance().CheckPause())
         {
             return;
         }

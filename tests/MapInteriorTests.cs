@@ -170,8 +170,12 @@ public class MapInteriorTests
 		StartSecondLevel(s);
 		s.Run("key Escape\nwait 1");
 		string clock = Line(s, "arrow");
+		string[] walkers = s.Show().Where(l => l.StartsWith("zombie") && l.Contains("sprite=walk")).ToArray();
 		s.Run("wait 3");
 		Assert.Equal(clock, Line(s, "arrow"));
+		// A customer walking in is held where it stands.
+		Assert.NotEmpty(walkers);
+		Assert.Equal(walkers, s.Show().Where(l => l.StartsWith("zombie") && l.Contains("sprite=walk")));
 		s.Run("click " + Line(s, "button_resume").Split('(', ')')[1].Replace(",", "") + "\nwait 3");
 		Assert.NotEqual(clock, Line(s, "arrow"));
 		s.Run("key Escape\nwait 1");

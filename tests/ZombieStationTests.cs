@@ -75,8 +75,8 @@ public class ZombieStationTests
 		Assert.Same(Customer(0), StationManager.GetInstance().GetStation(1, 0)._zombie);
 		Assert.Equal(ZombieStateType.INGAME_IDLE, Customer(0)._state);
 		Assert.Equal(ZombieStateType.WAITING, Customer(2)._state);
-		// Served on, the first frees its stretcher for the newcomer, who walks onto it.
-		s.Run(DragFirstToChemicals + "\nwait 4");
+		// Served on, the first frees its stretcher for the newcomer, who walks onto it (held still while the round is open).
+		s.Run(DragFirstToChemicals + "\nwait 28");
 		Assert.Same(Customer(2), StationManager.GetInstance().GetStation(1, 0)._zombie);
 		Assert.StartsWith("zombie1_0 (150, 394) sprite=idle", s.Show().Last(l => l.StartsWith("zombie1_0 ")));
 	}
