@@ -36,8 +36,6 @@ public abstract class GraveyardLoadState : GameState
 			break;
 		case 3:
 			LoadLevel();
-			// Started afresh for each level: the last level's end left it paused.
-			ZombieManager.GetInstance().SetPaused(false);
 			break;
 		default:
 			FinishState();

@@ -46,9 +46,8 @@ public class LoadState : GameState
 			AssistantManager.GetInstance().LoadAssistants();
 			break;
 		case 3:
-			// Started afresh for each level (the last level's end left it paused), then the whole queue,
-			// the path that finds the first customer not met before.
-			ZombieManager.GetInstance().SetPaused(false);
+			// Started afresh for each level, then the whole queue, the path that finds the first
+			// customer not met before.
 			ZombieManager.GetInstance().Initialize();
 			ZombieManager.GetInstance().LoadSeveralZombies(LevelManager.GetInstance()._selectedQueueData._zombieQueue.Count);
 			ZombieManager.GetInstance().SetupParticles();

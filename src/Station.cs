@@ -146,7 +146,7 @@ public class Station
     public float GetUpgradeEffect(int effect)
     {
         StationUpgradeData data = UpgradeManager.GetInstance().GetStationData(_ID, _dataSaved._upgradeLevel);
-        return (data != null && data._upgradeEffects[effect] >= 1f) ? data._upgradeEffects[effect] : 0f;
+        return data != null ? data._upgradeEffects[effect] : 0f;
     }
 
     public bool IsUpgradeAffordable()

@@ -32,8 +32,6 @@ public class WhackScene : MonoBehaviour, InputHandler {
 		TutorialManager.GetInstance().PrepareTutorial();
 		StationManager.GetInstance().LoadStations();
 		ZombieManager.GetInstance().LoadZombies();
-		// The last level's end may have left it paused.
-		ZombieManager.GetInstance().SetPaused(false);
 
 		AddHud();
 		UIManager.GetInstance().AddWindow( new GraveSummary() );

@@ -654,10 +654,6 @@ public class Zombie : Character
     public void Hide()
     {
         SetVisible(false);
-        if(_healthBar != null)
-        {
-            _healthBar.SetVisible(false);
-        }
     }
 
     public void ShowShadow()

@@ -143,6 +143,8 @@ public class ZombieManager
 
         _escapedCounter = 0;
         _disableHandling = false;
+        // The last level's end left it paused.
+        _paused = false;
 
         _lastActivatedZombieIdx = 0;
         _allZombiesLeft = false;
