@@ -131,6 +131,8 @@ public class GraveyardTests
 	{
 		using PlayerSession s = new PlayerSession(SaveBefore(1, "14"));
 		PlayGraveyardLevel(s, 1, "WhackScene");
+		// The escape meter has a slot for each escape the night allows.
+		Assert.Equal(3, s.Show().Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^zombie\d ")));
 		float start = UnityEngine.Time.time;
 		WaitForSummary(s, 60);
 		Assert.True(UnityEngine.Time.time - start < 50);
@@ -244,9 +246,9 @@ public class GraveyardTests
 		Assert.Equal("$100", Text(s, "text_scorevalue"));
 		Assert.Empty(Zombies(s));
 
-		// The next ones walk to the cart and get through: the fifth ends the level with the cash gone.
+		// The next ones walk to the cart and get through: the third ends the level with the cash gone.
 		WaitForSummary(s, 40);
-		Assert.Equal(5, ZombieManager.GetInstance().CountEscapedZombies());
+		Assert.Equal(3, ZombieManager.GetInstance().CountEscapedZombies());
 		Assert.Equal("$100", Text(s, "text_totalvalue"));
 		Assert.Empty(s.Errors);
 	}
