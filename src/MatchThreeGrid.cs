@@ -334,7 +334,9 @@ public class MatchThreeGrid : MonoBehaviour
 		}
 		else if (_state == MatchThreeState.SWAPPINGBACK)
 		{
-			SetState(MatchThreeState.IDLE);
+			// Input opens only once both pieces are back in their cells.
+			if (_gridObjectCollection.GetObject(_lastMove.Item1).State == SpriteObjectState.IDLE && _gridObjectCollection.GetObject(_lastMove.Item2).State == SpriteObjectState.IDLE)
+				SetState(MatchThreeState.IDLE);
 		}
 		else if (_state == MatchThreeState.REFILLING)
 		{

@@ -41,14 +41,14 @@ public class MatchThreeTests
 	}
 
 	/// <summary>Drags the first pair of neighbours whose swap does (or does not) make a line; returns the board before.</summary>
-	static Dictionary<(int, int), string> Swap(PlayerSession s, bool makesLine)
+	static Dictionary<(int, int), string> Swap(PlayerSession s, bool makesLine, string then = "wait 2")
 	{
 		Dictionary<(int, int), string> board = Board(s);
 		var pair = board.Keys.SelectMany(a => new[] { (a, b: (a.Item1 + 1, a.Item2)), (a, b: (a.Item1, a.Item2 + 1)) })
 			.First(p => board.ContainsKey(p.b) && MakesLine(board, p.a, p.b) == makesLine);
 		int X((int, int) c) => 600 + (c.Item2 - 1) * 75;
 		int Y((int, int) c) => 525 - (c.Item1 - 1) * 75;
-		s.Run($"move {X(pair.a)} {Y(pair.a)}\ndown {X(pair.a)} {Y(pair.a)}\nmove {X(pair.b)} {Y(pair.b)}\nup {X(pair.b)} {Y(pair.b)}\nwait 2");
+		s.Run($"move {X(pair.a)} {Y(pair.a)}\ndown {X(pair.a)} {Y(pair.a)}\nmove {X(pair.b)} {Y(pair.b)}\nup {X(pair.b)} {Y(pair.b)}\n{then}");
 		return board;
 	}
 
@@ -78,6 +78,22 @@ public class MatchThreeTests
 		Dictionary<(int, int), string> before = Swap(s, false);
 		Assert.Equal(before, Board(s));
 		Assert.Equal(Bar(s, "ManiacHP")._totalHealth, Bar(s, "ManiacHP")._health);
+	}
+
+	[Fact]
+	public void BoardTakesInputAgainOnlyWithEveryPieceBackInItsCell()
+	{
+		using PlayerSession s = Start(4);
+		MatchThreeGrid grid = s.Find<MatchThreeGrid>();
+		Swap(s, false, "");
+		for (int frame = 0; frame < 60; frame++)
+		{
+			s.Run("wait 0.0167");
+			if (grid.GetState() != MatchThreeState.IDLE) continue;
+			foreach (Match m in s.Show().Select(l => Regex.Match(l, @"^cell_(\d)_(\d) \((\d+), (\d+)\)")).Where(m => m.Success))
+				Assert.Equal((600 + (int.Parse(m.Groups[2].Value) - 1) * 75, 525 - (int.Parse(m.Groups[1].Value) - 1) * 75),
+					(int.Parse(m.Groups[3].Value), int.Parse(m.Groups[4].Value)));
+		}
 	}
 
 	[Fact]
