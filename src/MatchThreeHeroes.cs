@@ -108,8 +108,9 @@ public class MatchThreeHeroes : MonoBehaviour
 
 	public void SetPause(bool pause)
 	{
-		// During LOADING there is no animation for the current state, so pausing before the
-		// entrance throws.
+		// During LOADING there is no animation for the current state, so there is nothing to pause.
+		if (!_animations.ContainsKey(_currentState))
+			return;
 		if (pause)
 			_animations[_currentState].Pause();
 		else

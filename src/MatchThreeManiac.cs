@@ -150,6 +150,8 @@ public class MatchThreeManiac : MonoBehaviour
 
 	public void SetPause(bool pause)
 	{
+		if (!_animations.ContainsKey(_currentState))
+			return;
 		if (pause)
 			_animations[_currentState].Pause();
 		else
