@@ -599,8 +599,8 @@ public class MatchThreeManager
 			
 			if (!proj.IsPlaying)
 			{
-				ResetProjectile(proj);
 				proj.Reset();
+				ResetProjectile(proj);
 			}
 			else if (_maniac.HitTest(proj.GetPosition()))
 			{
