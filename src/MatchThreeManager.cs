@@ -593,7 +593,7 @@ public class MatchThreeManager
 		// Every branch that finishes a projectile calls ResetProjectile, which takes it out of
 		// this list. A dodged projectile goes back to the pool as well, so it deals no damage and
 		// can never hit on a later frame.
-		for (int i = 0; i < _activeProjectiles.Count; ++i)
+		for (int i = _activeProjectiles.Count - 1; i >= 0; --i)
 		{
 			MatchThreeProjectile proj = _activeProjectiles[i];
 			
