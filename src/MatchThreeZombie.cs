@@ -73,6 +73,8 @@ public class MatchThreeZombie
 
 		if (_currentState == State.HIDDEN)
 		{
+			// A hidden zombie waits for the spawn timer its owner starts; its attack timer stops.
+			_running = false;
 			UpdatedHiddenState(previousState);
 		}
 		else if (_currentState == State.DEFENDING)

@@ -9,10 +9,11 @@ using Xunit;
 /// </summary>
 public class MatchThreeTests
 {
-	static PlayerSession Start(int town)
+	static PlayerSession Start(int town, GameMode mode = GameMode.NORMAL)
 	{
 		PlayerSession s = new PlayerSession();
 		Assert.True(s.WaitForScene("MainMenuScene", 20));
+		PlayerDataManager.GetInstance().GetActiveProfile()._gameMode = mode;
 		LevelManager.GetInstance().GoToMatch3(town);
 		Assert.True(s.WaitForScene("MatchThreeScene", 2));
 		s.Run("wait 2");
@@ -102,6 +103,20 @@ public class MatchThreeTests
 		using PlayerSession s = Start(3);
 		s.Run("wait 32");
 		Assert.True(Bar(s, "HeroesHP")._health < Bar(s, "HeroesHP")._totalHealth);
+	}
+
+	/// <summary>In LOCA mode mini zombies come one at a time (spawn time 8 s) and block hits on the maniac.</summary>
+	[Fact]
+	public void MiniZombieKnockedBackByAHitWaitsItsTurnToComeBack()
+	{
+		using PlayerSession s = Start(4, GameMode.LOCA);
+		int Zombies() => s.Show().Count(l => l.Contains("sprite=minizombie"));
+		for (int i = 0; i < 30 && Zombies() == 0; i++) s.Run("wait 0.5");
+		Swap(s, true);
+		Assert.Equal(Bar(s, "ManiacHP")._totalHealth, Bar(s, "ManiacHP")._health);
+		// 6.5 to 7 s after the first came: before the second one's spawn time, yet past the first one's attack time.
+		s.Run("wait 4.5");
+		Assert.Equal(0, Zombies());
 	}
 
 	[Fact]
