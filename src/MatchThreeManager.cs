@@ -332,10 +332,10 @@ public class MatchThreeManager
 			_defendingZombies.Remove(zombie);
 			_idleZombies.Add(zombie);
 			zombie.SetState(MatchThreeZombie.State.HIDDEN);
-			// The spawn timer runs on _idleZombies[0] only. A count of exactly 1 means the list
-			// was empty before this zombie came back, so no spawn timer was running and one has to
-			// be started. With more entries, the head zombie already has its timer running.
-			if (_idleZombies.Count == 1)
+			// The spawn timer runs on _idleZombies[0] only. None was running if the list was empty
+			// before this zombie came back (a count of exactly 1) or if the active zombies were at
+			// miniZombieMaxCount; then one has to be started. Otherwise the head already has it.
+			if (_idleZombies.Count == 1 || _activeZombies.Count == _levelData.miniZombieMaxCount - 1)
 			{
 				_idleZombies[0].Reset(_levelData.miniZombieSpawnTime);
 			}
@@ -399,7 +399,7 @@ public class MatchThreeManager
 			_attackingZombies.Remove(zombie);
 			_idleZombies.Add(zombie);
 			zombie.SetState(MatchThreeZombie.State.HIDDEN);
-			if (_idleZombies.Count == 1)
+			if (_idleZombies.Count == 1 || _activeZombies.Count == _levelData.miniZombieMaxCount - 1)
 			{
 				_idleZombies[0].Reset(_levelData.miniZombieSpawnTime);
 			}
