@@ -97,6 +97,7 @@ public class MatchThreeZombie
 		{
 			case State.ATTACKING:
 				_maniacSprite.SetActiveRecursively(false);
+				_rushAnimationPlaying = false;
 				_fallAnimationPlaying = true;
 				_heroAnimation.Play("mini_zombie_fall");
 				break;
