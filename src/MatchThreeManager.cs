@@ -438,8 +438,7 @@ public class MatchThreeManager
 	
 	public void TrackEnd(bool win)
 	{
-		// Only the wagon ambience is stopped, whatever the vehicle type.
-		AppManager.GetInstance().StopSFX("ambient_carriage");
+		AppManager.GetInstance().StopSFX(GetAmbientSound());
 		_grid.HideGrid();
 		
 		if (win)
