@@ -245,13 +245,30 @@ public class ChemicalPipeObject : GMSpriteObject
         {
             SetGlow(false);
             CloseAllChannels();
+
+            // The entry side has closed: take the flow of a flowing neighbour that faces another
+            // open side, whose feed was ignored while the entry was held.
+            foreach (ChemicalPipeChannel key in _connections.Keys)
+            {
+                ChemicalPipeConnection connection = _connections[key];
+                if (key != _entryPoint && connection != null && _openings[key])
+                {
+                    ChemicalPipeObject other = connection.Connection1 == this ? connection.Connection2 : connection.Connection1;
+                    if (other._isGlowing && other._openings[ReverseChannel(key)])
+                    {
+                        _hasEntry = false;
+                        connection.SetConnection(other, key, true);
+                        return;
+                    }
+                }
+            }
         }
     }
 
     public void SetEntryFlow(ChemicalPipeChannel channel)
     {
         // A pipe keeps its first feeding side. A second incoming flow is ignored until the first
-        // one is removed.
+        // one is removed, or taken up by UpdateConnectors when the entry side turns closed.
         if (_hasEntry)
         {
             return;

@@ -106,6 +106,29 @@ public class MicrogameTests
 	}
 
 	[Fact]
+	public void ChemicalZExitTurnedAwayFromItsFeedTakesTheFlowOfItsOtherFlowingNeighbour()
+	{
+		using PlayerSession s = new PlayerSession();
+		s.Run("load TestJohnny\nwait 8\nclick 723 396");
+		PlayerDataManager.GetInstance().GetActiveProfile()._gameMode = GameMode.NORMAL;
+		// A layout of three crosses and an elbow exit: the exit is fed from the left first, then from the top.
+		ChemicalZData data = MicrogameManager.GetInstance().GetChemicalZData(1);
+		foreach (ChemZGridPos pos in new[] { ChemZGridPos.TOP_LEFT, ChemZGridPos.TOP_RIGHT, ChemZGridPos.BOT_LEFT })
+			data.pipeInfo[pos] = new ChemicalPipeInfo { pipeType = ChemicalPipeType.CROSS };
+		data.pipeInfo[ChemZGridPos.BOT_RIGHT] = new ChemicalPipeInfo { pipeType = ChemicalPipeType.ELBOW, pipeRotation = ChemicalPipeRotation.ROT_90 };
+		for (int i = 0; i < 20 && !s.Show().Any(l => l.StartsWith("zombie1_0 ") && l.Contains("sprite=idle")); i++) s.Run("wait 0.5");
+		string zombie = Pos(s, "zombie1_0 "), station = Pos(s, "sprite1 ", "sprite=station4_1");
+		s.Run("down " + zombie + "\nmove 300 390\nmove " + station + "\nup " + station + "\nwait 4");
+		ChemicalZ window = (ChemicalZ)Singleton.GetInstance()._activeMicrogamesWindow;
+		s.Run("click " + Pos(s, "cell_top_left ") + "\nwait 0.3");
+		Assert.Equal(3, s.Show().Count(l => l.StartsWith("spr_pipe ") && l.Contains("sprite=crossbigb ")));
+		// The exit turns until its top and right sides are open: its left feed is closed, the top one flows.
+		string exit = Pos(s, "cell_bot_right ");
+		for (int i = 0; i < 4 && !window._endFlag; i++) s.Run("click " + exit + "\nwait 0.3");
+		AssertEnd(s, window, true, 0);
+	}
+
+	[Fact]
 	public void FeedingFromItsStationTakesTheAskedDishesAndAWrongDishGoesBack()
 	{
 		using PlayerSession s = new PlayerSession(Save(GameMode.NORMAL));
