@@ -73,7 +73,8 @@ public class GMSpriteObject : MonoBehaviour
             case SpriteObjectState.ROTATING:
                 // Rotation lasts delta / rotationSpeed. At 270 deg/s, a 90 degree turn takes 1/3
                 // s. Each frame turns by its own share of that time.
-                float deltaAngle = _targetAngle - _sourceAngle;
+                // Clockwise, the turn is the way down from the source to the target, through 0 if needed.
+                float deltaAngle = rotateClockwise ? Mathf.Repeat(_sourceAngle - _targetAngle, 360.0f) : _targetAngle - _sourceAngle;
                 float deltaTime = deltaAngle / rotationSpeed;
                 float deltaInterp = Time.deltaTime / deltaTime;
                 Vector3 rotationUnit = rotateClockwise ? Vector3.back : Vector3.forward;
@@ -86,7 +87,7 @@ public class GMSpriteObject : MonoBehaviour
                 {
                     // The last step snaps to the target angle, absorbing any overshoot from the
                     // frame steps.
-                    gameObject.transform.Rotate(rotationUnit, _targetAngle - CurrentAngle);
+                    gameObject.transform.Rotate(Vector3.forward, _targetAngle - CurrentAngle);
                     _sprite.UpdateHitBox();
                     State = SpriteObjectState.IDLE;
                     if (_onIdle != null)
