@@ -32,7 +32,7 @@ public class GMDragTarget : GMSpriteObject
         }
         else
         {
-            _sprite.SwitchSprite(DONE_ARROW);
+            _sprite.SwitchSprite(IDLE_ARROW);
         }
     }
 }
