@@ -273,10 +273,11 @@ public class ToothbrushDirection : MonoBehaviour
 		{
 			if (_type == ToothbrushDirectionType.ARC || _type == ToothbrushDirectionType.CIRCLE)
 			{
-				// A circular drag released exactly on its final point counts as finished even if
-				// OnEndPoint never fired.
+				// A circular drag released exactly on its final point counts as finished, and is
+				// marked done, even if OnEndPoint never fired.
 				if (_dragCircular.CheckNodeFinalPos() == true)
 				{
+					SetState(ToothbrushDirectionState.DONE);
 					SetVisible(false);
 					
 					if (_OnEndReached != null)

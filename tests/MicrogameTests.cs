@@ -165,7 +165,27 @@ public class MicrogameTests
 		// Zigzag through its four targets, then the arc over the top, clockwise from 150 to 30 degrees.
 		s.Run($"down {P(-115, 0)}\nmove {P(-38, 58)}\nmove {P(39, -19)}\nmove {P(116, 58)}\nup {P(116, 58)}");
 		Assert.False(Shows(s, "stain_1", "stain_1"));
+		// The arc's start and end targets show their idle arrow.
+		Assert.True(Shows(s, "start", "mini-arrow-yellow ") && Shows(s, "end", "mini-arrow-yellow "));
 		s.Run($"down {P(-83, 10)}\nmove {P(-48, 45)}\nmove {P(0, 58)}\nmove {P(48, 45)}\nmove {P(83, 10)}\nup {P(83, 10)}");
+		AssertEnd(s, w, true);
+	}
+
+	[Fact]
+	public void ToothbrushArcReleasedOnItsEndBeforeReachingItIsDoneAndStopsTheBrushSound()
+	{
+		using PlayerSession s = new PlayerSession(Save(GameMode.NORMAL));
+		ToothbrushGame w = Drop<ToothbrushGame>(s, 3, 0);
+		string P(int x, int y) => At(s, x / 384.0, y / 384.0);
+		bool brushing() => s.FindAll<AudioSource>().Any(a => a.isPlaying && a.loop && a.clip.name.EndsWith("station_tooth_brush"));
+		s.Run($"down {P(-115, 0)}\nmove {P(-38, 58)}\nmove {P(39, -19)}\nmove {P(116, 58)}\nup {P(116, 58)}");
+		// The arc (centre 38.4 px below the window's) is dragged to a third of a degree short of its end, where the
+		// brush already sits on the end target, and released there.
+		s.Run($"down {P(-83, 10)}\nmove {P(-48, 45)}\nmove {P(0, 58)}\nmove {P(48, 45)}\nmove {P(129, 37)}");
+		Assert.True(brushing());
+		s.Run($"up {P(129, 37)}");
+		Assert.False(brushing());
+		Assert.True(s.Find<ToothbrushStage>().GetComponentsInChildren<ParticleSystem>().Single().isPlaying);
 		AssertEnd(s, w, true);
 	}
 
