@@ -180,6 +180,8 @@ public class GraveWhackDirection : UnityEngine.MonoBehaviour
 		// let go to confirm.
 		if(_state == GraveWhackDirectionState.DONE)
 		{
+			// Confirmed once: later releases are ignored until the next Setup.
+			_active = false;
 			SetVisible(false);
 			if(_OnEndReached != null)
 			{

@@ -255,8 +255,8 @@ public class MicrogameTests
 		using PlayerSession s = new PlayerSession();
 		s.Run("load BaseScene\nwait 0.2");
 		GraveWhackDirection arrow = s.Find<GraveWhackDirection>();
-		bool confirmed = false;
-		arrow._OnEndReached = () => confirmed = true;
+		int confirmed = 0;
+		arrow._OnEndReached = () => confirmed++;
 		// Pointing up from (512, 384): the end target is 115 px above.
 		arrow.Setup(90.0f);
 		arrow.MouseMove(512, 384);
@@ -264,8 +264,11 @@ public class MicrogameTests
 		arrow.MouseMove(514, 450);
 		arrow.MouseMove(512, 500);
 		Assert.True(arrow.MouseUp(512, 500));
-		Assert.True(confirmed);
+		Assert.Equal(1, confirmed);
 		Assert.False(arrow.gameObject.active);
+		// A later release anywhere confirms nothing more.
+		Assert.False(arrow.MouseUp(100, 100));
+		Assert.Equal(1, confirmed);
 	}
 
 	[Fact]
