@@ -123,8 +123,9 @@ public class GuidedDrag
 		float xratio = xdiff/_xIncrease;
 		float yratio = ydiff/_yIncrease;
 		
-		// Pointer positions behind the start point on either axis are ignored.
-		if(xratio <= 0 || yratio <= 0)
+		// Pointer positions behind the start point on either axis the segment moves along are
+		// ignored; a flat axis has no behind.
+		if((xratio <= 0 && _xIncrease != 0) || (yratio <= 0 && _yIncrease != 0))
 		{
 			return;
 		}
