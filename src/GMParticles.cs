@@ -36,6 +36,11 @@ public class GMParticles
         {
             _particleSytem.Play(true);
         }
+        else
+        {
+            // Recorded for the unpause to start it.
+            _wasPlaying = true;
+        }
     }
 
     public void Stop()
