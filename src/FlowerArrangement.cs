@@ -458,9 +458,9 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 	}
 
 	/// <summary>
-	/// Removing the entry leaves _activeFlowerIdx pointing at the next spot, and GetNextTargetItem
-	/// then adds one more. The lock is released last, so Update and input restart only once the
-	/// next spot is set.
+	/// Removing the entry leaves _activeFlowerIdx pointing at the next spot, so it steps back one
+	/// for GetNextTargetItem to add it again. The lock is released last, so Update and input
+	/// restart only once the next spot is set.
 	/// </summary>
 	public void CurrentTargetHit()
 	{
@@ -477,6 +477,7 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 		}
 		else
 		{
+			_activeFlowerIdx--;
 			GetNextTargetItem(false);
 		}
 

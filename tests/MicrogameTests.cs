@@ -212,7 +212,8 @@ public class MicrogameTests
 		// The first rose spot glows: a daisy flies there and back.
 		s.Run("click " + daisy + "\nwait 1");
 		Assert.True(Shows(s, "DAISY", "pieces-daisy_outline"));
-		s.Run("click " + rose + "\nwait 0.7\nclick " + rose + "\nwait 0.7\nclick " + daisy);
+		// Each hit moves the glow on to the next spot in order: the daisy, then the second rose.
+		s.Run("click " + rose + "\nwait 0.7\nclick " + daisy + "\nwait 0.7\nclick " + rose);
 		WaitEnd(s, w, MicrogameFeedbackState.HAPPY);
 		Assert.Equal(3, s.Show().Count(l => l.StartsWith("ROSE ") && l.Contains("sprite=pieces-roses alpha") || l.StartsWith("DAISY ") && l.Contains("sprite=pieces-daisy alpha")));
 		Assert.True(AchievementManager.GetInstance().IsUnlocked("ACH_FLOWER"));
