@@ -106,6 +106,29 @@ public class MicrogameTests
 	}
 
 	[Fact]
+	public void ChemicalZExitTurnedAwayFromItsFeedTakesTheFlowOfItsOtherFlowingNeighbour()
+	{
+		using PlayerSession s = new PlayerSession();
+		s.Run("load TestJohnny\nwait 8\nclick 723 396");
+		PlayerDataManager.GetInstance().GetActiveProfile()._gameMode = GameMode.NORMAL;
+		// A layout of three crosses and an elbow exit: the exit is fed from the left first, then from the top.
+		ChemicalZData data = MicrogameManager.GetInstance().GetChemicalZData(1);
+		foreach (ChemZGridPos pos in new[] { ChemZGridPos.TOP_LEFT, ChemZGridPos.TOP_RIGHT, ChemZGridPos.BOT_LEFT })
+			data.pipeInfo[pos] = new ChemicalPipeInfo { pipeType = ChemicalPipeType.CROSS };
+		data.pipeInfo[ChemZGridPos.BOT_RIGHT] = new ChemicalPipeInfo { pipeType = ChemicalPipeType.ELBOW, pipeRotation = ChemicalPipeRotation.ROT_90 };
+		for (int i = 0; i < 20 && !s.Show().Any(l => l.StartsWith("zombie1_0 ") && l.Contains("sprite=idle")); i++) s.Run("wait 0.5");
+		string zombie = Pos(s, "zombie1_0 "), station = Pos(s, "sprite1 ", "sprite=station4_1");
+		s.Run("down " + zombie + "\nmove 300 390\nmove " + station + "\nup " + station + "\nwait 4");
+		ChemicalZ window = (ChemicalZ)Singleton.GetInstance()._activeMicrogamesWindow;
+		s.Run("click " + Pos(s, "cell_top_left ") + "\nwait 0.3");
+		Assert.Equal(3, s.Show().Count(l => l.StartsWith("spr_pipe ") && l.Contains("sprite=crossbigb ")));
+		// The exit turns until its top and right sides are open: its left feed is closed, the top one flows.
+		string exit = Pos(s, "cell_bot_right ");
+		for (int i = 0; i < 4 && !window._endFlag; i++) s.Run("click " + exit + "\nwait 0.3");
+		AssertEnd(s, window, true, 0);
+	}
+
+	[Fact]
 	public void FeedingFromItsStationTakesTheAskedDishesAndAWrongDishGoesBack()
 	{
 		using PlayerSession s = new PlayerSession(Save(GameMode.NORMAL));
@@ -142,7 +165,27 @@ public class MicrogameTests
 		// Zigzag through its four targets, then the arc over the top, clockwise from 150 to 30 degrees.
 		s.Run($"down {P(-115, 0)}\nmove {P(-38, 58)}\nmove {P(39, -19)}\nmove {P(116, 58)}\nup {P(116, 58)}");
 		Assert.False(Shows(s, "stain_1", "stain_1"));
+		// The arc's start and end targets show their idle arrow.
+		Assert.True(Shows(s, "start", "mini-arrow-yellow ") && Shows(s, "end", "mini-arrow-yellow "));
 		s.Run($"down {P(-83, 10)}\nmove {P(-48, 45)}\nmove {P(0, 58)}\nmove {P(48, 45)}\nmove {P(83, 10)}\nup {P(83, 10)}");
+		AssertEnd(s, w, true);
+	}
+
+	[Fact]
+	public void ToothbrushArcReleasedOnItsEndBeforeReachingItIsDoneAndStopsTheBrushSound()
+	{
+		using PlayerSession s = new PlayerSession(Save(GameMode.NORMAL));
+		ToothbrushGame w = Drop<ToothbrushGame>(s, 3, 0);
+		string P(int x, int y) => At(s, x / 384.0, y / 384.0);
+		bool brushing() => s.FindAll<AudioSource>().Any(a => a.isPlaying && a.loop && a.clip.name.EndsWith("station_tooth_brush"));
+		s.Run($"down {P(-115, 0)}\nmove {P(-38, 58)}\nmove {P(39, -19)}\nmove {P(116, 58)}\nup {P(116, 58)}");
+		// The arc (centre 38.4 px below the window's) is dragged to a third of a degree short of its end, where the
+		// brush already sits on the end target, and released there.
+		s.Run($"down {P(-83, 10)}\nmove {P(-48, 45)}\nmove {P(0, 58)}\nmove {P(48, 45)}\nmove {P(129, 37)}");
+		Assert.True(brushing());
+		s.Run($"up {P(129, 37)}");
+		Assert.False(brushing());
+		Assert.True(s.Find<ToothbrushStage>().GetComponentsInChildren<ParticleSystem>().Single().isPlaying);
 		AssertEnd(s, w, true);
 	}
 
@@ -169,7 +212,8 @@ public class MicrogameTests
 		// The first rose spot glows: a daisy flies there and back.
 		s.Run("click " + daisy + "\nwait 1");
 		Assert.True(Shows(s, "DAISY", "pieces-daisy_outline"));
-		s.Run("click " + rose + "\nwait 0.7\nclick " + rose + "\nwait 0.7\nclick " + daisy);
+		// Each hit moves the glow on to the next spot in order: the daisy, then the second rose.
+		s.Run("click " + rose + "\nwait 0.7\nclick " + daisy + "\nwait 0.7\nclick " + rose);
 		WaitEnd(s, w, MicrogameFeedbackState.HAPPY);
 		Assert.Equal(3, s.Show().Count(l => l.StartsWith("ROSE ") && l.Contains("sprite=pieces-roses alpha") || l.StartsWith("DAISY ") && l.Contains("sprite=pieces-daisy alpha")));
 		Assert.True(AchievementManager.GetInstance().IsUnlocked("ACH_FLOWER"));
@@ -212,8 +256,8 @@ public class MicrogameTests
 		using PlayerSession s = new PlayerSession();
 		s.Run("load BaseScene\nwait 0.2");
 		GraveWhackDirection arrow = s.Find<GraveWhackDirection>();
-		bool confirmed = false;
-		arrow._OnEndReached = () => confirmed = true;
+		int confirmed = 0;
+		arrow._OnEndReached = () => confirmed++;
 		// Pointing up from (512, 384): the end target is 115 px above.
 		arrow.Setup(90.0f);
 		arrow.MouseMove(512, 384);
@@ -221,8 +265,11 @@ public class MicrogameTests
 		arrow.MouseMove(514, 450);
 		arrow.MouseMove(512, 500);
 		Assert.True(arrow.MouseUp(512, 500));
-		Assert.True(confirmed);
+		Assert.Equal(1, confirmed);
 		Assert.False(arrow.gameObject.active);
+		// A later release anywhere confirms nothing more.
+		Assert.False(arrow.MouseUp(100, 100));
+		Assert.Equal(1, confirmed);
 	}
 
 	[Fact]
