@@ -73,7 +73,8 @@ public class UpgradeConfirmWindow : Window
 	
 	public void Shown()
 	{
-		// Cleared only once fully shown, so a Buy flag cannot carry over into the next opening.
+		// Cleared here and after a purchase in Hidden, so a Buy flag cannot carry over into the next
+		// opening.
 		_clickedBuy = false;
 		foreach( string key in _buttons.Keys )
 		{
@@ -114,6 +115,7 @@ public class UpgradeConfirmWindow : Window
 				StationManager.GetInstance().UpgradeStation();
 			}
 			_asstID = -1;
+			_clickedBuy = false;
 		}
 	}
 	

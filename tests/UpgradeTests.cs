@@ -97,6 +97,24 @@ public class UpgradeTests
 	}
 
 	[Fact]
+	public void ConfirmationReopenedAfterAPurchaseAndCancelledWhileItSlidesInBuysNothing()
+	{
+		using PlayerSession s = new PlayerSession(SaveWithProfile(5000));
+		EnterUpgradeStage(s);
+		s.Run(Click(StationManager.GetInstance().GetStation(4, 0).GetScreenPosition()) + "\nwait 2");
+		Vector2 cancel = WindowButton(UI_Type.UPGRADE_CONFIRMATION, "button_cancel").GetAbsolutePosition();
+		s.Run(Click(WindowButton(UI_Type.UPGRADE_CONFIRMATION, "button_buy").GetAbsolutePosition()) + "\nwait 2");
+		int money = Money();
+		Assert.True(money < 5000);
+
+		// Another station's window, cancelled just before it has fully slid in: nothing is bought.
+		Station st = StationManager.GetInstance().GetStation(5, 0);
+		s.Run(Click(st.GetScreenPosition()) + "\nwait 0.4\n" + Click(cancel) + "\nwait 2");
+		Assert.Equal(1, st._dataSaved._upgradeLevel);
+		Assert.Equal(money, Money());
+	}
+
+	[Fact]
 	public void StationUpgradeIsRefusedWithTooLittleMoney()
 	{
 		using PlayerSession s = new PlayerSession(SaveWithProfile(100));
