@@ -257,6 +257,7 @@ public class UpgradeConfirmWindow : Window
 		_sprites["addpatience"].SetAlpha( 0.0f );
 		_sprites["taskrate"].SetAlpha( 0.0f );
 		_showingBonnie = true;
+		_asstID = -1;
 		
 	}
 	

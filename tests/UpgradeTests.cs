@@ -229,6 +229,28 @@ public class UpgradeTests
 	}
 
 	[Fact]
+	public void HeroBoughtAfterACancelledAssistantUpgradeUpgradesTheHeroOnly()
+	{
+		using PlayerSession s = new PlayerSession(SaveWithProfile(5000));
+		EnterUpgradeStage(s);
+		s.Run(Click(WindowButton(UI_Type.UPGRADE_HUD, "button_assistants").GetAbsolutePosition()) + "\nwait 2");
+		Vector2 butler = s.FindAll<Button>().First(b => b.name == "button_asst" && b.gameObject.active).GetAbsolutePosition();
+		Station st = StationManager.GetInstance().GetStation(4, 0);
+		string at = Click(AssistantManager.GetInstance().GetPlatform(st).GetComponentInChildren<GMSprite>().GetAbsolutePosition()).Substring(6);
+		s.Run("down " + Click(butler).Substring(6) + "\nmove " + at + "\nup " + at + "\nwait 1");
+		Button upgrade = s.FindAll<Button>().First(b => b.name == "button_upgrade" && b.gameObject.active);
+		s.Run(Click(upgrade.GetAbsolutePosition()) + "\nwait 2");
+		Assert.Contains("Assistant upgrade", Line(s, "text_window_title "));
+		s.Run(Click(WindowButton(UI_Type.UPGRADE_CONFIRMATION, "button_cancel").GetAbsolutePosition()) + "\nwait 2");
+
+		s.Run("click " + At(s, "bonnie_0") + "\nwait 2");
+		s.Run(Click(WindowButton(UI_Type.UPGRADE_CONFIRMATION, "button_buy").GetAbsolutePosition()) + "\nwait 2");
+		Assert.Equal(2, Singleton.GetInstance()._mainCharacter._currentLevel);
+		Assert.Equal(1, AssistantManager.GetInstance().GetAssistantById(1)._level);
+		Assert.Equal(3500, Money());
+	}
+
+	[Fact]
 	public void PlayStartsTheLevel()
 	{
 		using PlayerSession s = new PlayerSession(SaveWithProfile(5000));
