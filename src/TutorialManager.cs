@@ -973,11 +973,13 @@ public class TutorialManager : InputHandler
 				FinishTutorial(data._ID);
 			}
 		}
-		// Both skip methods read _currentTutorial._id here, so they expect a tutorial to be
-		// running.
-		FinishTutorial(_currentTutorial._ID);
-		
-		SkipSpecialTutorials(_currentTutorial);
+		// The running tutorial, if any, is finished and its special state undone too.
+		if(_currentTutorial!=null)
+		{
+			FinishTutorial(_currentTutorial._ID);
+			
+			SkipSpecialTutorials(_currentTutorial);
+		}
 		_currentTutorial =null;
 		TutorialResume();
 		
