@@ -997,9 +997,12 @@ public class TutorialManager : InputHandler
 		
 		ZombieManager.GetInstance()._allowZombieEntrance =true;
 		
-		FinishTutorial(_currentTutorial._ID);
-		
-		SkipSpecialTutorials(_currentTutorial);
+		if(_currentTutorial!=null)
+		{
+			FinishTutorial(_currentTutorial._ID);
+			
+			SkipSpecialTutorials(_currentTutorial);
+		}
 		_currentTutorial =null;
 		
 		InputManager.GetInstance().PopLayer(eInputLayers.TUTORIALMANAGER);
