@@ -128,8 +128,8 @@ public class AssistantUpgradeGroup : MonoBehaviour
 	public void SetButtonToUpgraded()
 	{
 		Assistant assistant = AssistantManager.GetInstance().GetAssistantById(_ID);
-		// Assumes the Assistant exists for this ID; a null result here throws.
-		if (assistant._level > 1)
+		// With no live Assistant for this ID the button keeps its plain look.
+		if (assistant != null && assistant._level > 1)
 		{
 			_button.SetButtonData("ASSTBODYUPGRADE");
 		}
