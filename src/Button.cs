@@ -206,8 +206,11 @@ public class Button : GMSprite
         // get the name of the button
         _name = this.gameObject.name;
         _text = this.gameObject.transform.GetComponentInChildren<tk2dTextMesh>();
-        // Unlike Initialize, this assumes a text mesh child exists.
-        _textScale = _text.transform.localScale.x;
+        // As in Initialize, a button may have no text mesh child.
+        if (_text != null)
+        {
+            _textScale = _text.transform.localScale.x;
+        }
         // LOCALIZED TEXT
         LocalizeText();
 
