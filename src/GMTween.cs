@@ -97,7 +97,8 @@ public class GMTween : MonoBehaviour
 		}
 		
 		_tweenEvent.Play();
-		// The flag marks a show in progress until OnShow, which OnHide checks before deactivating.
+		// The flag marks a show in progress until OnShow or Hide, which OnHide checks before
+		// deactivating.
 		_showFlag = true;
 	}
 	
@@ -122,6 +123,8 @@ public class GMTween : MonoBehaviour
 		
 		_tweenEvent.Play();
 		
+		// A show still running is replaced by this hide, so its OnShow never comes.
+		_showFlag = false;
 		_shown = false;
 	}
 	
