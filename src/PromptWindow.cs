@@ -68,6 +68,7 @@ public class PromptWindow : Window
     
     public void Shown()
     {
+        _state = WindowState.NORMAL;
         foreach( string key in _buttons.Keys )
         {
             _buttons[key].SetState(ButtonState.NORMAL);
