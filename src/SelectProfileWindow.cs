@@ -8,6 +8,7 @@ public class SelectProfileWindow : Window
 {
 	public System.Collections.Generic.Dictionary<string, NamePanel> _panels;
 	public string _selectedPanel;
+	private string _deleteName;
 	
 	public SelectProfileWindow():base()
 	{
@@ -198,13 +199,13 @@ public class SelectProfileWindow : Window
 	}
 	
 	/// <summary>
-	/// The slot is made the active profile before asking for confirmation because
-	/// DeleteActiveProfile removes whichever profile is active when confirmed.
+	/// The slot's profile is kept for DeleteActiveProfile, which removes it when confirmed; the
+	/// active profile stays as it is, so a cancel changes nothing.
 	/// </summary>
 	public void ClickedDelete()
 	{
 		string name =  _panels[ _selectedPanel ]._text.text ;
-		PlayerDataManager.GetInstance().SetActiveProfile(name);
+		_deleteName = name;
 		ConfirmationWindow conf = ((ConfirmationWindow)UIManager.GetInstance().GetWindow(UI_Type.CONFIRMATION));
 		conf._confirmedEvent = new ConfirmationWindow.ConfirmedEvent( DeleteActiveProfile );
 		conf._confirmType = ConfirmType.DELETE_PROFILE;
@@ -221,7 +222,7 @@ public class SelectProfileWindow : Window
 	/// </summary>
 	public void DeleteActiveProfile()
 	{
-		string name = PlayerDataManager.GetInstance().GetActiveProfile()._name;
+		string name = _deleteName;
 		bool result = PlayerDataManager.GetInstance().RemoveProfile( name );
 		if(result)
 		{
