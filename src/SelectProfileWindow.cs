@@ -82,6 +82,8 @@ public class SelectProfileWindow : Window
 				_panels[panelname].SetSelected(false);
 			}
 		}
+		// Slot 1 is drawn selected too when the active profile is in no slot.
+		_panels[_selectedPanel].SetSelected(true);
 	}
 	
 	public override void Show ()
