@@ -231,7 +231,7 @@ public class AssistantUpgradeGroup : MonoBehaviour
 		_button.SetVisible( false );
 		Assistant assistant = AssistantManager.GetInstance().GetAssistantById( _ID );
 
-        if (assistant._level > 1)
+        if (assistant != null && assistant._level > 1)
         {
             AssistantManager.GetInstance()._heldSprite.SwitchSprite("butler_whole_upgrade");
         }
