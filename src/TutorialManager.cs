@@ -973,11 +973,13 @@ public class TutorialManager : InputHandler
 				FinishTutorial(data._ID);
 			}
 		}
-		// Both skip methods read _currentTutorial._id here, so they expect a tutorial to be
-		// running.
-		FinishTutorial(_currentTutorial._ID);
-		
-		SkipSpecialTutorials(_currentTutorial);
+		// The running tutorial, if any, is finished and its special state undone too.
+		if(_currentTutorial!=null)
+		{
+			FinishTutorial(_currentTutorial._ID);
+			
+			SkipSpecialTutorials(_currentTutorial);
+		}
 		_currentTutorial =null;
 		TutorialResume();
 		
@@ -995,9 +997,12 @@ public class TutorialManager : InputHandler
 		
 		ZombieManager.GetInstance()._allowZombieEntrance =true;
 		
-		FinishTutorial(_currentTutorial._ID);
-		
-		SkipSpecialTutorials(_currentTutorial);
+		if(_currentTutorial!=null)
+		{
+			FinishTutorial(_currentTutorial._ID);
+			
+			SkipSpecialTutorials(_currentTutorial);
+		}
 		_currentTutorial =null;
 		
 		InputManager.GetInstance().PopLayer(eInputLayers.TUTORIALMANAGER);
