@@ -306,10 +306,10 @@ public class LevelManager
 			_townID = townID;
 		}
 		
-		// The match-3 game uses index 6 and marks the level as non-interior, which makes AddScore
-		// update the whack score display.
+		// The match-3 game uses index 6 and plays as the town's last level, its mini-game, which is
+		// non-interior and makes AddScore update the whack score display.
 		_levelIndex = 6;
-		// This changes the shared LevelData object for the current level.
+		_levelData = LevelDataManager.GetInstance().GetLevelData(_townData._levelList[_townData._levelList.Length - 1]);
 		_levelData._interior = false;
 		
 		SceneType sceneType = SceneType.MATCH3;

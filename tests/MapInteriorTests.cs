@@ -140,6 +140,32 @@ public class MapInteriorTests
 	}
 
 	[Fact]
+	public void MatchThreeFromTheCompassLeavesTheTownsLevelsAsTheyAre()
+	{
+		(string, int)[] scores = Enumerable.Range(0, 6).SelectMany(i => new[] { ("1_" + i, 900), ("2_" + i, 900) }).ToArray();
+		using PlayerSession s = new PlayerSession(SaveWith(scores));
+		ToMap(s);
+		// Town 3's match-three from the compass (twice on its button, then Play), left through the pause menu's Map.
+		s.Run("click 954 710\nwait 2");
+		string town3 = Line(s, "button_town3").Split('(', ')')[1].Replace(",", "");
+		s.Run("click " + town3 + "\nwait 0.5\nclick " + town3 + "\nwait 3\nclick 627 211");
+		Assert.True(s.WaitForScene("MatchThreeScene", 10));
+		s.Run("wait 5\nkey Escape\nwait 2\nclick 512 288\nwait 1");
+		s.Run("click " + Line(s, "button_ok").Split('(', ')')[1].Replace(",", ""));
+		Assert.True(s.WaitForScene("MapScene", 10));
+
+		// Town 1's first level is still a funeral-home level: its medal, its summary, its scene.
+		string town1 = s.Show().First(l => l.StartsWith("icon ") && l.Contains("town1_")).Split('(', ')')[1].Replace(",", "");
+		s.Run("wait 1\nclick " + town1 + "\nwait 6");
+		Assert.Equal("normal_gold", Sprite(s, "level_1"));
+		s.Run("click 224 384\nwait 0.5\nclick 224 384\nwait 2");
+		Assert.Contains("$900", Line(s, "text_totalvalue"));
+		s.Run("click 666 58");
+		Assert.True(s.WaitForScene("InteriorScene", 10));
+		Assert.Empty(s.Errors);
+	}
+
+	[Fact]
 	public void ClockRunsOutUnderTheGoalShowsTheFailedSummaryAndSavesNothing()
 	{
 		using PlayerSession s = new PlayerSession(SaveWith(("1_0", 200)));
