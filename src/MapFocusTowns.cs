@@ -97,7 +97,7 @@ public class MapFocusedTown : MonoBehaviour
 
         // With _selectedLevel already 1, this takes the "second click" path, which only writes the
         // profile's current level and does not start play.
-        SetSelectedLevel(_FIRST_LEVEL);
+        SetSelectedLevel(_FIRST_LEVEL, false);
         _selectedLevel = _FIRST_LEVEL;
         _mouseDownLevel = -1;
         _lastHoveredLevel = -1;
