@@ -222,8 +222,7 @@ public class MapFocusedTown : MonoBehaviour
     }
     
     /// <summary>
-    /// Unlocks every unfinished level; it assumes every icon number has an entry in the level list,
-    /// since there is no bounds check here.
+    /// Unlocks every unfinished level; icons beyond the town's level list are left as they are.
     /// </summary>
     public void SetCheat()
     {
@@ -241,6 +240,8 @@ public class MapFocusedTown : MonoBehaviour
             
             
             int currentScore = PlayerDataManager.GetInstance().GetActiveProfile().GetScore( _ID, currentLevelIndex );
+            if( currentLevelIndex >= _townData._levelList.Length )
+                continue;
             LevelData data = LevelDataManager.GetInstance().GetLevelData( _townData._levelList[currentLevelIndex] );
             
             // change the sprite
@@ -253,7 +254,7 @@ public class MapFocusedTown : MonoBehaviour
 				}
             }
             else { 
-                if( currentScore < data._goalScore) // lvl not played 
+                if( currentScore <= 0 ) // lvl not played 
 				{
 					_levelIcons[key].SwitchCollectionAndSprite(_levelIcons[key].collection, mini_unlocked);
                     	_levelSpriteIDs[key] = new StructLevelSpriteIds(mini_unlocked, mini_unlocked_h);

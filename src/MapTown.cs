@@ -226,8 +226,8 @@ public class MapTown : MonoBehaviour
     }
     
     /// <summary>
-    /// Marks the town playable. Every level below its goal score shows the unlocked marker, and
-    /// levels at or above it keep their sprite.
+    /// Marks the town playable. Every level not yet done (below its goal score, or a mini-game
+    /// without a score) shows the unlocked marker, and done levels keep their sprite.
     /// </summary>
     public void SetCheat()
     {
@@ -254,7 +254,11 @@ public class MapTown : MonoBehaviour
             {
                 int index = i - 1;
                 int score = PlayerDataManager.GetInstance().GetActiveProfile().GetScore(_id, index);
-                // Unlike SetLevelSprites, nothing here skips keys beyond _levelList.
+                // Markers beyond the town's level list keep their current sprite.
+                if(index >= data._levelList.Length)
+                {
+                    continue;
+                }
                 LevelData currentLevel = LevelDataManager.GetInstance().GetLevelData(data._levelList[index]);
 
                 if(currentLevel._interior)
@@ -266,7 +270,7 @@ public class MapTown : MonoBehaviour
                 }
                 else
                 {
-                    if(score < currentLevel._goalScore)
+                    if(score <= 0)
                     {
                         _levelSprites[i].SwitchCollectionAndSprite(_levelSprites[i].collection, munlockedID);
                     }
