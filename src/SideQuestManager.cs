@@ -145,6 +145,8 @@ public class SideQuestManager
             _sqHandler.Destroy();
         }
         _sqHandler = null;
+        _hasSideQuest = false;
+        _hasVIP = false;
         UnityEngine.Object.Destroy(_parentObject);
     }
 
