@@ -11,6 +11,7 @@ public class TownName : Window
 	public TownName ()
 	{
 		SetupWindow( "TownName" );
+		_townNameText = _texts[ "text_town" ];
 		GMTween _gmTween = _gameObject.GetComponent<GMTween>();
 		_gmTween.SetupFromAbove( 0.3f );
 		_state = WindowState.HIDDEN;
