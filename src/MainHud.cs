@@ -321,7 +321,7 @@ public class MainHud : Window {
 				_lowTimeBlinker.StartBlinker(0);
 				AppManager.GetInstance().PlaySFX("timer_warn");
 			} else if (_prevRatio < _lowTimeRatio2 && ratio >= _lowTimeRatio2) {
-				_lowTimeBlinker.SetCycle(_lowTimeBlinker._cycle * _TIME_BLINK_INCREASE);
+				_lowTimeBlinker.SetCycle(_TIME_BLINK_SPEED * _TIME_BLINK_INCREASE);
 				AppManager.GetInstance().PlaySFX("timer_warn");
 			}
 		}
