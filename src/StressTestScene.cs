@@ -119,7 +119,7 @@ public class StressTestScene : MonoBehaviour, InputHandler {
 		returnValue = returnValue || _addCharacterButton.MouseUp( _mousePosition.x, _mousePosition.y ) || _addStationButton.MouseUp( _mousePosition.x, _mousePosition.y );
 		
 		// A release that did not press a button sends the newest character to the cursor;
-		// _buttonClicked is set by AddCharacter during MouseUp.
+		// _buttonClicked is set by AddCharacter or AddStation during MouseUp.
 		if( _characters.Count > 0 && !_buttonClicked ){
 			_characters[ _characters.Count - 1 ].GoToPoint( _mousePosition.x, _mousePosition.y );
 		}
@@ -141,6 +141,7 @@ public class StressTestScene : MonoBehaviour, InputHandler {
 	}
 	
 	private void AddStation(){
+		_buttonClicked = true;
 		StationManager.GetInstance().AddStation();
 		_stationCount++;
 	}
