@@ -260,7 +260,7 @@ public class LevelManager
             {
                 PlayerDataManager.GetInstance().GetActiveProfile().SetZombieSpriters(ZombieManager.GetInstance().GetSpriters());
                 
-                if (levelIndex == 0) // Si vamos a graduarnos, mandamos un achievement ;)
+                if (_townData._ID == 1 && levelIndex == 0) // Si vamos a graduarnos, mandamos un achievement ;)
                 {
                 	AchievementManager.GetInstance().Trigger(AchievementTriggerType.LEVEL_TUTORIAL_END);
                 }
