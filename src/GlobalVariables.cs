@@ -53,10 +53,9 @@ public class GlobalVariables
 	public static float ZOMBIE_BITE_ZOMBIE_RANGE = 75f;
 	
 	/// <summary>
-	/// Static initialisers run in order of declaration, so this reads SCREENHEIGHT while it is
-	/// still 0, before it is set to 768 below.
+	/// The screen height; the constant is read, as SCREENHEIGHT below is still 0 here.
 	/// </summary>
-	public static float FLOORY = SCREENHEIGHT; //top point of z plane
+	public static float FLOORY = SCREENHEIGHT_FULL; //top point of z plane
 	public static float FLOORY_WORLD = 1f; //top point of z plane
 	public static float FLOORZ = 0f;
 	public static float Z_MULTIPLIER = 0.01f;
