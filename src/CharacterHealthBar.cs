@@ -26,6 +26,7 @@ public class CharacterHealthBar
         int maxHealth = 5;
 
         _numMaxLife = Mathf.Clamp(life, 1, maxHealth); // max of 5 bars
+        _numCurrentLife = _numMaxLife;
 
         // The prefab name depends on the clamped count, e.g. life 7 loads healthbar5.
         _gameObject = (GameObject)GameObject.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/GameElements/healthbar" + _numMaxLife));
@@ -100,10 +101,10 @@ public class CharacterHealthBar
                 HealthScaler healthscaler = _healthBarScalers[i];
                 healthscaler.StartScalingDown();
 
-                if (health == 0)
+                if (i == 0)
                 {
-                    // Only reaching zero hooks the empty event, so each emptied bar raises it when
-                    // it finishes.
+                    // Only reaching zero empties the first bar, which alone raises the empty event
+                    // when it finishes.
                     healthscaler._healthEmptyEvent = TriggerEmptyHealth;
                 }
             }

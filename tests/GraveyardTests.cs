@@ -217,6 +217,10 @@ public class GraveyardTests
 		Assert.Equal("x30", Text(s, "text_shots"));
 		var zombie = Assert.Single(Zombies(s));
 		s.Run(FormattableString.Invariant($"click {zombie.x} {zombie.y - 30}\nwait 1"));
+		// Its full health bar empties, every bar of it, and says it is empty once.
+		var bar = (CharacterHealthBar)s.FindAll<HealthScaler>().First(h => h._healthEmptyEvent != null)._healthEmptyEvent.Target;
+		int emptied = 0;
+		bar._healthEmptyEvent = () => emptied++;
 		Assert.Equal("x29", Text(s, "text_shots"));
 		Assert.Equal("$100", Text(s, "text_scorevalue"));
 		Assert.Equal(ZombieStateType.FINISHED, ZombieManager.GetInstance()._zombieList[0]._state);
@@ -229,6 +233,8 @@ public class GraveyardTests
 
 		// The other five land on the house, one life each: at none left the level ends with the cash gone.
 		WaitForSummary(s, 40);
+		Assert.Equal(1, emptied);
+		Assert.All(bar.GetGameObject().GetComponentsInChildren<HealthScaler>(true), h => Assert.Equal(0f, h.transform.localScale.x));
 		Assert.Equal(5, ZombieManager.GetInstance().CountEscapedZombies());
 		Assert.Equal("$100", Text(s, "text_totalvalue"));
 		Assert.Contains("sprite=stamp_no_bonus", Line(s, "result"));
