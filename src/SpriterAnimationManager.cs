@@ -252,8 +252,8 @@ public class SpriterAnimationManager
                     spriteData._yflip = -1;
 
                     //Need to adjust the hotspot because a flip will flip it around...
-                    spriteData._x -= 2 * spriterAnimation._frameHotspots[spriteData._image].y * Mathf.Cos(spriteData._angle * Mathf.PI / 180.0f);
-                    spriteData._y -= 2 * spriterAnimation._frameHotspots[spriteData._image].y * Mathf.Sin(spriteData._angle * Mathf.PI / 180.0f);
+                    spriteData._x -= 2 * spriterAnimation._frameHotspots[spriteData._image].y * Mathf.Sin(spriteData._angle * Mathf.PI / 180.0f);
+                    spriteData._y += 2 * spriterAnimation._frameHotspots[spriteData._image].y * Mathf.Cos(spriteData._angle * Mathf.PI / 180.0f);
                 }
 
                 // This conversion comes after the flip offsets, because the hotspots are in the
