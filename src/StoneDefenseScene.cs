@@ -100,11 +100,6 @@ public class StoneDefenseScene : MonoBehaviour, InputHandler {
 	
 	public void TutorialEnded() {
 	
-		_gameStateType = GameStateType.PLAY;
-		// The play state is started here and then again at the end of this method, so its Start
-		// runs twice.
-		_gameStates[_gameStateType].Start();
-		
 		StoneHud hud = (StoneHud)UIManager.GetInstance().GetWindow( UI_Type.HUD );
 		// Time running out and the zombie manager finishing both lead to EndLevel.
 		hud._endTimeEvent = TimeEnded;
