@@ -228,6 +228,7 @@ public class WhackPatternHud : Window
 		{
 			SetZombiePattern();
 			AnimateSlotMachine();
+			toPlayAnim = 0;
 			AppManager.GetInstance().PlaySFX("match3_hint1", false);
 		}
 	}
