@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Two-point LineRenderer. Endpoints come in as screen pixels and are stored in world units, with z
-/// fixed to the negated UI layer.
+/// the negated UI layer until SetZPosition sets it.
 /// </summary>
 public class GMLine
 {
@@ -69,8 +69,13 @@ public class GMLine
     }
     public void SetZPosition(float z)
     {
-        _startPosition.z = -1 * GlobalVariables.UI_LAYER;
-        _endPosition.z = -1 * GlobalVariables.UI_LAYER;
+        _startPosition.z = z;
+        _endPosition.z = z;
+        if (_line != null)
+        {
+            _line.SetPosition(0, _startPosition);
+            _line.SetPosition(1, _endPosition);
+        }
     }
     public void SetVisible(bool visibility)
     {
