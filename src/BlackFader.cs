@@ -67,7 +67,6 @@ public class BlackFader : MonoBehaviour
             // Reversing mid-fade keeps the current alpha, e.g. fading out with 0.1 of 0.33 left
             // becomes fading in from 0.1, reaching full after another 0.23 seconds.
             _timer = Mathf.Clamp(_timer, 0, _fadeSpeed);
-            _timer = _fadeSpeed - _timer;
         }
         _state = BlackFadeState.FADING_IN;
     }
@@ -84,7 +83,6 @@ public class BlackFader : MonoBehaviour
         {
             // Same reversal as in Show, so flipping direction never makes the alpha jump.
             _timer = Mathf.Clamp(_timer, 0, _fadeSpeed);
-            _timer = _fadeSpeed - _timer;
         }
         _state = BlackFadeState.FADING_OUT;
     }
