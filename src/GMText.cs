@@ -175,8 +175,9 @@ public class GMText : tk2dTextMesh
 			else // Create next line
 			{
 				// A word wider than the whole width still goes on its own line and is not broken.
-				setText += "\n" + words[i] + " ";
+				setText += (i > 0 ? "\n" : "") + words[i] + " ";
 				lineLength = wordLengths[i] + spaceLength;
+				currentLine = words[i] + " ";
 			}
 		}
 		
