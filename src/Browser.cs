@@ -29,8 +29,8 @@ public class Browser
         XmlNodeList elemList = doc.GetElementsByTagName("surveylink");
         foreach (XmlNode node in elemList)
         {
-            string name = (node.Attributes).GetNamedItem("name").Value;
-            string url = (node.Attributes).GetNamedItem("url").Value;
+            string name = node.Attributes.GetNamedItem("name").Value;
+            string url = node.Attributes.GetNamedItem("url").Value;
 
             // Dictionary.Add throws on a duplicate name, so each surveylink name must be unique.
             _links.Add(name, url);
