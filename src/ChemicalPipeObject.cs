@@ -76,8 +76,7 @@ public class ChemicalPipeObject : GMSpriteObject
         _isGlowing = false;
 
         // Find children
-        GMSpriteObject[] list = this.gameObject.GetComponentsInChildren<GMSpriteObject>(true);
-        foreach (GMSpriteObject child in list)
+        foreach (GMSpriteObject child in this.gameObject.GetComponentsInChildren<GMSpriteObject>(true))
         {
             // The first child whose name contains "spr_" becomes the pipe sprite, so a prefab must
             // hold only one such child.
@@ -173,13 +172,13 @@ public class ChemicalPipeObject : GMSpriteObject
         switch (type)
         {
             case ChemicalPipeType.CROSS:
-                _pipeCollectionName = CROSS + (_gridType == ChemZGridType.GRID_2x2 ? BIG_SUFFIX : string.Empty);
+                _pipeCollectionName = CROSS + (_gridType == ChemZGridType.GRID_2x2 ? BIG_SUFFIX : SMALL_SUFFIX);
                 break;
             case ChemicalPipeType.ELBOW:
-                _pipeCollectionName = ELBOW + (_gridType == ChemZGridType.GRID_2x2 ? BIG_SUFFIX : string.Empty);
+                _pipeCollectionName = ELBOW + (_gridType == ChemZGridType.GRID_2x2 ? BIG_SUFFIX : SMALL_SUFFIX);
                 break;
             case ChemicalPipeType.STRAIGHT:
-                _pipeCollectionName = LINE + (_gridType == ChemZGridType.GRID_2x2 ? BIG_SUFFIX : string.Empty);
+                _pipeCollectionName = LINE + (_gridType == ChemZGridType.GRID_2x2 ? BIG_SUFFIX : SMALL_SUFFIX);
                 break;
         }
 
@@ -313,7 +312,7 @@ public class ChemicalPipeObject : GMSpriteObject
         _isGlowing = glow;
 
         // The glow image name is the base name with "b" appended.
-        _pipeSprite.SetSpriteDetails(CHEMZ_COLLECTION_PATH, _pipeCollectionName + (glow ? "b" : string.Empty));
+        _pipeSprite.SetSpriteDetails(CHEMZ_COLLECTION_PATH, _pipeCollectionName + (glow ? CORRECT_SUFFIX : string.Empty));
     }
 
     // Call this if orientation has changed
