@@ -201,7 +201,7 @@ public class ChemicalZGrid : MonoBehaviour
 			// not carry over. Pipes that the level does not use are kept hidden by the window.
 			cpObj.Reset ();
 			if (!cpObj.Setup (_chemZData)) {
-				_mainWindow.KeepHidden (cpObj as GMSpriteObject);
+				_mainWindow.KeepHidden (cpObj);
 			}
 		}
 	}
