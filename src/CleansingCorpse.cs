@@ -252,12 +252,12 @@ public class CleansingCorpse : MonoBehaviour
 	/// The sound plays even for an item that is not in the list. The win check runs after each
 	/// click, so the last removal ends the game.
 	/// </summary>
-	public void DirtRemoved (CleansingItem obj)
+	public void DirtRemoved (CleansingItem item)
 	{
-		if (_activeDirtSprites.Contains (obj)) {
-			obj.gameObject.SetActiveRecursively (false);
-			obj._burstParticles.Play ();
-			_activeDirtSprites.Remove (obj);
+		if (_activeDirtSprites.Contains (item)) {
+			item.gameObject.SetActiveRecursively (false);
+			item._burstParticles.Play ();
+			_activeDirtSprites.Remove (item);
 
 			_mainWindow.SetCustomCursor (CursorType.NORMAL);
 		} else {
