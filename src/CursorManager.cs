@@ -34,10 +34,10 @@ internal class CursorManager : MonoBehaviour
 	
 	public void Initialize()
 	{
-		this.z = base.transform.position.z;
+		this.z = transform.position.z;
 		_click = false;
 		
-		_cursorSprite = base.gameObject.GetComponent<tk2dSprite>();
+		_cursorSprite = gameObject.GetComponent<tk2dSprite>();
 		
 		// Every CursorType passed to SetCursor needs an entry in both maps, or the lookup throws
 		// KeyNotFoundException.
@@ -78,7 +78,7 @@ internal class CursorManager : MonoBehaviour
 		 
 		// Keeps the z captured in Initialize so the cursor stays on its own depth layer while x
 		// and y follow the mouse.
-		base.transform.position = new Vector3(x, y, z);
+		transform.position = new Vector3(x, y, z);
 		
 		// The press state is kept in _click so SetCursor can pick the pressed sprite when the tool
 		// changes mid-drag.
@@ -122,7 +122,7 @@ internal class CursorManager : MonoBehaviour
 	{
 		// Shows the sprite cursor and hides the system one, or the reverse. Exactly one of them is
 		// visible at a time.
-		base.gameObject.SetActiveRecursively(show);
+		gameObject.SetActiveRecursively(show);
         Screen.showCursor = !show;
 	}
 	
