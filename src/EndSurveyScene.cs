@@ -19,9 +19,9 @@ public class EndSurveyScene : MonoBehaviour, InputHandler
         _texttitle = titleObject.GetComponent<GMText>();
         _texttitle.SetText(Language.Get("END_SURVEY_TITLE"));
 
-        GameObject obj = (GameObject)Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/EndSurvey/text_endsurvey"));
-        obj.transform.parent = this.gameObject.transform;
-        _text = obj.GetComponent<GMText>();
+        GameObject textObject = (GameObject)Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/EndSurvey/text_endsurvey"));
+        textObject.transform.parent = this.gameObject.transform;
+        _text = textObject.GetComponent<GMText>();
 
         GameObject buttonobj = (GameObject)Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/EndSurvey/button_survey"));
         buttonobj.transform.parent = this.gameObject.transform;
