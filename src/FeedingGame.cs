@@ -27,10 +27,9 @@ public class FeedingGame : MicrogamesWindow
 
 		// The cover is the first object named "cover". If none exists, _cover stays null and Shown
 		// skips hiding it.
-		GMSpriteObject[] temp = _gameObject.GetComponentsInChildren<GMSpriteObject> (true);
-		foreach (GMSpriteObject obj in temp) {
-			if (obj.name == "cover") {
-				_cover = obj.GetComponentInChildren<GMSprite> ();
+		foreach (GMSpriteObject child in _gameObject.GetComponentsInChildren<GMSpriteObject> (true)) {
+			if (child.name == "cover") {
+				_cover = child.GetComponentInChildren<GMSprite> ();
 				break;
 			}
 		}
