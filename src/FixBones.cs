@@ -85,6 +85,6 @@ public class FixBones : MicrogamesWindow
 
 	public override void Destroy()
 	{
-        UnityEngine.Object.Destroy( _gameObject );
+        Object.Destroy( _gameObject );
     }
 }
