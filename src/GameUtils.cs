@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 internal class GameUtils
 {
@@ -11,7 +12,7 @@ internal class GameUtils
 		return (y2 - y1) / (x2 - x1);
 	}
 
-	public static float GetSlope(UnityEngine.Vector2 pt1, UnityEngine.Vector2 pt2)
+	public static float GetSlope(Vector2 pt1, Vector2 pt2)
 	{
 		return (pt2.y - pt1.y) / (pt2.x - pt1.x);
 	}
@@ -29,29 +30,25 @@ internal class GameUtils
 		return (float)Math.Sqrt(speed * speed - movementX * movementX);
 	}
 
-	public static float GetDistance(UnityEngine.Vector2 startpt, UnityEngine.Vector2 endpt)
+	public static float GetDistance(Vector2 startpt, Vector2 endpt)
 	{
-		float num = (endpt.x - startpt.x) * (endpt.x - startpt.x);
-		float num2 = (endpt.y - startpt.y) * (endpt.y - startpt.y);
-		return UnityEngine.Mathf.Sqrt(num + num2);
+		float dxSquared = (endpt.x - startpt.x) * (endpt.x - startpt.x);
+		float dySquared = (endpt.y - startpt.y) * (endpt.y - startpt.y);
+		return Mathf.Sqrt(dxSquared + dySquared);
 	}
 
-	public static float GetSquaredDistance(UnityEngine.Vector2 startpt, UnityEngine.Vector2 endpt)
+	public static float GetSquaredDistance(Vector2 startpt, Vector2 endpt)
 	{
-		float num = (endpt.x - startpt.x) * (endpt.x - startpt.x);
-		float num2 = (endpt.y - startpt.y) * (endpt.y - startpt.y);
-		return num + num2;
+		float dxSquared = (endpt.x - startpt.x) * (endpt.x - startpt.x);
+		float dySquared = (endpt.y - startpt.y) * (endpt.y - startpt.y);
+		return dxSquared + dySquared;
 	}
 
 	public static bool ConsiderClick(float x1, float y1, float x2, float y2)
 	{
-		float num = x1 - x2;
-		float num2 = y1 - y2;
-		float num3 = 20f;
-		if (num > 0f - num3 && num < num3 && num2 > 0f - num3 && num2 < num3)
-		{
-			return true;
-		}
-		return false;
+		float dx = x1 - x2;
+		float dy = y1 - y2;
+		float tolerance = 20f;
+		return dx > -tolerance && dx < tolerance && dy > -tolerance && dy < tolerance;
 	}
 }
