@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System;
+using UnityEngine;
 
 /// <summary>
 /// Microgame window where the player drags menu flowers onto the bouquet spot that is currently
@@ -16,7 +17,7 @@ public class FlowerArrangement : MicrogamesWindow
 
 	public FlowerArrangement() 
 	{
-		_gameObject = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/FlowerArrangement"));
+		_gameObject = (GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/FlowerArrangement"));
 		_gameObject.name = "FlowerArrangement";
 		
 		_uiType = UI_Type.MG_FLOWER;
@@ -118,7 +119,7 @@ public class FlowerArrangement : MicrogamesWindow
 /// Holds the bouquet spots and the menu; only one spot is ACTIVE at a time, and the active spot
 /// moves on every interval until the player hits it.
 /// </summary>
-public class FlowerBoquet : UnityEngine.MonoBehaviour
+public class FlowerBoquet : MonoBehaviour
 {
 	private MicrogamesWindow _mainWindow;
 
@@ -229,7 +230,7 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 				continue;
 			}
 
-			UnityEngine.GameObject flowerInstance = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/FlowerItem"));
+			GameObject flowerInstance = (GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/FlowerItem"));
 			flowerInstance.name = data.type.ToString();
 			flowerInstance.transform.parent = gameObject.transform;
 			
@@ -402,7 +403,7 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 			return;
 		}
 
-		_currentIntervalTime -= UnityEngine.Time.deltaTime;
+		_currentIntervalTime -= Time.deltaTime;
 		if(_currentIntervalTime <= 0)
 		{
 			GetNextTargetItem(true);
@@ -432,9 +433,9 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 	}
 
 
-	public UnityEngine.Vector2 GetCurrentTargetPosition()
+	public Vector2 GetCurrentTargetPosition()
 	{
-		UnityEngine.Vector2 position = UnityEngine.Vector3.zero;
+		Vector2 position = Vector3.zero;
 		if(_activeFlowerIdx != -1 && _activeFlowerIdx < _flowerChoiceList.Count)
 		{
 			position = _flowerChoiceList[_activeFlowerIdx].GetAbsolutePosition();
@@ -598,8 +599,8 @@ public class FlowerItem : GMSpriteObject
 /// Editor helper that places flowers for one level id and writes their positions back to the level
 /// data.
 /// </summary>
-[UnityEngine.ExecuteInEditMode]
-public class FlowerItemEditorManager : UnityEngine.MonoBehaviour
+[ExecuteInEditMode]
+public class FlowerItemEditorManager : MonoBehaviour
 {
 	private FlowerArrangementData _data;
 	public List<FlowerItem> _flowerItems;
@@ -625,7 +626,7 @@ public class FlowerItemEditorManager : UnityEngine.MonoBehaviour
 	public void Add()
 	{
 		FlowerPositions posData;
-		posData.position = new UnityEngine.Vector3(0.0f, 0.0f, -0.09999847f);
+		posData.position = new Vector3(0.0f, 0.0f, -0.09999847f);
 		posData.type = FlowerType.ROSE;
 		CreateFlowerItem(posData);
 	}
@@ -665,7 +666,7 @@ public class FlowerItemEditorManager : UnityEngine.MonoBehaviour
 
 	private void CreateFlowerItem(FlowerPositions data)
 	{
-		UnityEngine.GameObject flowerInstance = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/FlowerItem"));
+		GameObject flowerInstance = (GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/FlowerItem"));
 		flowerInstance.name = data.type.ToString();
 		flowerInstance.transform.parent = gameObject.transform;
 
@@ -713,7 +714,7 @@ public class FlowerItemEditorManager : UnityEngine.MonoBehaviour
 }
 
 
-public class FlowerMenu : UnityEngine.MonoBehaviour
+public class FlowerMenu : MonoBehaviour
 {
 	public const string FLOWER_COLLECTION = "SpriteCollections/microgames/flowerarrangement";
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
+using UnityEngine;
 
 /// <summary>
 /// One flower arrangement level, one file per level: the round length, how long each spot glows,
@@ -28,7 +29,7 @@ public class FlowerArrangementData
 		XmlNodeList nodes = XMLReaderUtils.GetMainNodes(DATA_PATH + levelID, "FlowerArrangement");
 		if (nodes.Count == 0)
 		{
-			UnityEngine.Debug.LogError("No flower data for level " + levelID);
+			Debug.LogError("No flower data for level " + levelID);
 			return;
 		}
 
@@ -44,7 +45,7 @@ public class FlowerArrangementData
 			{
 				FlowerPositions pos;
 				pos.type = type;
-				pos.position = new UnityEngine.Vector3(F(child, "x"), F(child, "y"), F(child, "z"));
+				pos.position = new Vector3(F(child, "x"), F(child, "y"), F(child, "z"));
 				flowers.Add(pos);
 			}
 			else if (child.Name == "Menu")
