@@ -242,7 +242,7 @@ public class FlowerBoquet : MonoBehaviour
 		// i now equals the number of flowers, so only the surplus sprites are switched off.
 		for(; i < _flowerSprites.Count; i++)
 		{
-			_flowerSprites[i].SetState(FlowerItem.d.UNUSED);
+			_flowerSprites[i].SetState(FlowerItem.State.UNUSED);
 		}
 
 		_activeFlowerIdx = -1;
@@ -264,7 +264,7 @@ public class FlowerBoquet : MonoBehaviour
 		List<FlowerItem> tempItemHolder = new List<FlowerItem>();
 		foreach(FlowerItem item in _flowerSprites)
 		{
-			if(item.CurrentState == FlowerItem.d.UNUSED)
+			if(item.CurrentState == FlowerItem.State.UNUSED)
 			{
 				continue;
 			}
@@ -323,9 +323,9 @@ public class FlowerBoquet : MonoBehaviour
 			_flowerChoices[position].Show();
 		}
 
-		foreach(FlowerItem positions in _flowerSprites)
+		foreach(FlowerItem item in _flowerSprites)
 		{
-			positions.Show();
+			item.Show();
 		}
 	}
 
@@ -418,7 +418,7 @@ public class FlowerBoquet : MonoBehaviour
 	{
 		if(_activeFlowerIdx != -1 && hidePrevious)
 		{
-			_flowerChoiceList[_activeFlowerIdx].SetState(FlowerItem.d.HIDDEN);
+			_flowerChoiceList[_activeFlowerIdx].SetState(FlowerItem.State.HIDDEN);
 		}
 
 		_activeFlowerIdx++;
@@ -428,7 +428,7 @@ public class FlowerBoquet : MonoBehaviour
 			_activeFlowerIdx = 0; //loop around
 		}
 
-		_flowerChoiceList[_activeFlowerIdx].SetState(FlowerItem.d.ACTIVE);
+		_flowerChoiceList[_activeFlowerIdx].SetState(FlowerItem.State.ACTIVE);
 		_currentIntervalTime = _flowerData.interval;
 	}
 
@@ -465,7 +465,7 @@ public class FlowerBoquet : MonoBehaviour
 	/// </summary>
 	public void CurrentTargetHit()
 	{
-		_flowerChoiceList[_activeFlowerIdx].SetState(FlowerItem.d.SHOWN);
+		_flowerChoiceList[_activeFlowerIdx].SetState(FlowerItem.State.SHOWN);
 		_flowerChoiceList.RemoveAt(_activeFlowerIdx);
 
 		if(_flowerChoiceList.Count == 0)
@@ -493,7 +493,7 @@ public class FlowerBoquet : MonoBehaviour
 /// </summary>
 public class FlowerItem : GMSpriteObject
 {
-	public enum d
+	public enum State
 	{
 		UNUSED = 0,
 		HIDDEN,
@@ -506,14 +506,14 @@ public class FlowerItem : GMSpriteObject
 
 	///////////////
 
-	private d _currentState;
+	private State _currentState;
 	private FlowerType _flowerType;
 
 	///////////////
 
 	#region properties
 
-	public d CurrentState
+	public State CurrentState
 	{
 		get
 		{
@@ -545,7 +545,7 @@ public class FlowerItem : GMSpriteObject
 
 	public void Load(FlowerPositions data)
 	{
-		_currentState = d.HIDDEN;
+		_currentState = State.HIDDEN;
 		// SetType always sets the outline sprite to match the HIDDEN state above, and it bypasses
 		// the early return in the Type setter.
 		SetType(data.type);
@@ -558,7 +558,7 @@ public class FlowerItem : GMSpriteObject
 		SetSpriteDetails("SpriteCollections/microgames/flowerarrangement", FlowerMenu.FlowerIcons[type] + OUTLINE_SUFFIX);
 	}
 
-	public void SetState(d newState)
+	public void SetState(State newState)
 	{
 		// Repeating a state does nothing, so the sprite is not reloaded every tick.
 		if(newState == _currentState)
@@ -569,11 +569,11 @@ public class FlowerItem : GMSpriteObject
 		_currentState = newState;
 		
 		string spriteToUse = FlowerMenu.FlowerIcons[_flowerType];
-		if(_currentState == d.HIDDEN)
+		if(_currentState == State.HIDDEN)
 		{
 			spriteToUse += OUTLINE_SUFFIX;
 		}
-		else if(_currentState == d.ACTIVE)
+		else if(_currentState == State.ACTIVE)
 		{
 			spriteToUse += ACTIVE_SUFFIX;
 		}
@@ -586,8 +586,8 @@ public class FlowerItem : GMSpriteObject
 	public void Show()
 	{
 		// UNUSED sprites are deactivated instead of destroyed, so they can be reused later.
-		gameObject.SetActiveRecursively(_currentState != d.UNUSED);
-		if(_currentState == d.SHOWN)
+		gameObject.SetActiveRecursively(_currentState != State.UNUSED);
+		if(_currentState == State.SHOWN)
 		{
 			SetSpriteDetails("SpriteCollections/microgames/flowerarrangement", FlowerMenu.FlowerIcons[_flowerType]);
 		}
@@ -675,7 +675,7 @@ public class FlowerItemEditorManager : MonoBehaviour
 		// before Load uses the sprite.
 		flowerBase.Awake();
 		flowerBase.Load( data );
-		flowerBase.SetState( FlowerItem.d.SHOWN );
+		flowerBase.SetState( FlowerItem.State.SHOWN );
 		_flowerItems.Add( flowerBase );	
 	}
 
