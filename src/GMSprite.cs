@@ -47,8 +47,7 @@ public class GMSprite : tk2dSprite
         }
         _spriteDetail._collection = collectionname;
         tk2dSpriteCollectionData collection = clonecollection.GetComponent<tk2dSpriteCollectionData>();
-        int imageid = imageID;
-        SwitchCollectionAndSprite(collection, imageid);
+        SwitchCollectionAndSprite(collection, imageID);
         Build();
         renderer.castShadows = false;
         renderer.receiveShadows = false;
@@ -239,7 +238,7 @@ public class GMSprite : tk2dSprite
         }
         // The ray comes from the current mouse position, not from the pixel arguments, and reaches
         // 1100 units.
-        Ray ray = UnityEngine.Camera.main.ScreenPointToRay(Input.mousePosition);
+        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit hit = new RaycastHit();
         if(boxCollider.Raycast(ray, out hit, 1100.0f))
         {
@@ -254,7 +253,7 @@ public class GMSprite : tk2dSprite
         {
             return false;
         }
-        Ray ray = UnityEngine.Camera.main.ScreenPointToRay(Input.mousePosition);
+        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit hit = new RaycastHit();
         if (meshCollider.Raycast(ray, out hit, 1100.0f))
         {
