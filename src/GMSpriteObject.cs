@@ -427,13 +427,13 @@ public class GMSpriteObject : MonoBehaviour
 			}
 		}
 	}
-    public bool HitTest(GMSpriteObject obj2)
+    public bool HitTest(GMSpriteObject other)
     {
-        return _sprite.GetHitBox().collide(obj2._sprite.GetHitBox());
+        return _sprite.GetHitBox().collide(other._sprite.GetHitBox());
     }
-    public bool HitTest(GMSprite obj2)
+    public bool HitTest(GMSprite other)
     {
-        return _sprite.GetHitBox().collide(obj2.GetHitBox());
+        return _sprite.GetHitBox().collide(other.GetHitBox());
     }
     public GmBox GetHitBox()
     {
