@@ -103,7 +103,7 @@ public class GMText : tk2dTextMesh
 		if(numLines < maxLines)
 		{
 			// E.g. 2 lines of text where 5 would fit gives 40% of the bounds width.
-			dynamicBoundsTextAreaX *= (float)numLines/(float)maxLines;
+			dynamicBoundsTextAreaX *= (float)numLines/maxLines;
 		}
 		
 		if(dynamicBoundsTextAreaX < _startingBounds.y) // If DynX is too small, set it to the _startingBounds height

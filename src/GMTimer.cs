@@ -91,7 +91,7 @@ public class GMTimer : MonoBehaviour
 		_cycler._OnPeak = OnSpeedBoostPeak;
 		
 		// A constant of 50 makes the boosted multiplier 1.5.
-		_speedEffect = (float)GMDataManager.GetInstance().GetGameConstant("speedboost_bonus")/100f;
+		_speedEffect = GMDataManager.GetInstance().GetGameConstant("speedboost_bonus")/100f;
 	}
 	
 	public void SetupSpeedBoost()
@@ -196,7 +196,7 @@ public class GMTimer : MonoBehaviour
 		{
 			// Pushes the time just past the first segment so one part shows while the timer is
 			// frozen.
-			_currentTime = _timeDuration/(float)_timerSprites.Count + .01f;
+			_currentTime = _timeDuration/_timerSprites.Count + .01f;
 			_timerSprites[0].SetVisible(true);
 			// A high cycle count keeps the blink going for the whole tutorial pause.
 			_cycler.SetMaxCycles(1000);
