@@ -104,7 +104,7 @@ public class GMTooltip : MonoBehaviour
 		
 		// Centres the row of tiles on the local origin; e.g. 4 tiles put the first at minus one
 		// and a half tile widths.
-		_startingPos = (0f-_spriteWidth*_size/2f) + _halfSpriteWidth;
+		_startingPos = (-_spriteWidth*_size/2f) + _halfSpriteWidth;
 		int i = 0;
 		for(; i < _size; ++i)
 		{
