@@ -26,10 +26,10 @@ public class GmBox
 	
 	public void SetCenterPosition(Vector2 pos)
 	{
-		// This is the box size, which is kept while the box is moved.
-		Vector2 position = _topRight - _bottomLeft;
-		_bottomLeft = pos - (position/2f);
-		_topRight = pos + (position/2f);
+		// The box size is kept while the box is moved.
+		Vector2 size = _topRight - _bottomLeft;
+		_bottomLeft = pos - (size/2f);
+		_topRight = pos + (size/2f);
 	}
 	
 	public Vector2 GetCenterPosition()
@@ -39,12 +39,12 @@ public class GmBox
 	
 	public void SetBottomPosition(Vector2 pos)
 	{
-		Vector2 position = _topRight - _bottomLeft;
-		_bottomLeft.x = pos.x - (position.x/2f);
-		_topRight.x = pos.x + (position.x/2f);
+		Vector2 size = _topRight - _bottomLeft;
+		_bottomLeft.x = pos.x - (size.x/2f);
+		_topRight.x = pos.x + (size.x/2f);
 		// Here pos is the middle of the bottom edge, not the centre.
 		_bottomLeft.y = pos.y;
-		_topRight.y = pos.y + position.y;
+		_topRight.y = pos.y + size.y;
 	}
 	
 	public Boolean HitTest(float pointx, float pointy)
