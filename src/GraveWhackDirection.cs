@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// <para>A visual helper that emits an interaction box and arrow sprite that guides
 /// the user in dragging. On finish, trigger an event to notify the main microgame 
 /// that the proper dragging has been made</para>
 /// </summary>
-public class GraveWhackDirection : UnityEngine.MonoBehaviour
+public class GraveWhackDirection : MonoBehaviour
 {
 	public delegate void GraveWhackDirectionEvent();
 
@@ -74,7 +75,7 @@ public class GraveWhackDirection : UnityEngine.MonoBehaviour
 		_state = GraveWhackDirectionState.IDLE;
 		_arrowSprite.SwitchSprite(DEFAULT_NAME);
 		// Rotates about the z axis: 0 points right, 90 up, 180 left, and 270 down.
-		gameObject.transform.localRotation = UnityEngine.Quaternion.AngleAxis(rotation, new UnityEngine.Vector3(0,0,1));
+		gameObject.transform.localRotation = Quaternion.AngleAxis(rotation, new Vector3(0,0,1));
 
 		_dragGuide.InitializePoints();
 		_dragGuide.Start();
@@ -142,12 +143,12 @@ public class GraveWhackDirection : UnityEngine.MonoBehaviour
 
 	public void SetZLayer(float z)
 	{
-		UnityEngine.Vector3 temp = gameObject.transform.localPosition;
+		Vector3 temp = gameObject.transform.localPosition;
 		temp.z = z;
 		gameObject.transform.localPosition = temp;
 	}
 
-	public void SetPosition( UnityEngine.Vector3 stationPosition )
+	public void SetPosition( Vector3 stationPosition )
 	{
 		// Keeps its own depth, set by SetZLayer, and takes only the x and y of the station.
 		stationPosition.z = gameObject.transform.position.z;

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Gives a station a run of drag prompts; completing them all fast-forwards the station timer.
 /// </summary>
@@ -8,7 +10,7 @@ public class GraveWhackHelper : InputHandler
 
 	private GraveWhackHelperData _data;
 	
-	private UnityEngine.GameObject _gameObject;
+	private GameObject _gameObject;
 	private GraveWhackDirection _dragButton;
 
 	private GMTimer _activeTimer;
@@ -25,16 +27,16 @@ public class GraveWhackHelper : InputHandler
 	{
 		if(_gameObject != null)
 		{
-			UnityEngine.Object.Destroy( _gameObject );
+			Object.Destroy( _gameObject );
 		}
 
 		_data = new GraveWhackHelperData();
 		_data.Load(townID);
 
-		_gameObject = new UnityEngine.GameObject();
+		_gameObject = new GameObject();
 		_gameObject.name = "GraveWhackHelper";
 
-		UnityEngine.GameObject go = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/GraveWhackHelper"));
+		GameObject go = (GameObject)Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/GraveWhackHelper"));
 		go.transform.parent = _gameObject.transform;
 
 		_dragButton = go.GetComponent<GraveWhackDirection>();
@@ -65,7 +67,7 @@ public class GraveWhackHelper : InputHandler
 			{
 				// Range(0, 3) gives values 0 to 2 only, so only the first three enum values ever
 				// come up; the loop makes sure two prompts in a row never point the same way.
-				_activeHelpDirection = (GraveWhackHelperDirection)UnityEngine.Random.Range(0, 3);
+				_activeHelpDirection = (GraveWhackHelperDirection)Random.Range(0, 3);
 			}
 			GenerateHelp( _activeHelpDirection );
 			_activeHelps--;
@@ -93,7 +95,7 @@ public class GraveWhackHelper : InputHandler
 			return;
 		}
 
-		_activeHelpDirection = (GraveWhackHelperDirection)UnityEngine.Random.Range(0, 3);
+		_activeHelpDirection = (GraveWhackHelperDirection)Random.Range(0, 3);
 		_dragButton.SetPosition( station.GetTopSpritePosition() );
 		GenerateHelp(_activeHelpDirection);
 		_activeTimer = timer;
@@ -114,7 +116,7 @@ public class GraveWhackHelper : InputHandler
 		int result = -1;
 		// Every threshold at or below the roll is a match, and the last match in key order wins.
 		// -1 means no threshold was reached.
-		int number = UnityEngine.Random.Range(0, 100);
+		int number = Random.Range(0, 100);
 		foreach(int helpCount in _data.Chances.Keys)
 		{
 			if(_data.Chances[helpCount] <= number)
