@@ -98,7 +98,7 @@ public class FunerariaSummary : Window
         prepared = prepared.Replace("{y}", preparableCount.ToString());
 
         _texts["text_prepared"].SetText(prepared);
-        _texts["text_totalvalue"].SetText(((Int32)score).ToString());
+        _texts["text_totalvalue"].SetText(score.ToString());
         _sprites["resultbonnie"].SetSpriteDetails("SpriteCollections/UI/result", "bonnie_goal");
 
         // A score exactly equal to the goal counts as a success.
@@ -221,7 +221,7 @@ public class FunerariaSummary : Window
     public void ShowInMap(int score, int townID, int levelIndex)
     {
         _inMap = true;
-        _texts["text_totalvalue"].SetText(((Int32)score).ToString("$#,0"));
+        _texts["text_totalvalue"].SetText(score.ToString("$#,0"));
         _texts["text_title"].SetText(Language.Get("REPLAY_SUMMARY"));
         _texts["text_totaltitle"].SetText(Language.Get("PREV_SUMMARY_TOTAL"));
 

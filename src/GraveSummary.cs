@@ -75,7 +75,7 @@ public class GraveSummary : Window
     public void ShowInMap(int score)
     {
         _inMap = true;
-        _texts["text_totalvalue"].SetText(((Int32)score).ToString("$#,0"));
+        _texts["text_totalvalue"].SetText(score.ToString("$#,0"));
         Show();
         _buttons["button_continue"].SetTextWithId("PLAY_BUTTON");
         // In the map the buttons read Play and Back: Continue starts the level and Retry only
