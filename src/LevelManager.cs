@@ -327,7 +327,7 @@ public class LevelManager
 		
 		if(_levelData._interior == false)
 		{
-			sceneType = GetScene( (GraveyardType)_levelData._graveyardType );
+			sceneType = GetScene( _levelData._graveyardType );
 		}
 		else if(_townID == 1 && _levelIndex == 0)
 		{
