@@ -52,8 +52,8 @@ public class Loading {
 		if (i < 1) {
 			i = 1;
 		}
-		if (i > 10) {
-			i = 10;
+		if (i > LoadUpdate.MAX_FRAME) {
+			i = LoadUpdate.MAX_FRAME;
 		}
 		
 		_loadUpdate.Update (i);
