@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System;
+using UnityEngine;
 
 /// <summary>
 /// Microgame window where the player drags menu flowers onto the bouquet spot that is currently
@@ -16,7 +17,7 @@ public class FlowerArrangement : MicrogamesWindow
 
 	public FlowerArrangement() 
 	{
-		_gameObject = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/FlowerArrangement"));
+		_gameObject = (GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/FlowerArrangement"));
 		_gameObject.name = "FlowerArrangement";
 		
 		_uiType = UI_Type.MG_FLOWER;
@@ -118,7 +119,7 @@ public class FlowerArrangement : MicrogamesWindow
 /// Holds the bouquet spots and the menu; only one spot is ACTIVE at a time, and the active spot
 /// moves on every interval until the player hits it.
 /// </summary>
-public class FlowerBoquet : UnityEngine.MonoBehaviour
+public class FlowerBoquet : MonoBehaviour
 {
 	private MicrogamesWindow _mainWindow;
 
@@ -229,7 +230,7 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 				continue;
 			}
 
-			UnityEngine.GameObject flowerInstance = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/FlowerItem"));
+			GameObject flowerInstance = (GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/FlowerItem"));
 			flowerInstance.name = data.type.ToString();
 			flowerInstance.transform.parent = gameObject.transform;
 			
@@ -241,7 +242,7 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 		// i now equals the number of flowers, so only the surplus sprites are switched off.
 		for(; i < _flowerSprites.Count; i++)
 		{
-			_flowerSprites[i].SetState(FlowerItem.d.UNUSED);
+			_flowerSprites[i].SetState(FlowerItem.State.UNUSED);
 		}
 
 		_activeFlowerIdx = -1;
@@ -263,7 +264,7 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 		List<FlowerItem> tempItemHolder = new List<FlowerItem>();
 		foreach(FlowerItem item in _flowerSprites)
 		{
-			if(item.CurrentState == FlowerItem.d.UNUSED)
+			if(item.CurrentState == FlowerItem.State.UNUSED)
 			{
 				continue;
 			}
@@ -322,9 +323,9 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 			_flowerChoices[position].Show();
 		}
 
-		foreach(FlowerItem positions in _flowerSprites)
+		foreach(FlowerItem item in _flowerSprites)
 		{
-			positions.Show();
+			item.Show();
 		}
 	}
 
@@ -402,7 +403,7 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 			return;
 		}
 
-		_currentIntervalTime -= UnityEngine.Time.deltaTime;
+		_currentIntervalTime -= Time.deltaTime;
 		if(_currentIntervalTime <= 0)
 		{
 			GetNextTargetItem(true);
@@ -417,7 +418,7 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 	{
 		if(_activeFlowerIdx != -1 && hidePrevious)
 		{
-			_flowerChoiceList[_activeFlowerIdx].SetState(FlowerItem.d.HIDDEN);
+			_flowerChoiceList[_activeFlowerIdx].SetState(FlowerItem.State.HIDDEN);
 		}
 
 		_activeFlowerIdx++;
@@ -427,14 +428,14 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 			_activeFlowerIdx = 0; //loop around
 		}
 
-		_flowerChoiceList[_activeFlowerIdx].SetState(FlowerItem.d.ACTIVE);
+		_flowerChoiceList[_activeFlowerIdx].SetState(FlowerItem.State.ACTIVE);
 		_currentIntervalTime = _flowerData.interval;
 	}
 
 
-	public UnityEngine.Vector2 GetCurrentTargetPosition()
+	public Vector2 GetCurrentTargetPosition()
 	{
-		UnityEngine.Vector2 position = UnityEngine.Vector3.zero;
+		Vector2 position = Vector3.zero;
 		if(_activeFlowerIdx != -1 && _activeFlowerIdx < _flowerChoiceList.Count)
 		{
 			position = _flowerChoiceList[_activeFlowerIdx].GetAbsolutePosition();
@@ -464,7 +465,7 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 	/// </summary>
 	public void CurrentTargetHit()
 	{
-		_flowerChoiceList[_activeFlowerIdx].SetState(FlowerItem.d.SHOWN);
+		_flowerChoiceList[_activeFlowerIdx].SetState(FlowerItem.State.SHOWN);
 		_flowerChoiceList.RemoveAt(_activeFlowerIdx);
 
 		if(_flowerChoiceList.Count == 0)
@@ -492,7 +493,7 @@ public class FlowerBoquet : UnityEngine.MonoBehaviour
 /// </summary>
 public class FlowerItem : GMSpriteObject
 {
-	public enum d
+	public enum State
 	{
 		UNUSED = 0,
 		HIDDEN,
@@ -505,14 +506,14 @@ public class FlowerItem : GMSpriteObject
 
 	///////////////
 
-	private d _currentState;
+	private State _currentState;
 	private FlowerType _flowerType;
 
 	///////////////
 
 	#region properties
 
-	public d CurrentState
+	public State CurrentState
 	{
 		get
 		{
@@ -544,7 +545,7 @@ public class FlowerItem : GMSpriteObject
 
 	public void Load(FlowerPositions data)
 	{
-		_currentState = d.HIDDEN;
+		_currentState = State.HIDDEN;
 		// SetType always sets the outline sprite to match the HIDDEN state above, and it bypasses
 		// the early return in the Type setter.
 		SetType(data.type);
@@ -557,7 +558,7 @@ public class FlowerItem : GMSpriteObject
 		SetSpriteDetails("SpriteCollections/microgames/flowerarrangement", FlowerMenu.FlowerIcons[type] + OUTLINE_SUFFIX);
 	}
 
-	public void SetState(d newState)
+	public void SetState(State newState)
 	{
 		// Repeating a state does nothing, so the sprite is not reloaded every tick.
 		if(newState == _currentState)
@@ -568,11 +569,11 @@ public class FlowerItem : GMSpriteObject
 		_currentState = newState;
 		
 		string spriteToUse = FlowerMenu.FlowerIcons[_flowerType];
-		if(_currentState == d.HIDDEN)
+		if(_currentState == State.HIDDEN)
 		{
 			spriteToUse += OUTLINE_SUFFIX;
 		}
-		else if(_currentState == d.ACTIVE)
+		else if(_currentState == State.ACTIVE)
 		{
 			spriteToUse += ACTIVE_SUFFIX;
 		}
@@ -585,8 +586,8 @@ public class FlowerItem : GMSpriteObject
 	public void Show()
 	{
 		// UNUSED sprites are deactivated instead of destroyed, so they can be reused later.
-		gameObject.SetActiveRecursively(_currentState != d.UNUSED);
-		if(_currentState == d.SHOWN)
+		gameObject.SetActiveRecursively(_currentState != State.UNUSED);
+		if(_currentState == State.SHOWN)
 		{
 			SetSpriteDetails("SpriteCollections/microgames/flowerarrangement", FlowerMenu.FlowerIcons[_flowerType]);
 		}
@@ -598,8 +599,8 @@ public class FlowerItem : GMSpriteObject
 /// Editor helper that places flowers for one level id and writes their positions back to the level
 /// data.
 /// </summary>
-[UnityEngine.ExecuteInEditMode]
-public class FlowerItemEditorManager : UnityEngine.MonoBehaviour
+[ExecuteInEditMode]
+public class FlowerItemEditorManager : MonoBehaviour
 {
 	private FlowerArrangementData _data;
 	public List<FlowerItem> _flowerItems;
@@ -625,7 +626,7 @@ public class FlowerItemEditorManager : UnityEngine.MonoBehaviour
 	public void Add()
 	{
 		FlowerPositions posData;
-		posData.position = new UnityEngine.Vector3(0.0f, 0.0f, -0.09999847f);
+		posData.position = new Vector3(0.0f, 0.0f, -0.09999847f);
 		posData.type = FlowerType.ROSE;
 		CreateFlowerItem(posData);
 	}
@@ -665,7 +666,7 @@ public class FlowerItemEditorManager : UnityEngine.MonoBehaviour
 
 	private void CreateFlowerItem(FlowerPositions data)
 	{
-		UnityEngine.GameObject flowerInstance = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/FlowerItem"));
+		GameObject flowerInstance = (GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Microgame/FlowerItem"));
 		flowerInstance.name = data.type.ToString();
 		flowerInstance.transform.parent = gameObject.transform;
 
@@ -674,7 +675,7 @@ public class FlowerItemEditorManager : UnityEngine.MonoBehaviour
 		// before Load uses the sprite.
 		flowerBase.Awake();
 		flowerBase.Load( data );
-		flowerBase.SetState( FlowerItem.d.SHOWN );
+		flowerBase.SetState( FlowerItem.State.SHOWN );
 		_flowerItems.Add( flowerBase );	
 	}
 
@@ -713,7 +714,7 @@ public class FlowerItemEditorManager : UnityEngine.MonoBehaviour
 }
 
 
-public class FlowerMenu : UnityEngine.MonoBehaviour
+public class FlowerMenu : MonoBehaviour
 {
 	public const string FLOWER_COLLECTION = "SpriteCollections/microgames/flowerarrangement";
 
