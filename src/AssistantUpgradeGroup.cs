@@ -271,7 +271,7 @@ public class AssistantUpgradeGroup : MonoBehaviour
 			Assistant heldAssistant = AssistantManager.GetInstance()._heldAssistant;
 			bool stillHoldingIt = false;
 			// Drops the local hold state if the manager is holding a different helper or none.
-			if ( heldAssistant != null && heldAssistant._data._ID == _ID && heldAssistant._data._ID == _ID )
+			if ( heldAssistant != null && heldAssistant._data._ID == _ID )
 			{
 				stillHoldingIt = true;
 			}
