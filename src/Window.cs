@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public abstract class Window : InputHandler
 {
-	public UnityEngine.GameObject _gameObject;
+	public GameObject _gameObject;
 
 	public Dictionary<string, GMSprite> _sprites;
 
@@ -28,15 +29,15 @@ public abstract class Window : InputHandler
 	public void SetupWindow(string prefabName)
 	{
 		_pauseTime = false;
-		UnityEngine.GameObject gameObject = PrefabManager.GetInstance().GetPrefab("GMPrefabs/UI/" + prefabName);
-		_gameObject = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gameObject);
+		GameObject prefab = PrefabManager.GetInstance().GetPrefab("GMPrefabs/UI/" + prefabName);
+		_gameObject = (GameObject)UnityEngine.Object.Instantiate(prefab);
 		_gameObject.name = prefabName;
-		Button[] componentsInChildren = _gameObject.GetComponentsInChildren<Button>();
-		GMSprite[] componentsInChildren2 = _gameObject.GetComponentsInChildren<GMSprite>();
-		GMText[] componentsInChildren3 = _gameObject.GetComponentsInChildren<GMText>();
-		SetupButtons(componentsInChildren);
-		SetupSprites(componentsInChildren2);
-		SetupText(componentsInChildren3);
+		Button[] buttons = _gameObject.GetComponentsInChildren<Button>();
+		GMSprite[] sprites = _gameObject.GetComponentsInChildren<GMSprite>();
+		GMText[] texts = _gameObject.GetComponentsInChildren<GMText>();
+		SetupButtons(buttons);
+		SetupSprites(sprites);
+		SetupText(texts);
 	}
 
 	public void SetupButtons(Button[] buttonList)
@@ -83,13 +84,12 @@ public abstract class Window : InputHandler
 	{
 		foreach (string key in _texts.Keys)
 		{
-			GMText gMText = _texts[key];
+			GMText label = _texts[key];
 			// Text in the prefab is a language key and is replaced by its translation; names
 			// containing "value" keep their text.
-			if (!gMText.name.Contains("value"))
+			if (!label.name.Contains("value"))
 			{
-				string text = gMText.text;
-				_texts[key].SetText(Language.Get(text));
+				_texts[key].SetText(Language.Get(label.text));
 			}
 		}
 	}
@@ -112,7 +112,7 @@ public abstract class Window : InputHandler
 
 	public void SetLayer(float z)
 	{
-		UnityEngine.Vector3 localPosition = _gameObject.transform.localPosition;
+		Vector3 localPosition = _gameObject.transform.localPosition;
 		// A larger layer value moves the window towards the camera along negative z.
 		localPosition.z = -1f * z;
 		_gameObject.transform.localPosition = localPosition;
@@ -120,16 +120,16 @@ public abstract class Window : InputHandler
 
 	public virtual bool MouseDown(float x, float y)
 	{
-		bool flag = false;
+		bool hit = false;
 		if (_buttons == null)
 		{
 			return false;
 		}
 		foreach (string key in _buttons.Keys)
 		{
-			flag = flag || _buttons[key].MouseDown(x, y);
+			hit = hit || _buttons[key].MouseDown(x, y);
 		}
-		return flag;
+		return hit;
 	}
 
 	public virtual void MouseMove(float x, float y)
@@ -149,12 +149,12 @@ public abstract class Window : InputHandler
 		{
 			return false;
 		}
-		bool flag = false;
+		bool hit = false;
 		foreach (string key in _buttons.Keys)
 		{
-			flag = flag || _buttons[key].MouseUp(x, y);
+			hit = hit || _buttons[key].MouseUp(x, y);
 		}
-		return flag;
+		return hit;
 	}
 
 	public GMSprite GetSprite(string spriteName)
