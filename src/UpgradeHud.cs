@@ -9,11 +9,11 @@ public class UpgradeHud : Window
 	public UpgradeHud()
 	{
 		SetupWindow("UpgradeHud");
-		GMTween component = _gameObject.GetComponent<GMTween>();
-		component.SetupFromBelow(0.3f);
-		component._time = 0.3f;
-		component._windowShowEvent = Shown;
-		component._windowHideEvent = Hidden;
+		GMTween tween = _gameObject.GetComponent<GMTween>();
+		tween.SetupFromBelow(0.3f);
+		tween._time = 0.3f;
+		tween._windowShowEvent = Shown;
+		tween._windowHideEvent = Hidden;
 		_state = WindowState.HIDDEN;
 		_uiType = UI_Type.UPGRADE_HUD;
 		AssignButtonFunctions();
@@ -27,12 +27,12 @@ public class UpgradeHud : Window
 
 	public override bool MouseUp(float x, float y)
 	{
-		bool flag = false;
+		bool hit = false;
 		foreach (string key in _buttons.Keys)
 		{
-			flag = flag || _buttons[key].MouseUp(x, y);
+			hit = hit || _buttons[key].MouseUp(x, y);
 		}
-		return flag;
+		return hit;
 	}
 
 	public void Shown()
