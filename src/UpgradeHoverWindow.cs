@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// Tooltip shown while hovering a station, helper or the hero. The _last* fields cache what is on
@@ -85,9 +86,8 @@ public class UpgradeHoverWindow : Window
 			// while the cache matches.
 			_showInsufficient = !st.IsUpgradeAffordable();
 			_sprites["insufficient"].SetVisible(_showInsufficient);
-			string empty = string.Empty;
-			empty = ((st._dataSaved._upgradeLevel > 0) ? Language.Get("STATION_UPGRADE") : Language.Get("PURCHASE_STATION"));
-			_texts["text_title"].SetText(empty);
+			string title = ((st._dataSaved._upgradeLevel > 0) ? Language.Get("STATION_UPGRADE") : Language.Get("PURCHASE_STATION"));
+			_texts["text_title"].SetText(title);
 			// Key uses the next level, e.g. station 4 at level 1 reads "STATION4_2_HOVER".
 			_texts["text_description"].WrapTextFromBounds(Language.Get("STATION" + st._ID + "_" + (st._dataSaved._upgradeLevel + 1) + "_HOVER"));
 			StationUpgradeData stationUpgradeData = st.GetStationUpgradeData();
@@ -147,9 +147,9 @@ public class UpgradeHoverWindow : Window
 			if (mainCharacter.AllowUpgrade())
 			{
 				// Text key names the level being bought, one above the current.
-				int num = mainCharacter._currentLevel + 1;
+				int nextLevel = mainCharacter._currentLevel + 1;
 				_texts["text_title"].SetText(Language.Get("BONNIE_UPGRADE"));
-				_texts["text_description"].SetText(Language.Get("BONNIE_HOVER_" + num.ToString()));
+				_texts["text_description"].SetText(Language.Get("BONNIE_HOVER_" + nextLevel.ToString()));
 				_texts["text_cost"].SetText(mainCharacter._upgradeData._cost.ToString("$#,0"));
 				_showInsufficient = mainCharacter._upgradeData._cost > PlayerDataManager.GetInstance().GetActiveProfile()._money;
 				_sprites["insufficient"].SetVisible(_showInsufficient);
@@ -166,47 +166,47 @@ public class UpgradeHoverWindow : Window
 
 	private void SetupUpgradeIcons(StationUpgradeData suData)
 	{
-		UnityEngine.Color color = new UnityEngine.Color(0.05f, 0.05f, 0.05f);
-		UnityEngine.Color color2 = new UnityEngine.Color(1f, 1f, 1f);
+		Color dimmed = new Color(0.05f, 0.05f, 0.05f);
+		Color lit = new Color(1f, 1f, 1f);
 		if (suData._upgradeEffects[0] >= 1)
 		{
-			_sprites["patiencerate"].SetColor(color2);
+			_sprites["patiencerate"].SetColor(lit);
 		}
 		else
 		{
-			_sprites["patiencerate"].SetColor(color);
+			_sprites["patiencerate"].SetColor(dimmed);
 		}
 		if (suData._upgradeEffects[2] >= 1)
 		{
-			_sprites["taskrate"].SetColor(color2);
+			_sprites["taskrate"].SetColor(lit);
 		}
 		else
 		{
-			_sprites["taskrate"].SetColor(color);
+			_sprites["taskrate"].SetColor(dimmed);
 		}
 		if (suData._upgradeEffects[1] >= 1)
 		{
-			_sprites["addpatience"].SetColor(color2);
+			_sprites["addpatience"].SetColor(lit);
 		}
 		else
 		{
-			_sprites["addpatience"].SetColor(color);
+			_sprites["addpatience"].SetColor(dimmed);
 		}
 	}
 
 	private void SetIconsVisible(bool visible)
 	{
-		float alpha = ((!visible) ? 0f : 1f);
+		float alpha = (visible ? 1f : 0f);
 		_sprites["patiencerate"].SetAlpha(alpha);
 		_sprites["taskrate"].SetAlpha(alpha);
 		_sprites["addpatience"].SetAlpha(alpha);
 	}
 
-	private void AdjustPosition(UnityEngine.Vector3 pos)
+	private void AdjustPosition(Vector3 pos)
 	{
-		UnityEngine.Vector2 vector = ScreenUtils.WorldToScreen(pos);
-		UnityEngine.Vector3 localPosition = _gameObject.transform.localPosition;
-		if (vector.x >= 0.7f * GlobalVariables.SCREENWIDTH)
+		Vector2 screenPos = ScreenUtils.WorldToScreen(pos);
+		Vector3 localPosition = _gameObject.transform.localPosition;
+		if (screenPos.x >= 0.7f * GlobalVariables.SCREENWIDTH)
 		{
 			localPosition.x = pos.x - 0.35f;
 		}
@@ -214,7 +214,7 @@ public class UpgradeHoverWindow : Window
 		{
 			localPosition.x = pos.x + 0.35f;
 		}
-		if (vector.y >= 0.7f * GlobalVariables.SCREENHEIGHT)
+		if (screenPos.y >= 0.7f * GlobalVariables.SCREENHEIGHT)
 		{
 			localPosition.y = pos.y - 0.15f;
 		}
