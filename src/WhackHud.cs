@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public class WhackHud : Window
 {
@@ -38,10 +39,10 @@ public class WhackHud : Window
 	public WhackHud()
 	{
 		SetupWindow("WhackHud");
-		GMTween component = _gameObject.GetComponent<GMTween>();
-		component.SetupFromBelow(0.3f);
-		component._time = 0.3f;
-		component._windowShowEvent = Shown;
+		GMTween tween = _gameObject.GetComponent<GMTween>();
+		tween.SetupFromBelow(0.3f);
+		tween._time = 0.3f;
+		tween._windowShowEvent = Shown;
 		_state = WindowState.HIDDEN;
 		_uiType = UI_Type.HUD;
 		_showEscaped = true;
@@ -63,10 +64,9 @@ public class WhackHud : Window
 		{
 			if (_sprites.ContainsKey("zombie" + i))
 			{
-				GMSprite gMSprite = _sprites["zombie" + i];
-				UnityEngine.Transform transform = gMSprite.gameObject.transform.FindChild("icon" + i);
-				GMSprite component = transform.gameObject.GetComponent<GMSprite>();
-				_zombieIcons.Add(component);
+				GMSprite slot = _sprites["zombie" + i];
+				Transform icon = slot.gameObject.transform.FindChild("icon" + i);
+				_zombieIcons.Add(icon.gameObject.GetComponent<GMSprite>());
 			}
 		}
 		if (_sprites.ContainsKey("meterbg"))
@@ -89,21 +89,20 @@ public class WhackHud : Window
 		// 5 takes slot 1's. This needs all five zombie sprites present.
 		if (_escapeLimit == 3)
 		{
-			List<UnityEngine.Vector3> list = new List<UnityEngine.Vector3>();
+			List<Vector3> positions = new List<Vector3>();
 			for (int j = 1; j <= 5; j++)
 			{
-				UnityEngine.Vector3 localPosition = _sprites["zombie" + j].GetGameObject().transform.localPosition;
-				list.Add(localPosition);
+				positions.Add(_sprites["zombie" + j].GetGameObject().transform.localPosition);
 			}
 			for (int k = 1; k <= 5; k++)
 			{
 				if (k < 5)
 				{
-					_sprites["zombie" + k].GetGameObject().transform.localPosition = list[k];
+					_sprites["zombie" + k].GetGameObject().transform.localPosition = positions[k];
 				}
 				else
 				{
-					_sprites["zombie" + k].GetGameObject().transform.localPosition = list[0];
+					_sprites["zombie" + k].GetGameObject().transform.localPosition = positions[0];
 				}
 			}
 		}
@@ -118,8 +117,8 @@ public class WhackHud : Window
 			_timer = LevelManager.GetInstance()._selectedQueueData._levelTime;
 			// Triggers count from level start, e.g. level time 300 and time_till_morning 60 gives
 			// a morning fade at 240 seconds.
-			_triggerMorningTime = _timer - (float)GMDataManager.GetInstance().GetGraveyardConstant("time_till_morning");
-			_triggerRoosterTime = _timer - (float)GMDataManager.GetInstance().GetGraveyardConstant("time_to_crow");
+			_triggerMorningTime = _timer - GMDataManager.GetInstance().GetGraveyardConstant("time_till_morning");
+			_triggerRoosterTime = _timer - GMDataManager.GetInstance().GetGraveyardConstant("time_to_crow");
 			_currentScore = 0;
 			_texts["text_scoretitle"].SetText(Language.Get("CASH"));
 			_texts["text_zombies"].SetText(Language.Get("ZOMBIES_ESCAPED"));
@@ -133,9 +132,8 @@ public class WhackHud : Window
 
 	public void ShowPauseMenu()
 	{
-		bool flag = UIManager.GetInstance().HideThenShow(UI_Type.HUD, UI_Type.PAUSE_MENU);
 		// Input layer and pause change only if the HUD switch actually happened.
-		if (flag)
+		if (UIManager.GetInstance().HideThenShow(UI_Type.HUD, UI_Type.PAUSE_MENU))
 		{
 			InputManager.GetInstance().PopLayer(eInputLayers.INGAME_HUD);
 			Singleton.GetInstance().GlobalPause();
@@ -146,8 +144,7 @@ public class WhackHud : Window
 
 	public void ShowSummary()
 	{
-		bool flag = UIManager.GetInstance().HideThenShow(UI_Type.HUD, UI_Type.GRAVE_SUMMARY);
-		if (flag)
+		if (UIManager.GetInstance().HideThenShow(UI_Type.HUD, UI_Type.GRAVE_SUMMARY))
 		{
 			InputManager.GetInstance().PopLayer(eInputLayers.INGAME_HUD);
 		}
@@ -176,28 +173,28 @@ public class WhackHud : Window
 		scorePanel.UpdateHitBox();
 		// Widths before and after the sprite swap give the shift that keeps the panel edge in
 		// place: the score panel moves by half the growth, the escaped panel the other way.
-		float x = scorePanel.GetSize().x;
+		float widthBefore = scorePanel.GetSize().x;
 		scorePanel.SwitchSprite("meter2_back");
-		float x2 = scorePanel.GetSize().x;
-		UnityEngine.Vector2 absolutePosition = scorePanel.GetAbsolutePosition();
-		UnityEngine.Vector2 vector = new UnityEngine.Vector2(absolutePosition.x + (x2 - x) / 2f, absolutePosition.y);
-		scorePanel.SetPosition(vector);
-		scoreCaption.SetPosition(vector.x, scoreCaption.GetPosition().y);
+		float widthAfter = scorePanel.GetSize().x;
+		Vector2 absolutePosition = scorePanel.GetAbsolutePosition();
+		Vector2 scorePosition = new Vector2(absolutePosition.x + (widthAfter - widthBefore) / 2f, absolutePosition.y);
+		scorePanel.SetPosition(scorePosition);
+		scoreCaption.SetPosition(scorePosition.x, scoreCaption.GetPosition().y);
 		escapedPanel.UpdateHitBox();
-		x = escapedPanel.GetSize().x;
+		widthBefore = escapedPanel.GetSize().x;
 		escapedPanel.SwitchSprite("sidequest_closed");
-		x2 = escapedPanel.GetSize().x;
+		widthAfter = escapedPanel.GetSize().x;
 		absolutePosition = escapedPanel.GetAbsolutePosition();
-		escapedPanel.SetPosition(absolutePosition.x + (x - x2) / 2f, absolutePosition.y);
-		GMTween component = _gameObject.GetComponent<GMTween>();
+		escapedPanel.SetPosition(absolutePosition.x + (widthBefore - widthAfter) / 2f, absolutePosition.y);
+		GMTween tween = _gameObject.GetComponent<GMTween>();
 		for (int i = 0; i < _zombieIcons.Count; i++)
 		{
 			string key = "zombie" + (i + 1).ToString();
 			_sprites[key].SetVisible(false);
 			_zombieIcons[i].SetVisible(false);
 			// KeepHidden stops the show tween from revealing the escaped slots in pattern mode.
-			component.KeepHidden(_sprites[key]);
-			component.KeepHidden(_zombieIcons[i]);
+			tween.KeepHidden(_sprites[key]);
+			tween.KeepHidden(_zombieIcons[i]);
 		}
 		// From here SetEscapedZombies changes nothing.
 		_showEscaped = false;
@@ -205,22 +202,22 @@ public class WhackHud : Window
 
 	public void Update()
 	{
-		if (UnityEngine.Input.GetKeyUp(UnityEngine.KeyCode.Escape))
+		if (Input.GetKeyUp(KeyCode.Escape))
 		{
 			ShowPauseMenu();
 		}
 		if (!_pauseTime)
 		{
-			float currentTime = _currentTime;
-			_currentTime += UnityEngine.Time.deltaTime;
+			float previousTime = _currentTime;
+			_currentTime += Time.deltaTime;
 			SetTime(_currentTime / _timer);
 			// Comparing previous and new time fires each trigger once, on the frame the threshold
 			// is crossed.
-			if (currentTime < _triggerMorningTime && _currentTime >= _triggerMorningTime)
+			if (previousTime < _triggerMorningTime && _currentTime >= _triggerMorningTime)
 			{
 				InteriorBackground.GetInstance().StartMorningFade();
 			}
-			if (currentTime < _triggerRoosterTime && _currentTime >= _triggerRoosterTime)
+			if (previousTime < _triggerRoosterTime && _currentTime >= _triggerRoosterTime)
 			{
 				AppManager.GetInstance().PlaySFX("rooster", false);
 			}
@@ -235,12 +232,12 @@ public class WhackHud : Window
 
 	public float GetTimeLeft()
 	{
-		float num = _timer - _currentTime;
-		if (num < 0f)
+		float timeLeft = _timer - _currentTime;
+		if (timeLeft < 0f)
 		{
-			num = 0f;
+			timeLeft = 0f;
 		}
-		return num;
+		return timeLeft;
 	}
 
 	private void SetTime(float ratio)
@@ -256,8 +253,7 @@ public class WhackHud : Window
 	public void UpdateScore()
 	{
 		_currentScore = LevelManager.GetInstance()._totalScore;
-		string text = _currentScore.ToString("$#,0");
-		_texts["text_scorevalue"].SetText(text);
+		_texts["text_scorevalue"].SetText(_currentScore.ToString("$#,0"));
 	}
 
 	public void SetEscapedZombies(int escaped)
