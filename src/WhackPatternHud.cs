@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public class WhackPatternHud : Window
 {
@@ -34,10 +35,10 @@ public class WhackPatternHud : Window
 	public WhackPatternHud()
 	{
 		SetupWindow("WhackPatternHud");
-		GMTween component = _gameObject.GetComponent<GMTween>();
-		component.SetupFromAbove(0.4f);
-		component._time = 0.3f;
-		component._windowShowEvent = Shown;
+		GMTween tween = _gameObject.GetComponent<GMTween>();
+		tween.SetupFromAbove(0.4f);
+		tween._time = 0.3f;
+		tween._windowShowEvent = Shown;
 		_state = WindowState.HIDDEN;
 		_uiType = UI_Type.WHACK_PATTERN;
 		AssignElements();
@@ -127,7 +128,7 @@ public class WhackPatternHud : Window
 			}
 			else
 			{
-				timeToStopAnim[i] -= UnityEngine.Time.deltaTime;
+				timeToStopAnim[i] -= Time.deltaTime;
 			}
 		}
 		if (toPlayAnim < slotAnim.Length)
@@ -153,7 +154,6 @@ public class WhackPatternHud : Window
 	public void SetZombiePattern()
 	{
 		// The pattern is regenerated before icons are placed, so each call shows a new pattern.
-		int num = -(_whackMan.zombieCount / 2);
 		_whackMan.GeneratePattern();
 		for (int i = 0; i < _zombieIcons.Count; i++)
 		{
@@ -161,11 +161,10 @@ public class WhackPatternHud : Window
 			{
 				// Needs zombieCount to be no more than the slot animations, slot parts and correct
 				// sprites.
-				int spriteIdByName = _zombieIcons[0].GetSpriteIdByName("z" + _whackMan.whackZombiePattern[i]);
-				_zombieIcons[i].SwitchCollectionAndSprite(_zombieIcons[0].collection, spriteIdByName);
+				int spriteId = _zombieIcons[0].GetSpriteIdByName("z" + _whackMan.whackZombiePattern[i]);
+				_zombieIcons[i].SwitchCollectionAndSprite(_zombieIcons[0].collection, spriteId);
 				_zombieIcons[i].SetPosition(_slotMachineParts[i].GetPosition().x + 5f, 693f * GlobalVariables.SCALE_Y);
-				num++;
-				slotAnim[i]._gameObject.transform.localPosition = new UnityEngine.Vector3(0f, -0.1f, 0.1f);
+				slotAnim[i]._gameObject.transform.localPosition = new Vector3(0f, -0.1f, 0.1f);
 				_zombieIcons[i].SetVisible(false);
 				_correctSprite[i].SetVisible(false);
 			}
@@ -179,11 +178,11 @@ public class WhackPatternHud : Window
 
 	public void SetUpSlotMachine(int slotCount)
 	{
-		UnityEngine.Vector2 vector = new UnityEngine.Vector2((float)GlobalVariables.SCREENWIDTH / 2f, 843f * GlobalVariables.SCALE_Y);
+		Vector2 center = new Vector2(GlobalVariables.SCREENWIDTH / 2f, 843f * GlobalVariables.SCALE_Y);
 		// Centres the slots: for 3 slots the offsets are -1, 0, 1 widths from screen middle. Outer
 		// slots take the end pieces.
-		int num = -(slotCount / 2);
-		float x = _slotMachineParts[0].GetSize().x;
+		int slotOffset = -(slotCount / 2);
+		float slotWidth = _slotMachineParts[0].GetSize().x;
 		for (int i = 0; i < _slotMachineParts.Count; i++)
 		{
 			if (i < slotCount)
@@ -200,8 +199,8 @@ public class WhackPatternHud : Window
 				{
 					_slotMachineParts[i].SwitchCollectionAndSprite(_slotMachineParts[i].collection, _slotCenter);
 				}
-				_slotMachineParts[i].SetPosition(vector.x + (float)num * x, vector.y);
-				num++;
+				_slotMachineParts[i].SetPosition(center.x + slotOffset * slotWidth, center.y);
+				slotOffset++;
 			}
 			else
 			{
@@ -244,7 +243,7 @@ public class WhackPatternHud : Window
 				slotAnim[i].SetPosition(-1000f, -1000f);
 			}
 			// Reels stop in order, e.g. 0.3, 0.5 and 0.7 seconds for three.
-			timeToStopAnim[i] = 0.3f + 0.2f * (float)i;
+			timeToStopAnim[i] = 0.3f + 0.2f * i;
 			slotAnim[i].SetVisible(true);
 		}
 	}
