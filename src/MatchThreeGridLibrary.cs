@@ -203,12 +203,12 @@ public class MatchThreeGridLibrary {
 		// A piece already inside a match of one alignment is skipped for that alignment, so each
 		// run is recorded once.
 		foreach(Dictionary<int, MatchThreeObject> objectRow in _objectList.Values) { 
-			foreach(MatchThreeObject item1 in objectRow.Values) {
-				if( !AlreadyMatched(item1, MatchThreeAlignment.VERTICAL) ) {
-					LookForMatches(item1, MatchThreeAlignment.VERTICAL, false);
+			foreach(MatchThreeObject item in objectRow.Values) {
+				if( !AlreadyMatched(item, MatchThreeAlignment.VERTICAL) ) {
+					LookForMatches(item, MatchThreeAlignment.VERTICAL, false);
 				}
-				if( !AlreadyMatched(item1, MatchThreeAlignment.HORIZONTAL) ) {
-					LookForMatches(item1, MatchThreeAlignment.HORIZONTAL, false);					
+				if( !AlreadyMatched(item, MatchThreeAlignment.HORIZONTAL) ) {
+					LookForMatches(item, MatchThreeAlignment.HORIZONTAL, false);					
 				}
 			}
 		}
@@ -231,24 +231,24 @@ public class MatchThreeGridLibrary {
 	/// </summary>
 	private List<MatchThreeObject> LookForMatches(MatchThreeObject m3Object, MatchThreeAlignment alignment, bool virtualCompare) {
 		List<MatchThreeObject> matchedItems = new List<MatchThreeObject>();
-		List<int> intList = new List<int>();
+		List<int> matchedIndices = new List<int>();
 		
 		MatchThreeObject m3ObjectToUse = GetObject(m3Object.VirtualRow, m3Object.VirtualColumn);
 		
 		matchedItems.Add(m3ObjectToUse);
-		intList.Add(m3Object.GetOtherRowOrColumn(alignment));
+		matchedIndices.Add(m3Object.GetOtherRowOrColumn(alignment));
 		
 		int low = m3Object.GetOtherRowOrColumn(alignment) - 1;
 		
 		// Scans down to index 1 and up to 6, so these loops assume the board's rows and columns
 		// lie within 1..6.
 		for(int x=low; x > 0; x--) {
-			if( CheckMatch(x, alignment, m3Object, ref intList, ref matchedItems) ) {
+			if( CheckMatch(x, alignment, m3Object, ref matchedIndices, ref matchedItems) ) {
 				break;
 			}
 		}
 		for(int x=m3Object.GetOtherRowOrColumn(alignment)+1; x <= 6; x++) {
-			if( CheckMatch(x, alignment, m3Object, ref intList, ref matchedItems) ) {
+			if( CheckMatch(x, alignment, m3Object, ref matchedIndices, ref matchedItems) ) {
 				break;
 			}
 		}
@@ -265,7 +265,7 @@ public class MatchThreeGridLibrary {
 	/// another type. The piece found is looked up again by its virtual cell, so during a trial swap
 	/// the partner is counted at its swapped position.
 	/// </summary>
-	private bool CheckMatch(int i, MatchThreeAlignment alignment, MatchThreeObject m3Object, ref List<int> intList, ref List<MatchThreeObject> matchedItems) {
+	private bool CheckMatch(int i, MatchThreeAlignment alignment, MatchThreeObject m3Object, ref List<int> matchedIndices, ref List<MatchThreeObject> matchedItems) {
 		
 		MatchThreeObject nextObject = GetObject(alignment, m3Object, i);
 		if( m3Object == nextObject ) {
@@ -279,7 +279,7 @@ public class MatchThreeGridLibrary {
 			
 			if( m3ObjectToUse != null && !matchedItems.Contains(m3ObjectToUse) ) {
 				matchedItems.Add(m3ObjectToUse);
-				intList.Add(i);
+				matchedIndices.Add(i);
 			}
 		} else {
 			return true;
@@ -288,7 +288,7 @@ public class MatchThreeGridLibrary {
 	}
 	
 	private void AddToMatches(List<MatchThreeObject> m3ObjectList, MatchThreeAlignment alignment) {
-		if( m3ObjectList.Count >= 3 ) {
+		if( m3ObjectList.Count >= MatchThreeMatch.MATCH_COUNT ) {
 			MatchThreeMatch newMatch = new MatchThreeMatch(m3ObjectList, alignment, m3ObjectList[0].Type);
 			_activeMatches[alignment].Add(newMatch);
 		}
