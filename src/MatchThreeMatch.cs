@@ -77,8 +77,8 @@ public struct MatchThreeMatch {
 			return false;
 		}
 		
-		foreach(MatchThreeObject item2 in otherMatch.Items) {
-			if( item2 == _items[0] ) {
+		foreach(MatchThreeObject otherItem in otherMatch.Items) {
+			if( otherItem == _items[0] ) {
 				return true;
 			}
 		}
