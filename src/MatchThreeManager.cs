@@ -388,7 +388,7 @@ public class MatchThreeManager
 		_maniac.PlayHit();
 	}
 	
-	public void ItemsMatched(MatchThreeObjType type, int num)
+	public void ItemsMatched(MatchThreeObjType type, int matchCount)
 	{
 		// While any zombie is attacking, a match is spent on driving the first attacking zombie
 		// back. No projectile is thrown, no damage is done and no cash is earned.
@@ -409,30 +409,30 @@ public class MatchThreeManager
 			int damage = 0;
 			// A match of 3 or fewer uses the level 1 tier, 4 uses tier 2, and 5 or more uses tier
 			// 3. Cash is counted when the projectile is thrown, not when it hits.
-			if (num <= 3)
+			if (matchCount <= 3)
 			{
 				damage = _levelData.level1Damage;
 				_cashEarned += GMDataManager.GetInstance().GetGraveyardConstant("match3_gold3");
 			}
-			else if (num == 4)
+			else if (matchCount == 4)
 			{
 				damage = _levelData.level2Damage;
 				_cashEarned += GMDataManager.GetInstance().GetGraveyardConstant("match3_gold4");
 			}
-			else if (num >= 5)
+			else if (matchCount >= 5)
 			{
 				damage = _levelData.level3Damage;
 				_cashEarned += GMDataManager.GetInstance().GetGraveyardConstant("match3_gold5");
 			}
 			
-			_projectilePool[0].ThrowObject(type, num, damage);
+			_projectilePool[0].ThrowObject(type, matchCount, damage);
 			_activeProjectiles.Add(_projectilePool[0]);
 			_projectilePool.RemoveAt(0);
 		}
 		else
 		{
 			_queuedProjectileTypes.Add(type);
-			_queuedProjectileLevel.Add(num);
+			_queuedProjectileLevel.Add(matchCount);
 		}
 	}
 	
