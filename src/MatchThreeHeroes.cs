@@ -71,8 +71,8 @@ public class MatchThreeHeroes : MonoBehaviour
 	{
 		SetState(MatchThreeCharacterState.IDLE);
 		// The mini zombies are switched off once the heroes reach idle.
-		foreach (GameObject obj in _miniZombies)
-			obj.SetActiveRecursively(false);
+		foreach (GameObject miniZombie in _miniZombies)
+			miniZombie.SetActiveRecursively(false);
 	}
 
 	public void PlayLoseAnimation()
