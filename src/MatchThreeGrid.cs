@@ -156,9 +156,7 @@ public class MatchThreeGrid : MonoBehaviour
 		_gridObjectCollection = new MatchThreeGridLibrary(this);
 		_gridObjectCollection.OnMatch = OnMatch;
 
-		MatchThreeObject[] objects = gameObject.GetComponentsInChildren<MatchThreeObject>(true);
-
-		foreach (MatchThreeObject mtObj in objects)
+		foreach (MatchThreeObject mtObj in gameObject.GetComponentsInChildren<MatchThreeObject>(true))
 		{
 			mtObj.InitializeSplatterEffect();
 			_gridObjectCollection.Load(mtObj);
