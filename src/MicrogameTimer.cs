@@ -30,8 +30,7 @@ public class MicrogameTimer : MonoBehaviour
 	
 	private void Awake()
 	{
-		Singleton tSingleton = Singleton.GetInstance();
-		tSingleton._microgameTimers.Add(this);
+		Singleton.GetInstance()._microgameTimers.Add(this);
 	}
 	
 	private void Update()
@@ -89,8 +88,7 @@ public class MicrogameTimer : MonoBehaviour
 		
 		_window = mgWindow;
 		
-		GMSprite[] arrayGMSprites = GetComponentsInChildren<GMSprite>(true);
-		foreach (GMSprite spr in arrayGMSprites)
+		foreach (GMSprite spr in GetComponentsInChildren<GMSprite>(true))
 		{
 			if (spr.name == "feedback")
 			{
@@ -113,8 +111,7 @@ public class MicrogameTimer : MonoBehaviour
 			}
 		}
 		
-		GMAnimation[] arrayAnimations = GetComponentsInChildren<GMAnimation>(true);
-		foreach (GMAnimation anim in arrayAnimations)
+		foreach (GMAnimation anim in GetComponentsInChildren<GMAnimation>(true))
 		{
 			anim.Initialize();
 			if(anim.name == "feedback")
