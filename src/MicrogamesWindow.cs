@@ -64,8 +64,7 @@ public abstract class MicrogamesWindow : Window
 		_hasTutorial = false;
 		
 		//Get the background
-		GMSprite[] sprites = _gameObject.GetComponentsInChildren<GMSprite>(true);
-		foreach(GMSprite spr in sprites)
+		foreach(GMSprite spr in _gameObject.GetComponentsInChildren<GMSprite>(true))
 		{
 			if(spr.name.Contains("common_bg"))
 			{
@@ -290,8 +289,7 @@ public abstract class MicrogamesWindow : Window
 			_timer.Initialize(this);
 
 			//Now we need to set up the game instructions.
-			GMText[] arrayText = _timer.GetComponentsInChildren<GMText>();
-			foreach (GMText txt in arrayText)
+			foreach (GMText txt in _timer.GetComponentsInChildren<GMText>())
 			{
 				if (txt.name == "instructions_text")
 				{
