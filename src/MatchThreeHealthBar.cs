@@ -25,10 +25,9 @@ public class MatchThreeHealthBar : MonoBehaviour
     private void Awake()
     {
         // Components
-        GMSprite[] sprites = this.GetComponentsInChildren<GMSprite>();
         // Children are matched by object name, so renaming "hp_meter" or "hp_cover" in the prefab
         // leaves that field null.
-        foreach (GMSprite spr in sprites)
+        foreach (GMSprite spr in this.GetComponentsInChildren<GMSprite>())
         {
             if (spr.name == "hp_meter")
             {
@@ -41,8 +40,7 @@ public class MatchThreeHealthBar : MonoBehaviour
                 _blackCover.SetScale(0, 1f, 1f);
             }
         }
-        GMText[] texts = this.GetComponentsInChildren<GMText>();
-        foreach (GMText text in texts)
+        foreach (GMText text in this.GetComponentsInChildren<GMText>())
         {
             if (text.name == "name")
             {
@@ -290,8 +288,7 @@ public class MatchThreeTrack : MonoBehaviour
     private void AssignSprites(MatchThreeWagonType vehicleType)
     {
         // Basic Props
-        GMSprite[] sprites = this.gameObject.GetComponentsInChildren<GMSprite>();
-        foreach (GMSprite spr in sprites)
+        foreach (GMSprite spr in this.gameObject.GetComponentsInChildren<GMSprite>())
         {
             // Fist load placeholder sprites and assign all properties
             if (spr.name == "town_from")
