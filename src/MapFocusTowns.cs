@@ -56,24 +56,24 @@ public class MapFocusedTown : MonoBehaviour
         if( gameObject == null )
             Debug.Log("MapFocusedTown object is null");
             
-        GMSprite[] list = gameObject.GetComponentsInChildren<GMSprite>();
+        GMSprite[] sprites = gameObject.GetComponentsInChildren<GMSprite>();
         _levelIcons = new Dictionary<int, GMSprite>();
         _levelAccessible = new Dictionary<int, bool>();
 		_levelSpriteIDs = new Dictionary<int, StructLevelSpriteIds>();
 
-        for( int i = 0; i < list.Length; ++i )
+        for( int i = 0; i < sprites.Length; ++i )
         {
             // parse names to get level ids
-            if( list[i].gameObject.name.Contains( "level_" ) )
+            if( sprites[i].gameObject.name.Contains( "level_" ) )
             {
-                string id = list[i].gameObject.name;
+                string id = sprites[i].gameObject.name;
                 id = id.Replace( "level_", string.Empty );
                 // Every child whose name contains "level_" must leave only an integer after
                 // removing it, or Parse throws; a repeated number throws on Add.
                 int id_val = int.Parse( id );
   
-                list[i].SetHitBox();
-                _levelIcons.Add( id_val, list[i] );
+                sprites[i].SetHitBox();
+                _levelIcons.Add( id_val, sprites[i] );
 				_levelSpriteIDs.Add( id_val, new StructLevelSpriteIds(0, 0));
             }
         }
@@ -212,9 +212,9 @@ public class MapFocusedTown : MonoBehaviour
     public void SetStartY()
     {
         GMTween tween = gameObject.GetComponent<GMTween>();
-        Vector3 temp = gameObject.transform.localPosition;
-        temp.y = tween._showStartY;
-        gameObject.transform.localPosition = temp;
+        Vector3 pos = gameObject.transform.localPosition;
+        pos.y = tween._showStartY;
+        gameObject.transform.localPosition = pos;
     }
 
     public void LogY()
