@@ -107,7 +107,6 @@ public class NotificationManager
         // After this, CheckQueue, OnNotificationEnded and the Show methods that touch _shown would
         // throw until Initialize runs again.
         _notificationList = null;
-        _notificationList = null;
         _queue = null;
         _shown = null;
 
