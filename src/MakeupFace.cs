@@ -142,7 +142,7 @@ public class MakeupFace : MonoBehaviour
 	{
 		// The answer must have a MakeupFaceItem and every choice position in the data must have a
 		// menu item, or the dictionary lookup throws.
-		_makeupItems[_makeupData._answer].SetState(MakeupFaceItem.e.OUTLINE);
+		_makeupItems[_makeupData._answer].SetState(MakeupFaceItem.DisplayState.OUTLINE);
 				
 		foreach (MakeupMenuPos key in _makeupData._choices.Keys)
 		{
@@ -230,7 +230,7 @@ public class MakeupFace : MonoBehaviour
 		obj.gameObject.SetActiveRecursively(false);
 		obj.SetPosition(obj.GetOriginalPosition());
 		
-		_makeupItems[_makeupData._answer].SetState(MakeupFaceItem.e.SHOWN);
+		_makeupItems[_makeupData._answer].SetState(MakeupFaceItem.DisplayState.SHOWN);
 		_zombieExpression.SetSpriteDetails(COLLECTION_NAME,_zombieName+EXPRESSION_HAPPY);
 	
 		// MicrogameWon must come first so the feedback state is HAPPY when PlayDefaultUltraLoca

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class MakeupFaceItem : GMSpriteObject 
 {
-	public enum e
+	public enum DisplayState
 	{
 		SHOWN,
 		OUTLINE
@@ -17,9 +17,9 @@ public class MakeupFaceItem : GMSpriteObject
 	const string OUTLINE_SUFFIX 	= "_outline";
 	
 	public MakeupItemType 	_type;
-	private MakeupFaceItem.e	_currentState;
+	private DisplayState	_currentState;
 	
-	public void SetState(MakeupFaceItem.e newState)
+	public void SetState(DisplayState newState)
 	{
 		_currentState = newState;
 		
@@ -27,12 +27,12 @@ public class MakeupFaceItem : GMSpriteObject
 		
 		switch (_currentState)
 		{
-			case e.SHOWN:
+			case DisplayState.SHOWN:
 			{
 				suffix = DEFAULT_SUFFIX;
 			}
 			break;
-			case e.OUTLINE:
+			case DisplayState.OUTLINE:
 			{
 				suffix = OUTLINE_SUFFIX;
 			}
