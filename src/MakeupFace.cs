@@ -81,20 +81,20 @@ public class MakeupFace : MonoBehaviour
 		
 		_choices = new Dictionary<MakeupMenuPos,MakeupMenuItem>();
 		
-		MakeupMenuItem[] _menuItems = gameObject.GetComponentsInChildren<MakeupMenuItem>(true);
+		MakeupMenuItem[] menuItems = gameObject.GetComponentsInChildren<MakeupMenuItem>(true);
 		
-		for (int i = 0; i < _menuItems.Length; ++i)
+		for (int i = 0; i < menuItems.Length; ++i)
 		{	
-			_menuItems[i].Initialize();
+			menuItems[i].Initialize();
 			
 			// Two menu items sharing a position leave only the last one found in the map.
-			if (_choices.ContainsKey(_menuItems[i]._position))
+			if (_choices.ContainsKey(menuItems[i]._position))
 			{
-				_choices[_menuItems[i]._position] = _menuItems[i];
+				_choices[menuItems[i]._position] = menuItems[i];
 			}
 			else
 			{
-				_choices.Add(_menuItems[i]._position,_menuItems[i]);
+				_choices.Add(menuItems[i]._position,menuItems[i]);
 			}
 		}
 	}
