@@ -81,7 +81,7 @@ public class SoundManager : MonoBehaviour
                     // The fade-in is set after PlayBGM, which starts at full volume; the next
                     // frame drops it to near zero and ramps it up.
                     _fadingIn = true;
-                    _fadeTime = 0.4f;
+                    _fadeTime = FADE_IN_TIME;
                     _fadeRatio = 0f;
                 }
             }
@@ -89,7 +89,7 @@ public class SoundManager : MonoBehaviour
             {
                 // The ratio falls linearly from 1 to 0; for example, 0.375 s remaining gives 0.5
                 // of the user's BGM volume.
-                _fadeRatio = _fadeTime / 0.75f;
+                _fadeRatio = _fadeTime / FADE_OUT_TIME;
                 SetVolumeBGM(_fadeRatio * AppManager.GetInstance().BGMVolume);
             }
         }
@@ -104,7 +104,7 @@ public class SoundManager : MonoBehaviour
             else
             {
                 // The ratio rises from 0 to 1; 0.1 s remaining gives 0.75.
-                _fadeRatio = 1f - _fadeTime / 0.4f;
+                _fadeRatio = 1f - _fadeTime / FADE_IN_TIME;
                 SetVolumeBGM(_fadeRatio * AppManager.GetInstance().BGMVolume);
             }
         }
@@ -140,21 +140,20 @@ public class SoundManager : MonoBehaviour
             }
             return;
         }
-        string text = "audio/music/" + bgm;
+        string path = "audio/music/" + bgm;
         // Records each played path with time zero. Nothing in this class reads these values back.
-        if (!_bgmtimestamps.ContainsKey(text))
+        if (!_bgmtimestamps.ContainsKey(path))
         {
-            _bgmtimestamps.Add(text, 0f);
+            _bgmtimestamps.Add(path, 0f);
         }
         if (_soundPrefab == null)
         {
-            Debug.LogError("Cannot play " + text);
+            Debug.LogError("Cannot play " + path);
             return;
         }
-        AudioSource audioSource = null;
-        audioSource = _bgmInstance.GetComponent<AudioSource>();
-        AudioClip clip = (AudioClip)Resources.Load(text, typeof(AudioClip));
-        Assertion.AssertNotNull(clip, "BGM CLIP " + text);
+        AudioSource audioSource = _bgmInstance.GetComponent<AudioSource>();
+        AudioClip clip = (AudioClip)Resources.Load(path, typeof(AudioClip));
+        Assertion.AssertNotNull(clip, "BGM CLIP " + path);
         audioSource.clip = clip;
         audioSource.loop = loop;
         audioSource.volume = AppManager.GetInstance().BGMVolume;
@@ -175,7 +174,7 @@ public class SoundManager : MonoBehaviour
         {
             _soundPrefab = Singleton.GetInstance()._prefabManager.GetPrefab("GMPrefabs/SoundPrefab");
         }
-        if (!(_soundPrefab == null))
+        if (_soundPrefab != null)
         {
             AudioClip audioClip = null;
             if (_SFXlist.ContainsKey(sfx))
@@ -220,14 +219,13 @@ public class SoundManager : MonoBehaviour
                     _sfxInstance.name = "SFX";
                     _sfxInstance.transform.parent = base.transform;
                 }
-                AudioSource audioSource2 = null;
-                audioSource2 = _sfxInstance.GetComponent<AudioSource>();
+                AudioSource loopSource = _sfxInstance.GetComponent<AudioSource>();
                 Assertion.AssertNotNull(audioClip, "SFX CLIP");
-                audioSource2.clip = audioClip;
-                audioSource2.loop = loop;
-                audioSource2.volume = AppManager.GetInstance().SFXVolume;
-                audioSource2.mute = (AppManager.GetInstance().SFXVolume <= 0f);
-                audioSource2.Play();
+                loopSource.clip = audioClip;
+                loopSource.loop = loop;
+                loopSource.volume = AppManager.GetInstance().SFXVolume;
+                loopSource.mute = (AppManager.GetInstance().SFXVolume <= 0f);
+                loopSource.Play();
             }
         }
     }
@@ -237,7 +235,7 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     public void StopSFX(string sfx)
     {
-        if (!(_sfxInstance == null))
+        if (_sfxInstance != null)
         {
             AudioSource component = _sfxInstance.GetComponent<AudioSource>();
             if (component != null)
@@ -252,22 +250,18 @@ public class SoundManager : MonoBehaviour
     {
         if (_sfxInstance != null)
         {
-            AudioSource[] components = _sfxInstance.GetComponents<AudioSource>();
-            AudioSource[] array = components;
-            foreach (AudioSource audioSource in array)
+            foreach (AudioSource source in _sfxInstance.GetComponents<AudioSource>())
             {
-                audioSource.Stop();
-                audioSource.clip = null;
+                source.Stop();
+                source.clip = null;
             }
         }
         if (_oneShotSFXInstance != null)
         {
-            AudioSource[] components2 = _oneShotSFXInstance.GetComponents<AudioSource>();
-            AudioSource[] array2 = components2;
-            foreach (AudioSource audioSource2 in array2)
+            foreach (AudioSource source in _oneShotSFXInstance.GetComponents<AudioSource>())
             {
-                audioSource2.Stop();
-                audioSource2.clip = null;
+                source.Stop();
+                source.clip = null;
             }
         }
     }
@@ -280,12 +274,12 @@ public class SoundManager : MonoBehaviour
 
     public void StopAllBGM()
     {
-        if (!(_bgmInstance == null))
+        if (_bgmInstance != null)
         {
             // This only starts the fade; the music object is destroyed in Update once the fade
             // finishes. With no music object it does nothing.
             _fadingOut = true;
-            _fadeTime = 0.75f;
+            _fadeTime = FADE_OUT_TIME;
             _fadeRatio = 1f;
         }
     }
@@ -295,11 +289,9 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     private void DestroyBGM()
     {
-        AudioSource[] components = _bgmInstance.GetComponents<AudioSource>();
-        AudioSource[] array = components;
-        foreach (AudioSource audioSource in array)
+        foreach (AudioSource source in _bgmInstance.GetComponents<AudioSource>())
         {
-            audioSource.Stop();
+            source.Stop();
         }
         UnityEngine.Object.DestroyImmediate(_bgmInstance);
         _bgmInstance = null;
@@ -307,16 +299,14 @@ public class SoundManager : MonoBehaviour
 
     public void SetVolumeBGM(float volume)
     {
-        if (!(_bgmInstance == null))
+        if (_bgmInstance != null)
         {
-            AudioSource[] components = _bgmInstance.GetComponents<AudioSource>();
-            AudioSource[] array = components;
-            foreach (AudioSource audioSource in array)
+            foreach (AudioSource source in _bgmInstance.GetComponents<AudioSource>())
             {
                 // Muting at zero or below keeps silent sources flagged the same way as the play
                 // paths do.
-                audioSource.mute = (volume <= 0f);
-                audioSource.volume = volume;
+                source.mute = (volume <= 0f);
+                source.volume = volume;
             }
         }
     }
@@ -325,22 +315,18 @@ public class SoundManager : MonoBehaviour
     {
         if (_sfxInstance != null)
         {
-            AudioSource[] components = _sfxInstance.GetComponents<AudioSource>();
-            AudioSource[] array = components;
-            foreach (AudioSource audioSource in array)
+            foreach (AudioSource source in _sfxInstance.GetComponents<AudioSource>())
             {
-                audioSource.mute = (volume <= 0f);
-                audioSource.volume = volume;
+                source.mute = (volume <= 0f);
+                source.volume = volume;
             }
         }
         if (_oneShotSFXInstance != null)
         {
-            AudioSource[] components2 = _oneShotSFXInstance.GetComponents<AudioSource>();
-            AudioSource[] array2 = components2;
-            foreach (AudioSource audioSource2 in array2)
+            foreach (AudioSource source in _oneShotSFXInstance.GetComponents<AudioSource>())
             {
-                audioSource2.mute = (volume <= 0f);
-                audioSource2.volume = volume;
+                source.mute = (volume <= 0f);
+                source.volume = volume;
             }
         }
     }
