@@ -73,11 +73,11 @@ public class ScreenManager : MonoBehaviour
         // FREE needs a monitor strictly larger than the design size and a current window of at
         // least 1024x768; EXACT needs one side equal and the other at least as large, with a
         // window above 800x600.
-        if (currentResolution.height > GlobalVariables.SCREENHEIGHT && currentResolution.width > GlobalVariables.SCREENWIDTH && Screen.width >= 1024f && Screen.height >= 768f)
+        if (currentResolution.height > GlobalVariables.SCREENHEIGHT && currentResolution.width > GlobalVariables.SCREENWIDTH && Screen.width >= GlobalVariables.SCREENWIDTH_FULL && Screen.height >= GlobalVariables.SCREENHEIGHT_FULL)
         {
             _screenCondition = ScreenResolutionCondition.FREE_LAYOUT;
         }
-        else if (((currentResolution.height == GlobalVariables.SCREENHEIGHT && currentResolution.width >= GlobalVariables.SCREENWIDTH) || (currentResolution.width == GlobalVariables.SCREENWIDTH && currentResolution.height >= GlobalVariables.SCREENHEIGHT)) && Screen.width > 800f && Screen.height > 600f)
+        else if (((currentResolution.height == GlobalVariables.SCREENHEIGHT && currentResolution.width >= GlobalVariables.SCREENWIDTH) || (currentResolution.width == GlobalVariables.SCREENWIDTH && currentResolution.height >= GlobalVariables.SCREENHEIGHT)) && Screen.width > GlobalVariables.SCREENWIDTH_SMALL && Screen.height > GlobalVariables.SCREENHEIGHT_SMALL)
         {
             _screenCondition = ScreenResolutionCondition.EXACT_LAYOUT;
         }
@@ -94,28 +94,28 @@ public class ScreenManager : MonoBehaviour
     /// </summary>
     public void UpdateScreenResolution(bool fullscreen)
     {
-        bool flag = false;
+        bool resolutionChanged = false;
         switch (_screenCondition)
         {
             case ScreenResolutionCondition.FREE_LAYOUT:
-                if (GlobalVariables.SCREENWIDTH != 1024f)
+                if (GlobalVariables.SCREENWIDTH != GlobalVariables.SCREENWIDTH_FULL)
                 {
-                    GlobalVariables.SCREENWIDTH = 1024f;
-                    GlobalVariables.SCREENHEIGHT = 768f;
-                    flag = true;
+                    GlobalVariables.SCREENWIDTH = GlobalVariables.SCREENWIDTH_FULL;
+                    GlobalVariables.SCREENHEIGHT = GlobalVariables.SCREENHEIGHT_FULL;
+                    resolutionChanged = true;
                 }
                 break;
             case ScreenResolutionCondition.EXACT_LAYOUT:
             case ScreenResolutionCondition.SMALL_LAYOUT:
-                if (GlobalVariables.SCREENWIDTH != 800f)
+                if (GlobalVariables.SCREENWIDTH != GlobalVariables.SCREENWIDTH_SMALL)
                 {
-                    GlobalVariables.SCREENWIDTH = 800f;
-                    GlobalVariables.SCREENHEIGHT = 600f;
-                    flag = true;
+                    GlobalVariables.SCREENWIDTH = GlobalVariables.SCREENWIDTH_SMALL;
+                    GlobalVariables.SCREENHEIGHT = GlobalVariables.SCREENHEIGHT_SMALL;
+                    resolutionChanged = true;
                 }
                 break;
         }
-        if (flag)
+        if (resolutionChanged)
         {
             Debug.Log("Setting screen for " + _screenCondition.ToString() + " " + ((!fullscreen) ? " windowed" : "fullscreen"));
             ScreenUtils.SCREEN_WIDTH = (int)GlobalVariables.SCREENWIDTH;
@@ -126,8 +126,8 @@ public class ScreenManager : MonoBehaviour
             // 800x600.
             ScreenUtils.NUM_PIXELS_PER_WORLD_UNIT = (int)GlobalVariables.SCREENHEIGHT / 2;
             // Scale is relative to the 1024x768 base, so 800x600 gives 0.78125 and 0.78125.
-            GlobalVariables.SCALE_X = GlobalVariables.SCREENWIDTH / 1024f;
-            GlobalVariables.SCALE_Y = GlobalVariables.SCREENHEIGHT / 768f;
+            GlobalVariables.SCALE_X = GlobalVariables.SCREENWIDTH / GlobalVariables.SCREENWIDTH_FULL;
+            GlobalVariables.SCALE_Y = GlobalVariables.SCREENHEIGHT / GlobalVariables.SCREENHEIGHT_FULL;
             Screen.SetResolution((int)GlobalVariables.SCREENWIDTH, (int)GlobalVariables.SCREENHEIGHT, fullscreen);
         }
     }
