@@ -23,7 +23,7 @@ public class OptionsWindow : Window
 		_gameObject = (GameObject)Object.Instantiate( PrefabManager.GetInstance().GetPrefab("GMPrefabs/UI/OptionsWindow") );
 		_gameObject.name = "OptionsWindow";
         // Fixed at construction, so a window built on the main menu keeps behaving as out-of-game.
-        _ingame = (!(LevelManager.GetInstance()._currentScene == SceneType.MAINMENU));
+        _ingame = LevelManager.GetInstance()._currentScene != SceneType.MAINMENU;
 		
 		Button[] newButtons = _gameObject.GetComponentsInChildren<Button>();   
 		GMSprite[] newSprites = _gameObject.GetComponentsInChildren<GMSprite>();   
