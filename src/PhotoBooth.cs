@@ -165,7 +165,7 @@ public class PhotoBooth : MonoBehaviour
 		_poseSprites.Add(PhotoGamePoseType.SLEEPING, _poseSprite);
 		_poseSprites.Add(PhotoGamePoseType.PHOTOBOMB, _poseSprite);
 		
-		_sampleSprites = new System.Collections.Generic.Dictionary<PhotoGamePoseType, GMSprite>();
+		_sampleSprites = new Dictionary<PhotoGamePoseType, GMSprite>();
 		_sampleSprites.Add(PhotoGamePoseType.HAPPY, _sampleSprite2);
 		_sampleSprites.Add(PhotoGamePoseType.SHY, _sampleSprite2);
 		_sampleSprites.Add(PhotoGamePoseType.ANGRY, _sampleSprite);
