@@ -93,9 +93,9 @@ public class PowerUpManager
         _weightParticles._gameObject.transform.parent = _gameObject.transform;
         _weightParticles.Stop();
 
-        GameObject obj = (GameObject)GameObject.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/GameElements/whiteoverlay"));
-        obj.transform.parent = _gameObject.transform;
-        _overlay = obj.AddComponent<OverlayFade>();
+        GameObject overlayObject = (GameObject)GameObject.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/GameElements/whiteoverlay"));
+        overlayObject.transform.parent = _gameObject.transform;
+        _overlay = overlayObject.AddComponent<OverlayFade>();
     }
 
     /// <summary>
@@ -155,10 +155,10 @@ public class PowerUpManager
 
     public void CreateText()
     {
-        GameObject obj = (GameObject)GameObject.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/GMTooltipBig"));
-        obj.transform.parent = _gameObject.transform;
-        obj.name = "powerup_text";
-        _textDisplay = obj.GetComponent<GMTooltipBig>();
+        GameObject tooltipObject = (GameObject)GameObject.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/GMTooltipBig"));
+        tooltipObject.transform.parent = _gameObject.transform;
+        tooltipObject.name = "powerup_text";
+        _textDisplay = tooltipObject.GetComponent<GMTooltipBig>();
         _textDisplay.Initialize();
         // The tooltip is flipped when the buttons sit left of centre, so it opens toward the
         // screen.
