@@ -28,20 +28,20 @@ public class PrefabManager
             Debug.Log("prefabpath is nUll");
             return null;
         }
-        GameObject obj = null;
+        GameObject prefab = null;
         if (_prefabsList.ContainsKey(prefabpath))
         {
-            obj = _prefabsList[prefabpath];
+            prefab = _prefabsList[prefabpath];
         }
         else
         {
             // A failed load is asserted and then cached as null anyway, so later calls for that
             // path return null without retrying.
-            obj = (GameObject)Resources.Load(prefabpath);
-            Assertion.AssertNotNull(obj, "obj - PREFAB FAIL " + prefabpath);
-            _prefabsList.Add(prefabpath, obj);
+            prefab = (GameObject)Resources.Load(prefabpath);
+            Assertion.AssertNotNull(prefab, "obj - PREFAB FAIL " + prefabpath);
+            _prefabsList.Add(prefabpath, prefab);
         }
-        return obj;
+        return prefab;
     }
 
     /// <summary>
