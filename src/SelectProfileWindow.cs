@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,32 +7,32 @@ using UnityEngine;
 /// </summary>
 public class SelectProfileWindow : Window 
 {
-	public System.Collections.Generic.Dictionary<string, NamePanel> _panels;
+	public Dictionary<string, NamePanel> _panels;
 	public string _selectedPanel;
 	private string _deleteName;
 	
 	public SelectProfileWindow():base()
 	{
 		SetupWindow("SelectProfileWindow");
-		_panels = new System.Collections.Generic.Dictionary<string, NamePanel>();
+		_panels = new Dictionary<string, NamePanel>();
 		// The prefab must contain all five named children; a missing one leaves child null and the
 		// constructor throws.
 		for(int i = 1; i <= 5; i++)
 		{
 			string panelname = "NamePanel_" + i.ToString();
 			Transform child = _gameObject.transform.FindChild (panelname);
-			NamePanel namePanels = child.gameObject.GetComponent<NamePanel>();
-			namePanels._index = i;
-			namePanels.Initialize ();
-			_panels.Add(panelname, namePanels);
+			NamePanel namePanel = child.gameObject.GetComponent<NamePanel>();
+			namePanel._index = i;
+			namePanel.Initialize ();
+			_panels.Add(panelname, namePanel);
 		}
 		_selectedPanel = "NamePanel_1";
 		_panels[_selectedPanel].SetSelected(true);
 
-		GMTween _gmTween = _gameObject.GetComponent<GMTween>();
-		_gmTween.SetupFromAbove( 1.76f );
-		_gmTween._windowShowEvent = new GMTween.WindowShowEvent( Shown );
-		_gmTween._windowHideEvent = new GMTween.WindowHideEvent( Hidden );
+		GMTween tween = _gameObject.GetComponent<GMTween>();
+		tween.SetupFromAbove( 1.76f );
+		tween._windowShowEvent = new GMTween.WindowShowEvent( Shown );
+		tween._windowHideEvent = new GMTween.WindowHideEvent( Hidden );
 		
 		_state = WindowState.HIDDEN;
 		_uiType = UI_Type.SELECT_PROFILE;
@@ -56,7 +57,7 @@ public class SelectProfileWindow : Window
 	{
 		_selectedPanel = "NamePanel_1";
 		string name = PlayerDataManager.GetInstance().GetActiveProfile()._name;
-		System.Collections.Generic.List<string> profileNames = PlayerDataManager.GetInstance().GetAllPlayers();
+		List<string> profileNames = PlayerDataManager.GetInstance().GetAllPlayers();
 		for(int i = 1; i <= 5; i++)
 		{
 			string panelname = "NamePanel_" + i.ToString();
@@ -206,8 +207,7 @@ public class SelectProfileWindow : Window
 	/// </summary>
 	public void ClickedDelete()
 	{
-		string name =  _panels[ _selectedPanel ]._text.text ;
-		_deleteName = name;
+		_deleteName = _panels[ _selectedPanel ]._text.text;
 		ConfirmationWindow conf = ((ConfirmationWindow)UIManager.GetInstance().GetWindow(UI_Type.CONFIRMATION));
 		conf._confirmedEvent = new ConfirmationWindow.ConfirmedEvent( DeleteActiveProfile );
 		conf._confirmType = ConfirmType.DELETE_PROFILE;
