@@ -159,8 +159,8 @@ public class SideQuestManager
         if (_currentData._levelIdx == 0)
         {
             int townProgress = LevelManager.GetInstance()._townID - 1;
-            int num = PlayerDataManager.GetInstance().GetActiveProfile()._townMatch3Scores[townProgress];
-            return num <= 0;
+            int score = PlayerDataManager.GetInstance().GetActiveProfile()._townMatch3Scores[townProgress];
+            return score <= 0;
         }
         return true;
     }
@@ -322,20 +322,20 @@ public class SideQuestManager
         if (_currentData._type == SideQuestType.PROTECT_VIP)
         {
             ((ProtectSideQuest)_sqHandler).HideHealthBar();
-            bool result = IsVipAlive();
-            if (result)
+            bool vipAlive = IsVipAlive();
+            if (vipAlive)
             {
                 ((ProtectSideQuest)_sqHandler).PlayThankfulAnimation();
             }
-            return !result;
+            return !vipAlive;
         }
         return false;
     }
 
     public void FinishedSideQuest()
     {
-        int dataInt = _currentData.GetDataInt("reward");
-        LevelManager.GetInstance().AddScore(dataInt, true);
+        int reward = _currentData.GetDataInt("reward");
+        LevelManager.GetInstance().AddScore(reward, true);
     }
 
     public void FailedSideQuest()
