@@ -11,9 +11,9 @@ public class SlingShotUI : Window
 	public SlingShotUI():base()
 	{
 		SetupWindow( "SlingShotUI" );
-		GMTween _gmTween = _gameObject.GetComponent<GMTween>();
-		_gmTween.SetupFromBelow( 0.3f );
-		_gmTween._time = 0.3f;
+		GMTween tween = _gameObject.GetComponent<GMTween>();
+		tween.SetupFromBelow( 0.3f );
+		tween._time = 0.3f;
 		_state = WindowState.HIDDEN;
 		_uiType = UI_Type.SLINGSHOT;
 		
