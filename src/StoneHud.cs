@@ -30,10 +30,10 @@ public class StoneHud : Window
 	public StoneHud()
 	{
 		SetupWindow( "StoneHud" );
-		GMTween _gmTween = _gameObject.GetComponent<GMTween>();
-		_gmTween.SetupFromBelow( 0.3f );
-		_gmTween._time = 0.3f;
-		_gmTween._windowShowEvent = new GMTween.WindowShowEvent( Shown );
+		GMTween tween = _gameObject.GetComponent<GMTween>();
+		tween.SetupFromBelow( 0.3f );
+		tween._time = 0.3f;
+		tween._windowShowEvent = new GMTween.WindowShowEvent( Shown );
 		_state = WindowState.HIDDEN;
 		_uiType = UI_Type.HUD;
 		
