@@ -35,8 +35,8 @@ public class StressTestScene : MonoBehaviour, InputHandler {
 		_addCharacterButton.SetButtonData( "LONGBUTTON", "Add Character", new Vector2( 120, 720 ), GlobalVariables.UI_LAYER );
 		_addCharacterButton._buttonPressedEvent = AddCharacter;
 		
-		GameObject buttonObject2 = (GameObject)Instantiate( PrefabManager.GetInstance().GetPrefab( "GMPrefabs/Button" ) );
-		_addStationButton = buttonObject2.GetComponent< Button >();
+		GameObject stationButtonObject = (GameObject)Instantiate( PrefabManager.GetInstance().GetPrefab( "GMPrefabs/Button" ) );
+		_addStationButton = stationButtonObject.GetComponent< Button >();
 		_addStationButton.SetButtonData( "LONGBUTTON", "Add Station", new Vector2( 120, 650 ), GlobalVariables.UI_LAYER );
 		_addStationButton._buttonPressedEvent = AddStation;
 		
