@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -70,8 +71,8 @@ public class TaskObject
 /// </summary>
 public class TaskQueue
 {
-	public System.Collections.Generic.List<int> _taskStationsIdx = new System.Collections.Generic.List<int>();
-	private System.Collections.Generic.List<TaskObject> _queueDisplays;
+	public List<int> _taskStationsIdx = new List<int>();
+	private List<TaskObject> _queueDisplays;
 	public int _queueLimit = 5;
 	public GameObject _gameObject = new GameObject();
 	
@@ -79,7 +80,7 @@ public class TaskQueue
 	{
 		_gameObject.name = "Queue system";
 		_taskStationsIdx.Clear();
-		_queueDisplays = new System.Collections.Generic.List<TaskObject>();
+		_queueDisplays = new List<TaskObject>();
 		// Starts at 1, so TASK_QUEUE_MAX - 1 markers numbered from 1 are made.
 		for(int i = 1; i < GlobalVariables.TASK_QUEUE_MAX; i++)
 		{
@@ -173,6 +174,6 @@ public class TaskQueue
 			_queueDisplays[i].Destroy();
 		}
 		_queueDisplays.Clear();
-		GameObject.Destroy( _gameObject as GameObject );
+		GameObject.Destroy( _gameObject );
 	}
 }
