@@ -10,13 +10,13 @@ public class TestJohnny : MonoBehaviour {
 		STONE_DEFENSE,
 		WHACK_ZOMBIE_PATTERN
 	}
-	public TestJohnny.GraveyardGameType gameType;
+	public GraveyardGameType gameType;
 
 	private void Start(){
 		LevelManager levelManager = LevelManager.GetInstance();
 		// Only WHACK_ZOMBIE_PATTERN changes the level data; the other choices play whatever
 		// graveyard type is already set.
-		if( gameType == TestJohnny.GraveyardGameType.WHACK_ZOMBIE_PATTERN ){
+		if( gameType == GraveyardGameType.WHACK_ZOMBIE_PATTERN ){
 			levelManager._levelData._graveyardType = GraveyardType.WHACK_ZOMBIE_PATTERN;
 		}
 		levelManager.PlayLevel( false );
