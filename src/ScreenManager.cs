@@ -25,7 +25,7 @@ public class ScreenManager : MonoBehaviour
 
     private void Awake()
     {
-        base.name = "ScreenManager";
+        name = "ScreenManager";
         // This passes the component, not its GameObject, so only this object's own survival across
         // scene loads is requested here.
         UnityEngine.Object.DontDestroyOnLoad(this);

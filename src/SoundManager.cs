@@ -46,20 +46,20 @@ public class SoundManager : MonoBehaviour
 
     private void Awake()
     {
-        base.name = "SoundManager";
+        name = "SoundManager";
         UnityEngine.Object.DontDestroyOnLoad(this);
         if (_iListner == null)
         {
             GameObject prefab = (GameObject)Resources.Load("GMPrefabs/SoundListner");
             _iListner = (GameObject)UnityEngine.Object.Instantiate(prefab);
             _iListner.name = "listner";
-            _iListner.transform.parent = base.transform;
+            _iListner.transform.parent = transform;
         }
         if (_bgmInstance == null)
         {
             _bgmInstance = (GameObject)UnityEngine.Object.Instantiate(_soundPrefab);
             _bgmInstance.name = "BGM";
-            _bgmInstance.transform.parent = base.transform;
+            _bgmInstance.transform.parent = transform;
         }
     }
 
@@ -112,7 +112,7 @@ public class SoundManager : MonoBehaviour
 
     public void PlayBGM(string bgm, bool loop)
     {
-        if (base.gameObject == null)
+        if (gameObject == null)
         {
             return;
         }
@@ -127,7 +127,7 @@ public class SoundManager : MonoBehaviour
         {
             _bgmInstance = (GameObject)UnityEngine.Object.Instantiate(_soundPrefab);
             _bgmInstance.name = "BGM";
-            _bgmInstance.transform.parent = base.transform;
+            _bgmInstance.transform.parent = transform;
         }
         else
         {
@@ -166,7 +166,7 @@ public class SoundManager : MonoBehaviour
 
     public void PlaySFX(string sfx, bool loop = false)
     {
-        if (base.gameObject == null)
+        if (gameObject == null)
         {
             return;
         }
@@ -196,7 +196,7 @@ public class SoundManager : MonoBehaviour
                 {
                     _oneShotSFXInstance = new GameObject();
                     _oneShotSFXInstance.name = "SFX_OneShots";
-                    _oneShotSFXInstance.transform.parent = base.transform;
+                    _oneShotSFXInstance.transform.parent = transform;
                 }
                 // Each one-shot gets its own AudioSource so overlapping sounds do not cut each
                 // other off; it is destroyed after the clip's length.
@@ -217,7 +217,7 @@ public class SoundManager : MonoBehaviour
                 {
                     _sfxInstance = (GameObject)UnityEngine.Object.Instantiate(_soundPrefab);
                     _sfxInstance.name = "SFX";
-                    _sfxInstance.transform.parent = base.transform;
+                    _sfxInstance.transform.parent = transform;
                 }
                 AudioSource loopSource = _sfxInstance.GetComponent<AudioSource>();
                 Assertion.AssertNotNull(audioClip, "SFX CLIP");
